@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Rummy
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class Interfaces
+    {        
+    }
+}

@@ -1,0 +1,175 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using CasinoGames;
+using CalenderPicker;
+using TMPro;
+using System;
+using JsonUtility = CasinoGames.JsonUtility;
+
+namespace TormeZo
+{
+    public class WinResultHistoryUiManager : MonoBehaviour
+    {
+        public static WinResultHistoryUiManager instance;
+        public GameObject calenderPrefab;
+        public TMP_Text dateText;
+        public TMP_Dropdown drawTimeDropDown;
+        public GameObject loadingScreen;
+        DateTime selectedDate;
+        public GameObject parentScreen;
+        GameObject calenderObj;
+        bool _isInitialized = false;
+
+        public Transform numberParent;
+
+        AdvanceDrawConfigTime _advanceDrawConfig;
+
+        DateTime _currentServerDateTime;
+
+        private void Awake()
+        {
+            instance = this;
+            Debug.LogError(selectedDate);
+            _advanceDrawConfig = GameManager.instance.GetAdvanceDrawConfig();
+        }
+        public void ToggleScreen(bool isShow)
+        {
+            parentScreen.SetActive(isShow);
+            if (calenderObj != null) Destroy(calenderObj);
+            if (isShow)
+            {
+                Init();
+                FetchHistory();
+            }
+        }
+
+        void Init()
+        {
+            if (!_isInitialized)
+            {
+                // The dropdown lists 49 slots, each TIME_DIFFERENCE minutes after the configured
+                // start. Index 0 is the first slot after the start, not the start itself.
+                var slotTime = _advanceDrawConfig.slotStartTime.AddSeconds(0);
+                List<string> temp = new List<string>();
+                for (int i = 0; i < 49; i++)
+                {
+                    slotTime = slotTime.AddMinutes(_advanceDrawConfig.TIME_DIFFERENCE);
+                    temp.Add(slotTime.ToString("hh:mm tt"));
+                }
+                drawTimeDropDown.options.Clear();
+                drawTimeDropDown.AddOptions(temp);
+                _isInitialized = true;
+            }
+
+            // Walks back from 22:00 in 15-minute steps and selects the first slot boundary that is
+            // earlier than the server time. For example, at 21:50 the boundary 21:45 is reached at
+            // i=1, so the value is 47.
+            var currentSlotStartTimespan = new DateTime(_currentServerDateTime.Year, _currentServerDateTime.Month, _currentServerDateTime.Day,
+                                                        22, 0, 0);
+            var nextSlot = _currentServerDateTime;
+            for (int i = 0; i < 49; i++)
+            {
+                if (currentSlotStartTimespan < nextSlot)
+                {
+                    // This assumes the dropdown runs in 15-minute steps and ends at 22:00. If
+                    // TIME_DIFFERENCE or the start changes, the two stop matching.
+                    drawTimeDropDown.value = 49 - (i + 1);
+                    break;
+                }
+                currentSlotStartTimespan = currentSlotStartTimespan.AddMinutes(-15);
+            }
+        }
+
+        /// <summary>
+        /// Each server tick resets the chosen date to the server date, which overwrites a date
+        /// picked but not yet submitted.
+        /// </summary>
+        public void GetServerDateTime(DateTime m_currentServerDateTime)
+        {
+            _currentServerDateTime = m_currentServerDateTime;
+            selectedDate = _currentServerDateTime;
+            dateText.text = selectedDate.ToString("dd-MMM-yyyy");
+        }
+
+
+        void FetchHistory()
+        {
+            loadingScreen.SetActive(true);
+            Debug.LogError(selectedDate);
+            // The time part is taken from the second space-separated field of the default DateTime
+            // string, so this depends on the current culture's format.
+            var slotTimespan = _advanceDrawConfig.slotStartTime.ToString().Split(' ')[1];
+            selectedDate = DateTime.Parse(selectedDate.ToString("dd-MMM-yyyy") + " " + slotTimespan);
+            Debug.LogError(slotTimespan);
+            // The selected draw is start + TIME_DIFFERENCE × (index + 1), matching how the
+            // dropdown was built.
+            selectedDate = selectedDate.AddMinutes(_advanceDrawConfig.TIME_DIFFERENCE * (drawTimeDropDown.value + 1));
+            Debug.LogError(_advanceDrawConfig.TIME_DIFFERENCE * (drawTimeDropDown.value + 1));
+            var requestData = JsonUtility.ParseIntoString(new
+                ResultHistoryData_Req("datetime", selectedDate.ToString("yyyy-MM-dd HH:mm:00"), GameManager.instance.GetCurrentRoomData().roulleteRoomId.ToString()));
+
+            WebServices.instance.SendWebRequest(new RequestParameters(WebRequestKey.ResultHistory, requestData, WebRequestMethod.Post, (ResponseData responseData) =>
+            {
+                loadingScreen.SetActive(false);
+                var jsonData = JsonUtility.ParseIntoJsonObject(responseData.response);
+                if (JsonUtility.IsSuccess(jsonData))
+                {
+                    ShowHistory(jsonData);
+                }
+                else
+                {
+                    WinGameUiManager.instance.ShowMessage(JsonUtility.GetMessage(jsonData), () => { }, "Ok");
+                }
+            }));
+        }
+
+        void ShowHistory(LitJson.JsonData data)
+        {
+            // Only the first result in data is shown; its matchResult text is converted to valid
+            // JSON before parsing.
+            var _matchArray = JsonUtility.ParseIntoJsonObject(JsonUtility.ConvertToValidJson(data["data"][0]["matchResult"].ToJson()));
+            var list = new List<List<int>>();
+            list.Add(JsonUtility.ParseIntoObject<List<int>>(_matchArray["winNumArray"].ToJson()));
+            list.Add(JsonUtility.ParseIntoObject<List<int>>(_matchArray["doubleNumberArray"].ToJson()));
+
+            var listTemp = JalnotraUtility.ParseHistoryTexts(list);
+
+            // At most 100 entries are written, and numberParent needs that many children, each
+            // with a text as its first child.
+            for (int i = 0; i < listTemp.Count && i < 100; i++)
+            {
+                numberParent.GetChild(i).GetChild(0).GetComponent<TMP_Text>().text = listTemp[i];
+            }
+        }
+        public void HandleClickEvent(string eventName)
+        {
+            switch (eventName)
+            {
+                case "back":
+                    parentScreen.SetActive(false);
+                    break;
+                case "pickDate":
+                    // The picker is created under the screen and destroyed the next time the
+                    // screen is toggled.
+                    calenderObj = Instantiate(calenderPrefab, parentScreen.transform);
+                    var calenderScript = calenderObj.GetComponent<Calender>();
+                    if (calenderScript != null)
+                    {
+                        calenderScript.ShowDatePicker(_currentServerDateTime, (DateTime m_selectedDate, bool isSuccess) =>
+                        {
+                            if (isSuccess)
+                            {
+                                selectedDate = m_selectedDate;
+                                dateText.text = selectedDate.ToString("dd-MMM-yyyy");
+                            }
+                        });
+                    }
+                    break;
+                case "submit":
+                    FetchHistory();
+                    break;
+            }
+        }
+    }
+}
