@@ -26,9 +26,7 @@ public class PrintingManager : MonoBehaviour
     void Awake()
     {
         instance = this;
-        // No separator follows dataPath here, so the files land beside the data folder with a
-        // "barCode_" prefix.
-        FILE_PATH = Application.dataPath + "barCode_";
+        FILE_PATH = Application.dataPath + "/barCode_";
         EMPTY_IMAGE_PATH = Application.dataPath + "/emptyDummy.png";
     }
 
@@ -99,7 +97,7 @@ public class PrintingManager : MonoBehaviour
     }
         
     /// <summary>
-    /// Lays bets out two per line; after an odd count the last line has no newline.
+    /// Lays bets out two per line; an odd count closes its last, half-filled line as well.
     /// </summary>
     public string GetAllBetsInStringFormatForOtherModes(List<CasinoGames.BetHistory> betData)
     {
@@ -116,9 +114,7 @@ public class PrintingManager : MonoBehaviour
             else
                 resultingString += CommonUtility.ConvertWheelNumberIntoLocalValue(betData[i].betPosition, scene) + "            " + GetAmount("" + ((int)betData[i].betAmount)) + "\n";
         }
-        // With exactly three bets the open second line gets its newline here; other odd counts
-        // stay open.
-        if (betData.Count == 3)
+        if (betData.Count % 2 != 0)
             resultingString += "\n";
 
         return resultingString;

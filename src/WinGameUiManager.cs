@@ -73,6 +73,10 @@ public class WinGameUiManager : MonoBehaviour
 
     private void OnServerResponseFound(ResponseData responseData)
     {
+        if (!responseData.IsResponseFound(out string error))
+        {
+            return;
+        }
         JsonData response = JsonMapper.ToObject(responseData.response);
         if (CasinoGames.JsonUtility.IsSuccess(response))
         {
@@ -84,7 +88,7 @@ public class WinGameUiManager : MonoBehaviour
 
     public void ApplyContestSelection(List<int> m_listOfSelectedContest)
     {
-
+        ContestUiManager.instance.ApplySelectedContest(m_listOfSelectedContest);
     }
 
     /// <summary>
@@ -148,6 +152,9 @@ public class WinGameUiManager : MonoBehaviour
                 break;
             case "advanceDraw":
                 AdvanceDrawUiManager.instance.ToggleScreen(true);
+                break;
+            case "team":
+                TeamSelectionUiManager.instance.ToggleScreen(true, ContestUiManager.instance.GetListOfSelectedContestColumns(), ApplyContestSelection);
                 break;
             default:
                 // An event name that matches no case is only logged, so a typo in a button's event

@@ -459,8 +459,7 @@ namespace CasinoGames
 
         void PlaceBet(BetData betData, double amt, bool isAssigningPrevBet = false)
         {
-            // Does nothing while the ticket history screen is open, but group callers still charge
-            // the balance, so the balance can drift from the chips.
+            // Does nothing while the ticket history screen is open; CanBet refuses every caller then.
             if (InGameUiManager.instance.ticketHistoryScreen != null && InGameUiManager.instance.ticketHistoryScreen.activeInHierarchy == true)
             {
                 return;
@@ -562,7 +561,7 @@ namespace CasinoGames
                 InGameUiManager.instance.ShowMessage("You cannot submit bet please contact with admin", null, "Ok");
                 return false;
             }
-            if (!_isBettingAvailable || InGameUiManager.instance.IsScreenOverlapping())
+            if (!_isBettingAvailable || InGameUiManager.instance.IsAnyScreenActive())
             {
                 return false;
             }
@@ -812,15 +811,9 @@ namespace CasinoGames
                 Debug.Log("old bet reseted");
                 return;
             }
-            // Each half takes half the numbers rounded down; with 13 numbers at 10 a chip, odd
-            // costs 6 * 10 = 60 and even costs 70, because the leftover number counts as even.
-            double totalBetAmount = ((_betData.Count / 2) * _amountChipsData.selectedAmount);
-            // With an odd count the number 0 is parsed as even, so the even bet gets one chip more
-            // than Count / 2.
-            if (!isOddNumber && _betData.Count % 2 != 0)
-            {
-                totalBetAmount += _amountChipsData.selectedAmount; //adding extra bet on 0
-            }
+            // One chip on each odd (or even) number; with numbers 1 to 13 at 10 a chip, odd costs
+            // 7 * 10 = 70 and even costs 60.
+            double totalBetAmount = _betData.Count(x => int.Parse(x.betNumber) % 2 == (isOddNumber ? 1 : 0)) * _amountChipsData.selectedAmount;
             if (_balanceUI.availableBalance < totalBetAmount)
             {
                 Debug.LogError("You don't have enough chips to bet");
@@ -863,9 +856,9 @@ namespace CasinoGames
             {
                 return;
             }
-            // Charges Count / 2 chips without the odd-count extra used for even; with 12 numbers,
-            // 7 to 12 is upper and 1 to 6 is lower, six chips each.
-            double totalBetAmount = ((_betData.Count / 2) * _amountChipsData.selectedAmount);
+            // One chip on each upper (7 and above) or lower (1 to 6) number; with 12 numbers, six
+            // chips each.
+            double totalBetAmount = _betData.Count(x => (int.Parse(x.betNumber) > 6) == isUpper) * _amountChipsData.selectedAmount;
             if (_balanceUI.availableBalance < totalBetAmount)
             {
                 Debug.LogError("You don't have enough chips to bet");
@@ -875,7 +868,7 @@ namespace CasinoGames
             {
                 int num = int.Parse(_betData[i].betNumber);
                 // Unlike the tap path, the group bets skip the per-number limit check.
-                if ((isUpper && num <= 6) || (!isUpper && num > 6))
+                if ((num > 6) == isUpper)
                 {
                     PlaceBet(_betData[i], _amountChipsData.selectedAmount);
                 }

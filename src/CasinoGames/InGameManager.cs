@@ -1,4 +1,3 @@
-using BestHTTP.SocketIO;
 using System.Collections;
 using System.Collections.Generic;
 using System;
@@ -398,7 +397,7 @@ namespace CasinoGames
                             GetResultData().baharCard = _currentTableMessage.matchResult.andarBahar.bahar;
                             // number must parse as an integer here. A non-numeric result throws
                             // before the animation starts.
-                            GetResultData().SetSpriteNumber(int.Parse(GetResultData().number), GetResultData().andarCard , GetResultData().baharCard , CardScroller.instance.GetCardSpriteData());
+                            GetResultData().SetSpriteNumber(int.Parse(GetResultData().number), GetResultData().andarCard , GetResultData().baharCard , (CardScroller.instance != null ? CardScroller.instance.GetCardSpriteData() : CardScrollerForDragonTiger.instance.GetCardSpriteData()));
                         }
 
                         GetFlags().IsTimeAvailableToBet = false;
@@ -531,7 +530,7 @@ namespace CasinoGames
             }
 
             // Only the first animation controller present in the scene is used. Dragon vs tiger
-            // starts two animations, both of which call back, so the end handler can run twice.
+            // starts two animations, and only the first of them calls back.
             if (PingPongResultUiManager.instance != null)
             {
                 PingPongResultUiManager.instance.ShowWinAnimation(GetResultData(), OnWheelRotationEnded);
@@ -543,7 +542,7 @@ namespace CasinoGames
             else if (DragonVsTigerAnimationManager.instance != null)
             {
                 DragonVsTigerAnimationManager.instance.ShowAnimation(_resultData, OnWheelRotationEnded);
-                CardScrollerForDragonTiger.instance.ShowAnimation(_resultData, OnWheelRotationEnded);
+                CardScrollerForDragonTiger.instance.ShowAnimation(_resultData, null);
             }
             else if (HorseAnimationController.instance != null)
             {

@@ -74,7 +74,6 @@ namespace SuperOverGame
 
         private void Update()
         {
-            // Latches once the popup has been active; nothing shown here resets it.
             if (winnerPopUp.activeInHierarchy)
             {
                 isWinnerPopUpAlreadyShown = true;
@@ -201,7 +200,7 @@ namespace SuperOverGame
         /// </summary>
         public void ShowWinnerPopUp(bool isMatchOver, string m_winnerTeam)
         {
-            if (isMatchOver)
+            if (isMatchOver && !isWinnerPopUpAlreadyShown)
             {
                 if (m_winnerTeam == "TIE")
                 {
@@ -213,6 +212,7 @@ namespace SuperOverGame
                 winnerPopUp.SetActive(true);
                 StartCoroutine(ShowWinnerPopUpAnim());
             }
+            isWinnerPopUpAlreadyShown = isMatchOver;
         }
 
         /// <summary>
@@ -387,7 +387,7 @@ namespace SuperOverGame
                     // shows the message and leaves to the main menu on OK.
                     if (!JsonUtility.GetMessage(dataObj).ToLower().Contains("already"))
                     {
-                        WinGameUiManager.instance.ShowMessage("Unable to submit bet : " + JsonUtility.GetMessage(dataObj), () => LoadMainMenu());
+                        SuperOverInGameUiManager.instance.ShowMessage("Unable to submit bet : " + JsonUtility.GetMessage(dataObj), () => LoadMainMenu());
                     }
                 }
             }

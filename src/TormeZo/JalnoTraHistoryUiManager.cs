@@ -203,9 +203,9 @@ namespace TormeZo
             else
             {
                 WebServices.instance.SendWebRequest(RequestParameters.PostRequest(WebRequestKey.GetListOfTickets, CasinoGames.JsonUtility.ParseIntoString(requestData), OnServerResponseFound));
-                // Loss history follows 0.3 s later in ordinary mode and is not tied to the ticket
+                // Loss history follows 0.3 s later on the first page and is not tied to the ticket
                 // response, so its rows can appear before or after the ticket rows.
-                Invoke(nameof(ShowLossHistory), 0.3f);
+                if (_pageNo == 0) Invoke(nameof(ShowLossHistory), 0.3f);
             }
         }
         public void ToggleScreen(bool isShow)
@@ -295,16 +295,14 @@ namespace TormeZo
             {
                 CommonUtility.DeleteAllChild(_container);
             }
-            int counter = _pageNo;
+            int counter = _pageNo == 0 ? 0 : lastIndexOFMultibets;
 
             if (_pageNo == 0 && _isAdvanceBet == false)
             {
                 List<MultiBetData> multiBets = WinGameManager.instance.GetMultiBets();
                 if (multiBets != null)
                 {
-                    // Reverse changes the list returned by GetMultiBets in place, so every later
-                    // call sees the order flipped again.
-                    multiBets.Reverse();
+                    multiBets = Enumerable.Reverse(multiBets).ToList();
                     counter = counter + multiBets.Count;
                     SpawnMultiBets(multiBets);
                 }
@@ -359,9 +357,7 @@ namespace TormeZo
                     JsonData betDataDetails = CasinoGames.JsonUtility.ParseIntoJsonObject(CasinoGames.JsonUtility.ConvertToValidJson(data["data"][k]["betData"].ToJson()));
                     betHistoriesForRecord = BetUtility.ParseServerGivenBetData(betDataDetails["betData"]);
                 }
-                // The serial number comes from the previous row's value; line 474 then sets the
-                // value for the next row from counter + k + 1.
-                gm.transform.Find("SrNo").GetComponent<TMP_Text>().text = (lastIndexOFMultibets + 1).ToString() ?? "";
+                gm.transform.Find("SrNo").GetComponent<TMP_Text>().text = (counter + k + 1).ToString() ?? "";
                 gm.transform.Find("HandId").GetComponent<TMP_Text>().text = ticketId;
                 lastIndexOFMultibets = counter + k + 1;
                 gm.transform.Find("TicketTime").GetComponent<TMP_Text>().text = purchaseTime.ToString("dd/MM/yy hh:mm:ss tt");
@@ -523,8 +519,7 @@ namespace TormeZo
                     List<MultiBetData> multiBets = WinGameManager.instance.GetMultiBets();
                     if (multiBets != null)
                     {
-                        multiBets.Reverse();
-                        SpawnMultiBets(multiBets);
+                        SpawnMultiBets(Enumerable.Reverse(multiBets).ToList());
                     }
                 }
             }

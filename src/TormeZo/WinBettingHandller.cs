@@ -2,10 +2,147 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Collections;
 using TMPro;
+using CasinoGames;
 
 namespace TormeZo
 {
+    public class WinBettingHandller : MonoBehaviour
+    {
+        public static WinBettingHandller instance;
+
+        [System.Serializable]
+        public class ChildData
+        {
+            [System.Serializable]
+            public class MultiplierUiData
+            {
+                public Transform highMultiplierParent;
+                public Transform lowMultiplierParent;
+                public Button highMultiplierButton;
+                public Button lowMultiplierButton;
+            }
+
+            public MultiplierUiData multiplierUiData;
+            public Transform columnFieldParent;
+            public Transform rowFieldParent;
+            public Transform matrixFieldParent;
+            public TMP_Text totalBetText;
+            public Button submitButton;
+        }
+
+        [System.Serializable]
+        public class AdvanceBetData
+        {
+            public string slotStartDatetime;
+            public string slotEndDatetime;
+
+            public AdvanceBetData(DateTime m_slotStartTime, DateTime m_slotEndTime)
+            {
+                this.slotStartDatetime = m_slotStartTime.ToString("yyyy-MM-dd HH:mm:ss");
+                this.slotEndDatetime = m_slotEndTime.ToString("yyyy-MM-dd HH:mm:ss");
+            }
+        }
+
+        [SerializeField] ChildData _childData;
+        [SerializeField] WinGamePosChanger _posChanger;
+
+        public bool isAdvanceBet;
+
+        BettingFields _bettingFields;
+        BetMultiplierData _multiplierData;
+        List<int> _selectedContests = new List<int>();
+        int _lastSelectedContestNo;
+        bool _isSelectingLastContest;
+        bool _isBettingAvailable;
+
+        void Awake()
+        {
+            instance = this;
+            _bettingFields = new BettingFields(_childData.columnFieldParent, _childData.rowFieldParent, _childData.matrixFieldParent, UpdateTotalBet);
+        }
+
+        // Waits one frame so the grid and position scripts have stored their layout before the first contest change moves them.
+        IEnumerator Start()
+        {
+            yield return null;
+            _multiplierData = new BetMultiplierData(_childData.multiplierUiData, m_multiplier => UpdateTotalBet(), null);
+            ContestUiManager.instance.SetContestChangeCallBack(OnContestChange, OnContestHeadingChanged, (m_contestNo, m_selectedContests) => OnContestChange(m_contestNo, m_selectedContests, false, false));
+            ContestUiManager.instance.InitialiseContestUI();
+        }
+
+        void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.PageUp)) ContestUiManager.instance.NavigateToContest(KeyCode.PageUp);
+            else if (Input.GetKeyDown(KeyCode.PageDown)) ContestUiManager.instance.NavigateToContest(KeyCode.PageDown);
+        }
+
+        void OnContestChange(int m_contestNo, List<int> m_selectedContests, bool m_isSelecting, bool m_isColumnChanged)
+        {
+            _lastSelectedContestNo = m_contestNo;
+            _isSelectingLastContest = m_isSelecting;
+            _selectedContests = m_selectedContests;
+            if (m_isColumnChanged) WinGameHistoryUiManager.instance.ShowHistoryOfContest(GetLastSelectedContestColumn());
+            UpdateTotalBet();
+        }
+
+        void OnContestHeadingChanged(int m_contestColumn, List<int> m_selectedColumns)
+        {
+            _posChanger.UpdatePos();
+        }
+
+        public int GetLastSelectedContestNo() { return _lastSelectedContestNo; }
+        public int GetLastSelectedContestColumn() { return _lastSelectedContestNo / 10; }
+        public bool IsSelectingLastContestNumber() { return _isSelectingLastContest; }
+        public BettingFields GetBettingField() { return _bettingFields; }
+
+        // Every selected contest takes the whole grid, each at the points of its row.
+        public double GetTotalBet()
+        {
+            if (_multiplierData == null) return 0;
+            return new AllContestBetDetails(_selectedContests, _bettingFields).GetTotalBet(_multiplierData.MULTIPLIER);
+        }
+
+        void UpdateTotalBet()
+        {
+            _childData.totalBetText.text = UIUtility.MakeString(GetTotalBet());
+        }
+
+        public void ToggleBetting(bool isOn)
+        {
+            _isBettingAvailable = isOn;
+            _childData.submitButton.interactable = isOn;
+        }
+
+        public void SubmitBet()
+        {
+            Submit(null);
+        }
+
+        public void SubmitAdvanceBet(List<AdvanceBetData> m_advanceBetSlots)
+        {
+            Submit(m_advanceBetSlots);
+        }
+
+        void Submit(List<AdvanceBetData> m_advanceBetSlots)
+        {
+            var allContestBetDetails = new AllContestBetDetails(_selectedContests, _bettingFields);
+            double totalBet = allContestBetDetails.GetTotalBet(_multiplierData.MULTIPLIER) * (m_advanceBetSlots == null ? 1 : m_advanceBetSlots.Count);
+            if (!_isBettingAvailable || totalBet <= 0) return;
+            if (totalBet > PlayerDataManager.GetPlayerGameDetails().totalWallet)
+            {
+                WinGameUiManager.instance.ShowMessage("Insufficient Balance!");
+                return;
+            }
+            isAdvanceBet = m_advanceBetSlots != null;
+            BetSubmitData betSubmitData = new BetSubmitData(GameManager.instance.GetCurrentRoomData().roulleteRoomId,
+                allContestBetDetails.ParseIntoServerReadableForm(_multiplierData.MULTIPLIER), m_advanceBetSlots, _multiplierData.GetMultiplierValueForBetSubmission());
+            SocketController.instance.SendToSocketServer(WebConstants.SocketEmits.SubmitBet, CasinoGames.JsonUtility.ParseIntoString(betSubmitData));
+            _bettingFields.ClearBets();
+        }
+    }
+
     /// <summary>
     /// Holds the low and high multiplier rows and tracks which one is selected; the selection feeds
     /// bet submission and the MULTIPLIER array.

@@ -97,11 +97,7 @@ namespace TormeZo
         {
             loadingScreen.SetActive(true);
             Debug.LogError(selectedDate);
-            // The time part is taken from the second space-separated field of the default DateTime
-            // string, so this depends on the current culture's format.
-            var slotTimespan = _advanceDrawConfig.slotStartTime.ToString().Split(' ')[1];
-            selectedDate = DateTime.Parse(selectedDate.ToString("dd-MMM-yyyy") + " " + slotTimespan);
-            Debug.LogError(slotTimespan);
+            selectedDate = selectedDate.Date + _advanceDrawConfig.slotStartTime.TimeOfDay;
             // The selected draw is start + TIME_DIFFERENCE × (index + 1), matching how the
             // dropdown was built.
             selectedDate = selectedDate.AddMinutes(_advanceDrawConfig.TIME_DIFFERENCE * (drawTimeDropDown.value + 1));

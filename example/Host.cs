@@ -1,0 +1,155 @@
+// The host's side of the stand-in engine: the scene builders, the typed commands of the example, and the wiring
+// step that does what Unity's scene loading does for serialized fields.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+namespace Example
+{
+    public static partial class Host
+    {
+        static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+
+        // Every scene name the code loads, with its builder (each area's builder sits in its own file).
+        static void RegisterScenes()
+        {
+            builders["Main"] = () => { };
+            foreach (var m in typeof(Host).GetMethods(BindingFlags.Static | BindingFlags.NonPublic)
+                         .Where(m => m.Name.StartsWith("Build") && m.Name.EndsWith("Scene") && m.GetParameters().Length == 0))
+                builders[m.Name.Substring(5, m.Name.Length - 10)] = (Action)Delegate.CreateDelegate(typeof(Action), m);
+            foreach (var b in builders) EngineHost.RegisterScene(b.Key, b.Value);
+        }
+
+        public static void Start(string scene)
+        {
+            if (string.IsNullOrEmpty(EngineHost.DataPath)) EngineHost.DataPath = Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? "data";
+            RegisterScenes();
+            UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+            EngineHost.Frame();
+        }
+
+        // Runs one typed command; false on quit.
+        public static bool Command(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return true;
+            string[] parts = line.Split(' ', 2);
+            string rest = parts.Length > 1 ? parts[1] : "";
+            switch (parts[0])
+            {
+                case "quit": return false;
+                case "wait": EngineHost.RunFor(float.Parse(rest, CultureInfo.InvariantCulture)); break;
+                case "frames": for (int i = int.Parse(rest); i > 0; i--) EngineHost.Frame(); break;
+                case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); EngineHost.Frame(); break;
+                case "show": Console.WriteLine(Show()); break;
+                case "call": Console.WriteLine("=> " + Format(Call(rest))); EngineHost.Frame(); break;
+                case "set": Set(rest); EngineHost.Frame(); break;
+                case "scene": UnityEngine.SceneManagement.SceneManager.LoadScene(rest); EngineHost.Frame(); break;
+                default: Console.WriteLine("commands: call <Type>[#n].<Method> [args] | set <Type>[#n].<field> <text> | key <KeyCode> | wait <s> | frames <n> | show | scene <name> | quit"); break;
+            }
+            return true;
+        }
+
+        static string Format(object o) => o == null ? "null" : o is string s ? s : o is IEnumerable e ? string.Join(", ", e.Cast<object>()) : o.ToString();
+
+        // "Type[#n].member": the n-th live component of that type (by short or full name), or a static member.
+        static (Type type, object target, string member) Resolve(string spec)
+        {
+            int dot = spec.LastIndexOf('.');
+            string typeName = spec.Substring(0, dot), member = spec.Substring(dot + 1);
+            int index = 0, hash = typeName.IndexOf('#');
+            if (hash >= 0) { index = int.Parse(typeName.Substring(hash + 1)); typeName = typeName.Substring(0, hash); }
+            Type type = FindType(typeName) ?? throw new ArgumentException("no type " + typeName);
+            object target = null;
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                var all = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().ToList();
+                if (all.Count == 0) all = UnityEngine.Object.FindObjectsOfType(type, true).Cast<Component>().ToList();
+                target = index < all.Count ? all[index] : null;
+            }
+            return (type, target, member);
+        }
+
+        public static Type FindType(string name)
+        {
+            var asm = typeof(CasinoGames.GameManager).Assembly;
+            return asm.GetType(name) ?? asm.GetTypes().FirstOrDefault(t => t.Name == name || t.FullName.Replace('+', '.') == name);
+        }
+
+        public static object Call(string spec)
+        {
+            string[] parts = Split(spec);
+            var (type, target, member) = Resolve(parts[0]);
+            var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+            var method = type.GetMethods(flags).Where(m => m.Name == member && m.GetParameters().Length == parts.Length - 1)
+                .OrderBy(m => m.GetParameters().Any(p => p.ParameterType == typeof(string)) ? 0 : 1).FirstOrDefault()
+                ?? throw new ArgumentException("no method " + spec);
+            var ps = method.GetParameters();
+            object[] values = new object[ps.Length];
+            for (int i = 0; i < ps.Length; i++) values[i] = Convert(parts[i + 1], ps[i].ParameterType);
+            object result = method.Invoke(method.IsStatic ? null : target, values);
+            if (result is IEnumerator routine && target is MonoBehaviour mb) { mb.StartCoroutine(routine); return "started " + member; }
+            return result;
+        }
+
+        public static void Set(string spec)
+        {
+            string[] parts = spec.Split(' ', 2);
+            var (type, target, member) = Resolve(parts[0]);
+            string text = parts.Length > 1 ? parts[1] : "";
+            var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+            var field = type.GetField(member, flags);
+            var prop = field == null ? type.GetProperty(member, flags) : null;
+            Type ft = field?.FieldType ?? prop?.PropertyType ?? throw new ArgumentException("no field " + spec);
+            object current = field != null ? field.GetValue(target) : prop.GetValue(target);
+            var textProp = current?.GetType().GetProperty("text");
+            if (current is Component && textProp != null) { textProp.SetValue(current, text); return; }
+            object value = Convert(text, ft);
+            if (field != null) field.SetValue(target, value); else prop.SetValue(target, value);
+        }
+
+        static string[] Split(string s)
+        {
+            var list = new List<string>(); var sb = new StringBuilder(); bool quoted = false;
+            foreach (char c in s)
+            {
+                if (c == '"') quoted = !quoted;
+                else if (c == ' ' && !quoted) { if (sb.Length > 0) { list.Add(sb.ToString()); sb.Clear(); } }
+                else sb.Append(c);
+            }
+            if (sb.Length > 0) list.Add(sb.ToString());
+            return list.ToArray();
+        }
+
+        static object Convert(string text, Type t)
+        {
+            if (t == typeof(string)) return text;
+            if (t.IsEnum) return Enum.Parse(t, text, true);
+            if (text == "null") return null;
+            if (typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject)) return Resolve(text + ".x").target is Component c && t == typeof(GameObject) ? c.gameObject : Resolve(text + ".x").target;
+            if (t.IsPrimitive || t == typeof(decimal)) return System.Convert.ChangeType(text, t, CultureInfo.InvariantCulture);
+            if (t == typeof(DateTime)) return DateTime.Parse(text, CultureInfo.InvariantCulture);
+            return Newtonsoft.Json.JsonConvert.DeserializeObject(text, t);
+        }
+
+        // The texts the active screens show, one line each.
+        public static string Show()
+        {
+            var sb = new StringBuilder();
+            foreach (var c in UnityEngine.Object.FindObjectsOfType<Component>())
+            {
+                if (!c.gameObject.activeInHierarchy) continue;
+                string text = c is UnityEngine.UI.Text t ? t.text : c is TMPro.TMP_Text tt ? tt.text : c is UnityEngine.UI.InputField f ? f.text : null;
+                if (!string.IsNullOrEmpty(text)) sb.Append(Path(c.transform)).Append(": ").AppendLine(text);
+            }
+            return sb.ToString().TrimEnd();
+        }
+
+        static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+    }
+}

@@ -1,0 +1,86 @@
+// Stand-in for BestHTTP's socket.io 3/4 client manager (BestHTTP.SocketIO3.SocketManager): one connection to a
+// socket.io server, carried by the SocketIOClient package. Events reach the game on the host thread.
+using System;
+using System.Collections.Specialized;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using PlatformSupport.Collections.ObjectModel;
+using SocketIOClient;
+
+namespace BestHTTP.SocketIO3
+{
+    public sealed class SocketOptions
+    {
+        public TimeSpan Timeout = TimeSpan.FromSeconds(20);
+        public bool Reconnection = true;
+        public bool AutoConnect = true;
+        public TimeSpan ReconnectionDelayMax = TimeSpan.FromSeconds(5);
+        public bool QueryParamsOnlyForHandshake;
+        public ObservableDictionary<string, string> AdditionalQueryParams;
+    }
+
+    public sealed class SocketManager
+    {
+        public Socket Socket { get; }
+        internal readonly SocketIO client;
+        internal volatile bool closed;
+        readonly object gate = new object();
+        bool announced;
+
+        public SocketManager(Uri uri, SocketOptions options)
+        {
+            var mapped = new Uri(UnityEngine.EngineHost.MapUrl(uri.ToString()));
+            var query = new NameValueCollection();
+            if (options.AdditionalQueryParams != null)
+                foreach (var pair in options.AdditionalQueryParams) query.Add(pair.Key, pair.Value);
+            client = new SocketIO(new Uri(mapped.GetLeftPart(UriPartial.Authority)), new SocketIOOptions
+            {
+                Path = mapped.AbsolutePath,
+                Query = query,
+                ConnectionTimeout = options.Timeout,
+                Reconnection = options.Reconnection,
+                ReconnectionDelayMax = (int)options.ReconnectionDelayMax.TotalMilliseconds,
+            }, null);
+            Socket = new Socket(this);
+            client.OnConnected += (s, e) => Announce();
+            client.OnDisconnected += (s, reason) => { lock (gate) { announced = false; Post("disconnect", null); } };
+            client.OnError += (s, message) => Post("error", JsonConvert.SerializeObject(new { message }));
+            client.OnAny((name, ctx) =>
+            {
+                var args = Newtonsoft.Json.Linq.JArray.Parse(ctx.RawText);
+                lock (gate) { Announce(); Post(name, args.Count > 1 ? args[1].ToString(Formatting.None) : null); }
+                return Task.CompletedTask;
+            });
+            if (options.AutoConnect) Open();
+        }
+
+        // A server event can be handed over before the client's own connected event: connect is always posted first.
+        void Announce()
+        {
+            lock (gate)
+            {
+                if (announced) return;
+                announced = true;
+                Post("connect", JsonConvert.SerializeObject(new { sid = client.Id }));
+            }
+        }
+
+        void Post(string eventName, string json) => UnityEngine.EngineHost.Post(() => { if (!closed) Socket.Dispatch(eventName, json); });
+
+        public void Open()
+        {
+            Task.Run(async () =>
+            {
+                try { await client.ConnectAsync(); }
+                catch (Exception e) { Post("error", JsonConvert.SerializeObject(new { message = e.Message })); }
+            });
+        }
+
+        public void Close()
+        {
+            closed = true;
+            Socket.IsOpen = false;
+            client.DisconnectAsync().ContinueWith(t => client.Dispose());
+        }
+    }
+}
