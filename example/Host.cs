@@ -15,6 +15,9 @@ namespace Example
     {
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
 
+        // Prefabs that a scene's inspector lists hold (by name), filled by each area's Register*Prefabs method.
+        public static readonly Dictionary<string, GameObject> InspectorPrefabs = new Dictionary<string, GameObject>();
+
         // Every scene name the code loads, with its builder (each area's builder sits in its own file).
         static void RegisterScenes()
         {
@@ -25,10 +28,20 @@ namespace Example
             foreach (var b in builders) EngineHost.RegisterScene(b.Key, b.Value);
         }
 
+        // Each area's prefabs: static methods named Register*Prefabs (they also register Resources and bundle assets).
+        static void RegisterPrefabs()
+        {
+            InspectorPrefabs.Clear();
+            foreach (var m in typeof(Host).GetMethods(BindingFlags.Static | BindingFlags.NonPublic)
+                         .Where(m => m.Name.StartsWith("Register") && m.Name.EndsWith("Prefabs") && m.Name != nameof(RegisterPrefabs)))
+                m.Invoke(null, null);
+        }
+
         public static void Start(string scene)
         {
             if (string.IsNullOrEmpty(EngineHost.DataPath)) EngineHost.DataPath = Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? "data";
             RegisterScenes();
+            RegisterPrefabs();
             UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
             EngineHost.Frame();
         }

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 using JsonUtility = CasinoGames.JsonUtility;
 
-public static class PlayerDataManager
+public static partial class PlayerDataManager
 {
     public static bool IS_LOGED_IN;
     public static event Action OnProfileDataUpdate_Event;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 [Serializable]
-public class PlayerGameDetails
+public partial class PlayerGameDetails
 {
     public string userName;
     public string password;

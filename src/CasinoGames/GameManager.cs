@@ -52,6 +52,12 @@ namespace CasinoGames
 
         public int RESOCKET_LOGIN_INTERVAL;
 
+        [SerializeField]
+        private List<SoundData> _sounds;
+
+        [SerializeField]
+        private AudioClip[] _numberSounds;
+
         private void Awake()
         {
             instance = this;
@@ -61,6 +67,7 @@ namespace CasinoGames
 
         private void Start()
         {
+            SoundManager.instance.SetSoundData(_sounds, _numberSounds);
             LoadScene(Scenes.MainMenu);
             DownloadRoomDetails();
             DownloadSettingsDetails();

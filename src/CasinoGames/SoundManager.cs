@@ -13,8 +13,8 @@ namespace CasinoGames
         public static SoundManager instance;
 
         [SerializeField]  private bool _isSoundOn = true;
-        [SerializeField] private List <SoundData> _soundsList;
-        [SerializeField] private AudioClip[] _numberSounds;
+        private List <SoundData> _soundsList;
+        private AudioClip[] _numberSounds;
 
         private GameObject lastNumberSound;
         private bool _isAvoidOnceAudio;

@@ -75,6 +75,10 @@ for (const area of ['hub', 'casino', 'win', 'ludo', 'rummy', 'teenpatti']) {
   if (fs.existsSync(file)) require(file)(ctx);
 }
 
+// The scene bundle URL names no port: with GAME_SERVER=http://... it lands on port 80, served with the API's routes.
+routes[80] = routes[PORTS.api];
+makeHttpServer(80).on('error', e => console.error('bundle port 80: ' + e.message)).listen(80, HOST);
+
 let listening = 0;
 for (const [name, port] of Object.entries(PORTS)) {
   servers[name].listen(port, HOST, () => {
