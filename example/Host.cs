@@ -62,37 +62,59 @@ namespace Example
                 case "show": Console.WriteLine(Show()); break;
                 case "call": Console.WriteLine("=> " + Format(Call(rest))); EngineHost.Frame(); break;
                 case "set": Set(rest); EngineHost.Frame(); break;
+                case "click": Click(rest); EngineHost.Frame(); break;
+                case "type": { var p = rest.Split(' ', 2); Find(p[0]).GetComponent<UnityEngine.UI.InputField>().SetTextFromHost(p.Length > 1 ? p[1] : ""); EngineHost.Frame(); break; }
                 case "scene": UnityEngine.SceneManagement.SceneManager.LoadScene(rest); EngineHost.Frame(); break;
-                default: Console.WriteLine("commands: call <Type>[#n].<Method> [args] | set <Type>[#n].<field> <text> | key <KeyCode> | wait <s> | frames <n> | show | scene <name> | quit"); break;
+                default: Console.WriteLine("commands: call <Type>[#n].<Method> [args] | set <Type>[#n].<field> <text> | click <path>[#n] | type <path>[#n] <text> | key <KeyCode> | wait <s> | frames <n> | show | scene <name> | quit"); break;
             }
             return true;
         }
 
         static string Format(object o) => o == null ? "null" : o is string s ? s : o is IEnumerable e ? string.Join(", ", e.Cast<object>()) : o.ToString();
 
-        // "Type[#n].member": the n-th live component of that type (by short or full name), or a static member.
+        // "Type[#n].a.b.member": the n-th live component of that type (by short or full name; of several types with that
+        // name, the one with a live object), or a static member; a.b walks fields and properties from there.
         static (Type type, object target, string member) Resolve(string spec)
         {
-            int dot = spec.LastIndexOf('.');
-            string typeName = spec.Substring(0, dot), member = spec.Substring(dot + 1);
-            int index = 0, hash = typeName.IndexOf('#');
-            if (hash >= 0) { index = int.Parse(typeName.Substring(hash + 1)); typeName = typeName.Substring(0, hash); }
-            Type type = FindType(typeName) ?? throw new ArgumentException("no type " + typeName);
-            object target = null;
-            if (typeof(Component).IsAssignableFrom(type))
+            string[] parts = spec.Split('.');
+            for (int i = parts.Length - 1; i > 0; i--)
             {
-                var all = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().ToList();
-                if (all.Count == 0) all = UnityEngine.Object.FindObjectsOfType(type, true).Cast<Component>().ToList();
-                target = index < all.Count ? all[index] : null;
+                string typeName = string.Join(".", parts, 0, i);
+                int index = 0, hash = typeName.IndexOf('#');
+                if (hash >= 0) { index = int.Parse(typeName.Substring(hash + 1)); typeName = typeName.Substring(0, hash); }
+                var types = FindTypes(typeName);
+                if (types.Count == 0) continue;
+                Type type = types.FirstOrDefault(t => Live(t).Count > 0) ?? types[0];
+                object target = null;
+                if (typeof(Component).IsAssignableFrom(type))
+                {
+                    var all = Live(type);
+                    if (all.Count == 0) all = UnityEngine.Object.FindObjectsOfType(type, true).Cast<Component>().ToList();
+                    target = index < all.Count ? all[index] : null;
+                }
+                for (int j = i; j < parts.Length - 1; j++)
+                {
+                    var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+                    var f = type.GetField(parts[j], flags);
+                    target = f != null ? f.GetValue(target) : type.GetProperty(parts[j], flags)?.GetValue(target) ?? throw new ArgumentException("no member " + parts[j]);
+                    type = target.GetType();
+                }
+                return (type, target, parts[parts.Length - 1]);
             }
-            return (type, target, member);
+            throw new ArgumentException("no type in " + spec);
         }
 
-        public static Type FindType(string name)
+        static List<Component> Live(Type type) => typeof(Component).IsAssignableFrom(type)
+            ? UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().ToList() : new List<Component>();
+
+        static List<Type> FindTypes(string name)
         {
             var asm = typeof(CasinoGames.GameManager).Assembly;
-            return asm.GetType(name) ?? asm.GetTypes().FirstOrDefault(t => t.Name == name || t.FullName.Replace('+', '.') == name);
+            var exact = asm.GetType(name);
+            return exact != null ? new List<Type> { exact } : asm.GetTypes().Where(t => t.Name == name || t.FullName.Replace('+', '.') == name).ToList();
         }
+
+        public static Type FindType(string name) => FindTypes(name).FirstOrDefault();
 
         public static object Call(string spec)
         {
@@ -148,6 +170,25 @@ namespace Example
             if (t.IsPrimitive || t == typeof(decimal)) return System.Convert.ChangeType(text, t, CultureInfo.InvariantCulture);
             if (t == typeof(DateTime)) return DateTime.Parse(text, CultureInfo.InvariantCulture);
             return Newtonsoft.Json.JsonConvert.DeserializeObject(text, t);
+        }
+
+        // The active object whose path ends with the given one ("Lobby/Room1", or "Room1#2" for the third such object).
+        public static GameObject Find(string path)
+        {
+            int index = 0, hash = path.IndexOf('#');
+            if (hash >= 0) { index = int.Parse(path.Substring(hash + 1)); path = path.Substring(0, hash); }
+            var found = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => ("/" + Path(t)).EndsWith("/" + path)).ToList();
+            return index < found.Count ? found[index].gameObject : throw new ArgumentException("no active object " + path);
+        }
+
+        // A left click (pointer down, up, click) on the object's handlers: buttons, toggles, bet spots.
+        public static void Click(string path)
+        {
+            var go = Find(path);
+            var data = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+            foreach (var h in go.GetComponents<UnityEngine.EventSystems.IPointerDownHandler>()) h.OnPointerDown(data);
+            foreach (var h in go.GetComponents<UnityEngine.EventSystems.IPointerUpHandler>()) h.OnPointerUp(data);
+            foreach (var h in go.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>()) h.OnPointerClick(data);
         }
 
         // The texts the active screens show, one line each.

@@ -24,7 +24,8 @@ namespace Example
             {
                 if (lines.TryTake(out string line, 33))
                 {
-                    if (!Host.Command(line)) break;
+                    try { if (!Host.Command(line)) break; }
+                    catch (Exception e) { Console.WriteLine("error: " + (e.InnerException ?? e).Message); }
                 }
                 else EngineHost.Frame();
             }

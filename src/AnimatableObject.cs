@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using TeenPatti;
 
 /// <summary>
 /// Slides, scales, fades or toggles this object according to animationDirection; HIDE only switches
@@ -16,6 +17,8 @@ public class AnimatableObject : MonoBehaviour
 	private float ANIMATION_DISTANCE = 1000;
 
     public bool isText;
+    public float animationTime = .4f;
+    public float startDelay;
     private Vector3 initialScale;
     private Image image;
     private Text text;
@@ -30,6 +33,18 @@ public class AnimatableObject : MonoBehaviour
 		{
 			ShowOutAnimation();
 		}
+	}
+
+	// A screen's opening: the come animation after startDelay.
+	public void ShowInAnimation()
+	{
+		Invoke("ShowComeAnimation", startDelay);
+	}
+
+	// The screen loader's off-screen boundary: slides go at least that far.
+	public void StoreAnimationBoundries(Vector2 boundries)
+	{
+		ANIMATION_DISTANCE = Mathf.Max(boundries.x, boundries.y);
 	}
 
 	public void ShowComeAnimation()
@@ -112,7 +127,7 @@ public class AnimatableObject : MonoBehaviour
         transform.DOScale(initialScale, .2f).SetEase(Ease.OutBack);
     }
 	/// <summary>
-	/// Moves, scales or fades out over 0.4s; the object stays active afterwards, except with HIDE.
+	/// Moves, scales or fades out over animationTime; the object stays active afterwards, except with HIDE.
 	/// </summary>
 	public void ShowOutAnimation()
 	{
@@ -144,22 +159,22 @@ public class AnimatableObject : MonoBehaviour
                 case AnimationDirection.FADE:
                     if (isText)
                     {
-                        GetText().DOFade(0, .4f);
+                        GetText().DOFade(0, animationTime);
                     }
                     else
                     {
-                        GetImage().DOFade(0, .4f);
+                        GetImage().DOFade(0, animationTime);
                     }
                     return;
 
 			}
             if (animationDirection == AnimationDirection.SCALE)
             {
-                transform.DOScale(Vector3.zero, .4f).SetEase(Ease.InBack);
+                transform.DOScale(Vector3.zero, animationTime).SetEase(Ease.InBack);
             }
             else
             {
-                transform.DOLocalMove(tempPosition, .4f).SetEase(Ease.InBack, .8f);
+                transform.DOLocalMove(tempPosition, animationTime).SetEase(Ease.InBack, .8f);
             }
         }
 	}

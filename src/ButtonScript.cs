@@ -1,3 +1,4 @@
+using TeenPatti;
 using UnityEngine;
 using UnityEngine.UI;
 

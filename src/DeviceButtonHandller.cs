@@ -1,3 +1,4 @@
+using TeenPatti;
 using UnityEngine;
 
 public class DeviceButtonHandller : MonoBehaviour
@@ -24,7 +25,7 @@ public class DeviceButtonHandller : MonoBehaviour
                 Debug.Log("button is lock");
                 return;
             }
-            else if (MainMenuController.instance.GetDestroyableActiveScreen() == MainMenuScreens.Null)
+            else if (MainMenuController.instance.GetDestroyableActiveScreen() == ScreenType.NULL)
             {
                 // With no destroyable screen open, back sends the private-table event.
                 MainMenuController.instance.HandleUiEvents(MainMenuButtonEvent.PRIVATE_TABLE_TEENPATTI);

@@ -141,7 +141,7 @@ public static class JalnotraUtility
                 if (histories[1][i] % 100 == 0)
                     index--;
                 if (index >= 0 && index < newHistory.Count)
-                    newHistory[index] = int.Parse(newHistory[index]) + "/\n" + ((histories[1][i] - 1)+"").ParseHistoryNumber();
+                    newHistory[index] = newHistory[index] + "/\n" + ((histories[1][i] - 1)+"").ParseHistoryNumber();
             }
         }
         return newHistory;

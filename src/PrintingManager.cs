@@ -94,6 +94,7 @@ public class PrintingManager : MonoBehaviour
         {
             return;
         }
+        File.WriteAllText(FILE_PATH + barCodeIndex + ".txt", str);
     }
         
     /// <summary>
@@ -278,6 +279,7 @@ public class PrintingManager : MonoBehaviour
             allstr = allstr + "Total Qty    : " + currentPrintingData.totalBet + "\n" + "Grand Points : " + currentPrintingData.totalBet + "\n" + "Won          : " + currentPrintingData.winAmt + "\n" + "TicketId    : " + currentPrintingData.ticketId + "\n";
         }
         GetStringHeight(allstr, FONT_SIZE, numberOfBet);
+        PrintReports(allstr);
     }
 
     int GetTotalDistance(string text)

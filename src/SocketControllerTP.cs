@@ -159,7 +159,7 @@ public class SocketControllerTP : MonoBehaviour
         Debug.LogError("Connect called https://game.example:3014/");
         options.AdditionalQueryParams = new ObservableDictionary<string, string>(initParam);
 
-        socketManager = new SocketManager(new System.Uri("https://game.example:3014/" + "/socket.io/"), options);
+        socketManager = new SocketManager(new System.Uri("https://game.example:3014/" + "socket.io/"), options);
 
         // Two Connect handlers are registered; the second one is the one that queues the CONNECT
         // event.
@@ -304,6 +304,9 @@ public class SocketControllerTP : MonoBehaviour
                 case SocketEvetnsTeenPatti.ON_GAME_OVER_TIMER_FOUND:
                     InGameManagerTeenPatti.instance.OnGameOverCountDownFound(socketResponded.data);
                     break;
+                case SocketEvetnsTeenPatti.ON_NEXT_ROUND_TIMER_FOUND:
+                    InGameManagerTeenPatti.instance.OnNextMatchCountDownFound(socketResponded.data);
+                    break;
                 case SocketEvetnsTeenPatti.ON_CALL_TIMER_FOUND:
                     // Timer events set NeedToReset back to true; only a successful userReconnect
                     // response clears it.
@@ -401,7 +404,7 @@ public class SocketControllerTP : MonoBehaviour
                     break;
                 case SocketEvetnsTeenPatti.ON_LOGIN:
                     JsonData ress = JsonMapper.ToObject(socketResponded.data);
-                    string responseData = ress[0].ToString();
+                    string responseData = ress[0].ToJson();
                     // Any login response whose text contains "success" counts as success and stops
                     // the retry coroutine.
                     if (responseData.Contains("success"))//if login is success no need to retry
@@ -482,7 +485,7 @@ public class SocketControllerTP : MonoBehaviour
         // Each call starts a new waitForLogin, which calls DOLogin again after 4 s until IsSuccess
         // is true, so login is retried every 4 s (real time, ignoring timeScale) until a success
         // response.
-        StartCoroutine(waitForLogin());// reconnection functionality to get in the game if response is not found from server side
+        StartCoroutine("waitForLogin");// reconnection functionality to get in the game if response is not found from server side
     }
 
     /// <summary>
@@ -507,11 +510,11 @@ public class SocketControllerTP : MonoBehaviour
     #region REQUEST METHODS
     /// <summary>
     /// Sends at most one queued request per tick, oldest first, so requests leave in the order they
-    /// were queued, spaced by REQUEST_SEND_DELAY.
+    /// were queued, spaced by REQUEST_SEND_DELAY; while the socket is closed they wait in the queue.
     /// </summary>
     void SendSocketRequest()
     {
-        if (socketRequest.Count > 0)
+        if (socketRequest.Count > 0 && socketManager.Socket.IsOpen)
         {
             SocketRequestTeenPatti socketRequester = socketRequest[0];
             socketRequest.RemoveAt(0);
@@ -667,7 +670,7 @@ public class SocketControllerTP : MonoBehaviour
     /// </summary>
     void OnCardDistributeTimerFound(int args)
     {
-        string data = JsonMapper.ToJson(args);
+        string data = args + "";
         SocketResponseTeenPatti socketResponder = new SocketResponseTeenPatti();
         socketResponder.eventType = SocketEvetnsTeenPatti.ON_CARD_DISTRIBUTE_TIMER_FOUND;
         socketResponder.data = data;
@@ -925,7 +928,7 @@ public class SocketControllerTP : MonoBehaviour
 
     public void SendBetData(double betAmount, string type)
     {
-        string plainRequestData = JsonMapper.ToJson(new BetData1() { userId = GlobalGameManager.USER_ID + "", tableId = TABLE_ID, coins = betAmount });
+        string plainRequestData = JsonMapper.ToJson(new BetData1() { userId = GlobalGameManager.USER_ID + "", tableId = TABLE_ID, coins = betAmount, type = type });
         object jsonRequestData = BestHTTP.JSON.Json.Decode(plainRequestData);
         SocketRequestTeenPatti socketRequester = new SocketRequestTeenPatti();
         socketRequester.emitEvent = "takeBet";
@@ -1181,12 +1184,10 @@ public class SocketControllerTP : MonoBehaviour
     }
 
     /// <summary>
-    /// int.Parse throws on an empty or non-numeric id before TABLE_ID is assigned; the Length check
-    /// below can never see an empty string that got past the parse.
+    /// An empty id (the table was left) is saved too; only a real id stores the match details.
     /// </summary>
     public void SetTableId(string tableIdToAssign)
     {
-        GlobalGameManager.instance.GetTeenPattiRoomDetails().teenPattiRoomId = int.Parse(tableIdToAssign);
         TABLE_ID = tableIdToAssign;
         PlayerPrefsData.SaveData(PrefsKey.TableId, tableIdToAssign);
         if(tableIdToAssign.Length > 0)

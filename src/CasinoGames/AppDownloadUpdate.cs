@@ -95,7 +95,14 @@ namespace CasinoGames
 
         private void InstallEXE(string filePath)
         {
-            System.Diagnostics.Process.Start(filePath);
+            try
+            {
+                System.Diagnostics.Process.Start(filePath);
+            }
+            catch (Exception ex)
+            {
+                MainMenuController.instance.ShowMessage("Error while installing update " + ex.Message, () => { Application.Quit(); }, "Ok");
+            }
         }
 
         private IEnumerator WaitAndShowDownloadBar(UnityWebRequest web)

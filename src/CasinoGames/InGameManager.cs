@@ -304,6 +304,11 @@ namespace CasinoGames
                         _currentGameState = _currentTableMessage.gameState.state;
                     }
 
+                    if (_currentTableMessage.quizDetails != null && QuizUiManager.instance != null)
+                    {
+                        QuizUiManager.instance.UpdateQuizData(_currentTableMessage.quizDetails);
+                    }
+
 
 
                 }

@@ -35,14 +35,14 @@ namespace CasinoGames
 
         public Text SpawnSign(string m_sign, Transform m_container)
         {
-            Text signText = Instantiate(_signPrefab, m_container).GetComponentInChildren<Text>();
+            Text signText = Instantiate(_signPrefab, m_container).GetComponentInChildren<Text>(true);
             signText.text = m_sign;
             return signText;
         }
 
         public void SpawnShape(ShapeData m_shapeData, Transform m_container)
         {
-            Image shapeImage = Instantiate(_shapePrefab, m_container).GetComponentInChildren<Image>();
+            Image shapeImage = Instantiate(_shapePrefab, m_container).GetComponentInChildren<Image>(true);
             ShapeSprite shapeSprite = _shapeSprites.FirstOrDefault(x => x.shape == m_shapeData.shape);
             if (shapeSprite != null)
             {
@@ -57,7 +57,7 @@ namespace CasinoGames
 
         public Text SpawnOptions(int m_optionNo, string m_option, Transform m_container)
         {
-            Text optionText = Instantiate(_optionPrefab, m_container).GetComponentInChildren<Text>();
+            Text optionText = Instantiate(_optionPrefab, m_container).GetComponentInChildren<Text>(true);
             optionText.text = m_optionNo + ". " + m_option;
             return optionText;
         }

@@ -130,6 +130,9 @@ namespace CasinoGames
 
         private void OnClickOnToggleQuiz()
         {
+            quizPanel.SetActive(!quizPanel.activeSelf);
+            quizButton.SetSprite(quizPanel.activeSelf ? quizOnButtonSprite : quizOffButtonSprite);
+            PlayerPrefs.SetInt("quizActiveStatus", quizPanel.activeSelf ? 1 : 0);
         }
 
         /// <summary>

@@ -28,6 +28,7 @@ namespace CasinoGames
         private bool _isLoggedInOnThisSocket;
         private bool _isAtTable;
         private int _tableRoomId;
+        private int _reconnectInterval;
         private Action<bool> _leaveRoomCallBack;
         private IEnumerator _connectionRoutine;
         private const int CONNECT_TIMEOUT = 4;
@@ -40,7 +41,17 @@ namespace CasinoGames
 
         private void Awake()
         {
-            instance = this;
+            // Kept across scene loads, like WebServices: back from the Ludo, Rummy or TeenPatti scene the player is
+            // still logged in and the lobby does not call Init again.
+            if (instance != null)
+            {
+                Destroy(gameObject);
+            }
+            else
+            {
+                instance = this;
+                DontDestroyOnLoad(gameObject);
+            }
         }
 
         private void Update()
@@ -68,6 +79,7 @@ namespace CasinoGames
         {
             if (_connectionRoutine == null)
             {
+                _reconnectInterval = GameManager.instance.RESOCKET_LOGIN_INTERVAL;
                 _socketState = SocketState.Connecting;
                 StartConnectionRoutine();
             }
@@ -161,7 +173,7 @@ namespace CasinoGames
                 {
                     Connect();
                 }
-                yield return new WaitForSeconds(Mathf.Max(GameManager.instance.RESOCKET_LOGIN_INTERVAL, CONNECT_TIMEOUT));
+                yield return new WaitForSeconds(Mathf.Max(_reconnectInterval, CONNECT_TIMEOUT));
             }
         }
 
@@ -256,10 +268,10 @@ namespace CasinoGames
                     }
                     break;
                 case SocketResponseEvents.ON_SETTINGS_CHANGED_FROM_ADMIN:
-                    GameManager.instance.OnGameSettingsChangedFromAdmin(response.data);
+                    if (GameManager.instance != null) GameManager.instance.OnGameSettingsChangedFromAdmin(response.data);
                     break;
                 case SocketResponseEvents.UPDATE_EVENT:
-                    GameManager.instance.OnSocketValueChanged(response.data);
+                    if (GameManager.instance != null) GameManager.instance.OnSocketValueChanged(response.data);
                     break;
             }
         }

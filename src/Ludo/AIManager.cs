@@ -41,14 +41,14 @@ public class AIManager : MonoBehaviour
         }
         // Fallback: the movable token with the highest current position; ties keep the earlier
         // one.
-        if (movableTokens.movableTokens[(int)ActionStates.move].Count > 0)
+        if (movableTokens.movableTokens[(int)ActionStates.Movables].Count > 0)
         {
-            TokenScript tokenFarToHome = movableTokens.movableTokens[(int)ActionStates.move][0];
-            for (int i = 1; i < movableTokens.movableTokens[(int)ActionStates.move].Count; i++)
+            TokenScript tokenFarToHome = movableTokens.movableTokens[(int)ActionStates.Movables][0];
+            for (int i = 1; i < movableTokens.movableTokens[(int)ActionStates.Movables].Count; i++)
             {
-                if (tokenFarToHome.GetCurrentPos() < movableTokens.movableTokens[(int)ActionStates.move][i].GetCurrentPos())
+                if (tokenFarToHome.GetCurrentPos() < movableTokens.movableTokens[(int)ActionStates.Movables][i].GetCurrentPos())
                 {
-                    tokenFarToHome = movableTokens.movableTokens[(int)ActionStates.move][i];
+                    tokenFarToHome = movableTokens.movableTokens[(int)ActionStates.Movables][i];
                 }
             }
             return tokenFarToHome;
@@ -103,33 +103,33 @@ public class AIManager : MonoBehaviour
             // Position 0 is off the board; such a token can only leave on a six.
             if (token.GetCurrentPos() == 0) {
                 if (diceResult == DiceNumber.SIX) {
-                    movebleTokens.movableTokens[(int)ActionStates.homeIn].Add(token);
-                    movebleTokens.movableTokens[(int)ActionStates.move].Add(token);
+                    movebleTokens.movableTokens[(int)ActionStates.Open].Add(token);
+                    movebleTokens.movableTokens[(int)ActionStates.Movables].Add(token);
                 }
             } else if(token.IsInHomeLane()) {
-                // Home-lane moves may not overshoot 57. From 54 a 3 lands exactly (homeOut), while
+                // Home-lane moves may not overshoot 57. From 54 a 3 lands exactly (Pass), while
                 // a 4 makes 58 and the token is not listed.
                 if(token.GetCurrentPos() + diceNumber <= (GameConstant.TOTAL_GLOBAL_POS + 5))
                 {
-                    movebleTokens.movableTokens[(int)ActionStates.move].Add(token);
+                    movebleTokens.movableTokens[(int)ActionStates.Movables].Add(token);
                     if (token.GetCurrentPos() + diceNumber == (GameConstant.TOTAL_GLOBAL_POS + 5))
                     {
-                        movebleTokens.movableTokens[(int)ActionStates.homeOut].Add(token);
+                        movebleTokens.movableTokens[(int)ActionStates.Pass].Add(token);
                     }
                 }
                 
             }else {
-                movebleTokens.movableTokens[(int)ActionStates.move].Add(token);
+                movebleTokens.movableTokens[(int)ActionStates.Movables].Add(token);
                 if (token.IsOnStopPoint(token.GetCurrentPos() + diceNumber)) //SAFETY CHECK
                 {
                     // From 51 the gap is 57 - 51 = 6 < 7, so a stop point that close counts as
-                    // virtualCut rather than safety.
+                    // WinningTokenToSafe rather than NormalTokenToSafe.
                     if((GameConstant.TOTAL_GLOBAL_POS+5 - token.GetCurrentPos()) < oppnentThreatFrontDistance) {
-                        movebleTokens.movableTokens[(int)ActionStates.virtualCut].Add(token);
+                        movebleTokens.movableTokens[(int)ActionStates.WinningTokenToSafe].Add(token);
                     }
                     else
                     {
-                        movebleTokens.movableTokens[(int)ActionStates.safety].Add(token);
+                        movebleTokens.movableTokens[(int)ActionStates.NormalTokenToSafe].Add(token);
                     }
                 }
               
@@ -153,10 +153,10 @@ public class AIManager : MonoBehaviour
                                 {//With dice roll we can attack
                                     if (oppDistance == diceNumber)
                                     {
-                                        movebleTokens.movableTokens[(int)ActionStates.attack].Add(token);
+                                        movebleTokens.movableTokens[(int)ActionStates.Kill].Add(token);
                                     }else if (oppDistance < oppnentThreatBetDistance)
                                     {//With dice roll in future we can able to attack
-                                        movebleTokens.movableTokens[(int)ActionStates.cut].Add(token);
+                                        movebleTokens.movableTokens[(int)ActionStates.Chase].Add(token);
                                     }
                                 } 
                                 // An opponent behind within 7 cells marks this token for save, and
@@ -164,10 +164,10 @@ public class AIManager : MonoBehaviour
                                 int opponentDistance = GetTokenDistance(opponentToken, token);
                                 if (opponentDistance > 0 && opponentDistance < oppnentThreatBetDistance)
                                 {
-                                    movebleTokens.movableTokens[(int)ActionStates.save].Add(token);
+                                    movebleTokens.movableTokens[(int)ActionStates.InDangerOnNormalPos].Add(token);
                                     if ((GameConstant.TOTAL_GLOBAL_POS + 5 - token.GetCurrentPos()) < oppnentThreatFrontDistance)
                                     {
-                                        movebleTokens.movableTokens[(int)ActionStates.escape].Add(token);
+                                        movebleTokens.movableTokens[(int)ActionStates.InDangerOnWinningPos].Add(token);
                                     }
                                 }
                             }

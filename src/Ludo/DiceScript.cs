@@ -36,7 +36,7 @@ namespace Ludo {
                 if ((GetPlayerParentScript().IsMe() && IsDiceRollAvailble()) || isRollThroughScript) {
                     if (!isRollForOpponent)
                     {
-                        if (GlobalGameManager.instance.GetMatchDetails().gameMode == Tournament.MatchDetails.GameMode.Offline) {
+                        if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.OFFLINE) {
                             ///Set the predict dice number if manual dice is on and the user havenot taken turn yet.
                             ////If dice is rolled through local dice roll button then get the predicted value                            
                             diceNumber = GetPlayerParentScript().GetDiceNumber();
@@ -51,7 +51,7 @@ namespace Ludo {
             if (CanRollDice()) {
                 // Only the local player's online roll is reported; opponent rolls just animate the
                 // server value.
-                if (GlobalGameManager.instance.GetMatchDetails().gameMode != Tournament.MatchDetails.GameMode.Offline && GetPlayerParentScript().IsMe()) {
+                if (GlobalGameManager.instance.GetMatchDetails().gameMode != GameMode.OFFLINE && GetPlayerParentScript().IsMe()) {
                     SocketController.instance.SendDiceRequest(diceNumber);
                 }
                 SoundManager.instance.PlaySound(Sounds.Dice);

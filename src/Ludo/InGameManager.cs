@@ -35,7 +35,7 @@ namespace Ludo
             // Only online modes open the socket. On a reconnect the table id is restored from
             // saved progress before connecting, then set again inside the callback before match
             // status is requested.
-            if (GlobalGameManager.instance.GetMatchDetails().gameMode != GameModes.VsCPU)
+            if (GlobalGameManager.instance.GetMatchDetails().gameMode != GameMode.OFFLINE)
             {
                 #region Re Connect
                 if (GlobalGameManager.instance.IsLoadingPreviousGame && PlayerDataManager.GetPlayerProgressData().data.matchDetails != null)
@@ -58,6 +58,7 @@ namespace Ludo
                 {
                     SocketController.instance.JoinTable();
                 }
+                StartCoroutine(WaitAndCheckIfSocketIsConnected());
             }
             tokenAnimation.SetActive(false);
             MatchDetails matchDetails = GlobalGameManager.instance.GetMatchDetails();
@@ -82,7 +83,7 @@ namespace Ludo
             AdjustBackground();
             // The CPU match builds its players here: index 0 is the local user and CPUs get ids
             // -99, -98 and so on, so they never equal a real user id.
-            if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameModes.VsCPU)
+            if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.OFFLINE)
             {
                 matchDetails.playerDetails = new PlayerDetails[matchDetails.numberOfPlayers];
                 Sprite[] dummyProfileSprites = Resources.LoadAll<Sprite>("user_icon");
@@ -126,7 +127,7 @@ namespace Ludo
         {
             // Online match details are saved to progress data so the match can be rejoined after a
             // restart.
-            if (matchDetails.gameMode != GameModes.VsCPU)
+            if (matchDetails.gameMode != GameMode.OFFLINE)
             {
                 PlayerProgressData data = PlayerDataManager.GetPlayerProgressData();
                 data.data.matchDetails = matchDetails;
@@ -143,7 +144,7 @@ namespace Ludo
                 InitializeBoard(matchDetails);
             }
 
-            if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameModes.VsCPU)
+            if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.OFFLINE)
             {
                 // In a CPU match currentPlayer is set to the local player first, so the SwitchTurn
                 // that follows passes the first turn to the next available seat.
@@ -214,7 +215,7 @@ namespace Ludo
             }
             else if (matchDetails.playerDetails.Length == 3)
             {
-                if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameModes.VsCPU)
+                if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.OFFLINE)
                 {
                     playersScript[3].DestroyPlayerObject();
                     playersScript[3] = null;
@@ -471,7 +472,7 @@ namespace Ludo
         /// </summary>
         IEnumerator WaitAndSwitchTurn(bool isPlayAgain, string userIdWhosTurn)
         {
-            if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameModes.VsCPU)
+            if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.OFFLINE)
             {
                 yield return new WaitForSeconds(0.5f);
             }
@@ -482,7 +483,7 @@ namespace Ludo
 
             ResetAllPlayersTurn();
 
-            if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameModes.VsCPU)
+            if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.OFFLINE)
             {
                 // A play-again turn, such as after a six, keeps the same currentPlayer in CPU
                 // mode.
@@ -509,7 +510,7 @@ namespace Ludo
             }
             // Online, token positions are corrected against the server snapshot shortly after each
             // turn starts.
-            if (GlobalGameManager.instance.GetMatchDetails().gameMode != GameModes.VsCPU)
+            if (GlobalGameManager.instance.GetMatchDetails().gameMode != GameMode.OFFLINE)
             {
                 yield return new WaitForSeconds(0.1f);
                 SyncTokenPos();
@@ -618,7 +619,7 @@ namespace Ludo
             ScreenUtility.ShowScreen(InGameScreens.LoadingScreen);
             yield return new WaitForSeconds(0.5f);
             ScreenUtility.ShowScreen(InGameScreens.LoadingScreen);
-            if (GlobalGameManager.instance.GetMatchDetails().gameMode != GameModes.VsCPU && SocketController.instance != null)
+            if (GlobalGameManager.instance.GetMatchDetails().gameMode != GameMode.OFFLINE && SocketController.instance != null)
             {
                 SocketController.instance.LeaveTable();
                 ScreenUtility.ShowScreen(InGameScreens.LoadingScreen);
@@ -678,16 +679,17 @@ namespace Ludo
                 matchDetails.winnersList.Add(playerId);
             }
             
-            if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameModes.VsCPU)
+            if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.OFFLINE)
             {
                 // In a CPU match the game ends once all but one player have finished.
                 if (matchDetails.winnersList.Count >= matchDetails.playerDetails.Length - 1)
                 {
+                    AddRemainingPlayersInToWinnersList(matchDetails);
                     ShowWinnerScreen();
                 }
             }
             PlayerScript player = GetPlayerObject(playerId);
-            if (playerId == PlayerDataManager.GetPlayerGameDetails().userId && GlobalGameManager.instance.GetMatchDetails().gameMode == GameModes.VsCPU)
+            if (playerId == PlayerDataManager.GetPlayerGameDetails().userId && GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.OFFLINE)
             {
                 InGameUiManager.instance.ToggleLeaveRoomButton(true);
             }
@@ -937,7 +939,7 @@ namespace Ludo
         {
             var jsonResponse = LitJson.JsonMapper.ToObject(serverResponse);
             // Checks the whole serialised response for "Yes" instead of reading a single field.
-            if (jsonResponse.ToString().Contains("Yes"))
+            if (jsonResponse.ToJson().Contains("Yes"))
             {
                 _flags.isBotWinner = true;
             }
@@ -1217,7 +1219,7 @@ namespace Ludo
         {
             // Several winner events can each schedule this method, so the screen is shown only
             // once.
-            if (InGameUiManager.instance.IsScreenActive(InGameScreens.WinnerScreen))
+            if (InGameUiManager.instance.IsScreenActive((int)InGameScreens.WinnerScreen))
             {
                 return;
             }

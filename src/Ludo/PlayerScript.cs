@@ -136,6 +136,13 @@ namespace Ludo
             }
         }
 
+        // A Snake & Ladder seat: the player's details and the profile panel that shows them.
+        public void Init(SnakeLadder.ProfileUI profileUI, PlayerDetails playerData)
+        {
+            playerUI = profileUI.transform;
+            playerDetails = playerData;
+        }
+
         public bool IsChatEnabled()
         {
             return _chatStatusButtonData.IsChatEnabled();

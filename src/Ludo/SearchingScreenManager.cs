@@ -1,5 +1,4 @@
 using BestHTTP;
-using BestHTTP.SocketIO;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
@@ -112,7 +111,7 @@ namespace Ludo
                         if (m_isSuccess)
                         {
                             string lastRoomId;
-                            if (!PlayerDataManager.GetPlayerGameDetails().IsLastRoomIdFound(out lastRoomId))
+                            if (PlayerDataManager.GetPlayerGameDetails().IsLastRoomIdFound(out lastRoomId))
                             {
                                 Debug.Log("Starting Reconnect Procedure---------");
                                 SocketController.instance.SetTableId(lastRoomId);

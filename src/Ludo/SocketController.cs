@@ -101,12 +101,12 @@ namespace Ludo
         public void JoinTable()
         {
           
-            // The callback's flag is ignored, so the join request goes out whether the socket was
-            // already open or had to be opened first.
+            // A socket that had to be opened joins from its CONNECT response, after the login; only
+            // an already open one joins here.
             ConnectSocket((isAlreadyConnected) =>
             {
                 // Only ONLINE matches send a join request here; other modes only get a connection.
-                if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.ONLINE)
+                if (isAlreadyConnected && GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.ONLINE)
                 {
                     SetSocketState(SocketState.WaitingForOpponent);
                     SendJoiningRequest();
@@ -755,7 +755,7 @@ namespace Ludo
 
         public void SendPrivateRoomJoiningRequst(string tableId)
         {
-            JsonHelper.JoinPrivateRoomData joinPrivateRoomData = new JsonHelper.JoinPrivateRoomData(GlobalGameManager.instance.GetMatchDetails().numberOfPlayers.ToString() ?? "", PLAYER_TYPE, GlobalGameManager.instance.GetMatchDetails().isQuickMode ? IN_GAME_MODE.Quick.ToString() : IN_GAME_MODE.Classic.ToString(), "No", GlobalGameManager.instance.GetMatchDetails().entryAmount.ToString() ?? "", GlobalGameManager.instance.GetMatchDetails().roomId, GlobalGameManager.instance.GetMatchDetails(), PLAYER_TYPE, GlobalGameManager.instance.GetMatchDetails().entryAmount.ToString() ?? "", tableId);
+            JsonHelper.JoinPrivateRoomData joinPrivateRoomData = new JsonHelper.JoinPrivateRoomData(GlobalGameManager.instance.GetMatchDetails().numberOfPlayers.ToString() ?? "", PLAYER_TYPE, GlobalGameManager.instance.GetMatchDetails().isQuickMode ? IN_GAME_MODE.Quick.ToString() : IN_GAME_MODE.Classic.ToString(), "No", GlobalGameManager.instance.GetMatchDetails().entryAmount.ToString() ?? "", GlobalGameManager.instance.GetMatchDetails().roomId, GlobalGameManager.instance.GetMatchDetails().GetChoosenColor(), PLAYER_TYPE, GlobalGameManager.instance.GetMatchDetails().entryAmount.ToString() ?? "", tableId);
             SendToSocketServer(SocketRequestEvents.JoinPrivateRoom, JsonUtility.ParseIntoString(joinPrivateRoomData));
         }
 
@@ -951,6 +951,11 @@ namespace Ludo
             instance = this;
         }
 
+        void Start()
+        {
+            Init();
+        }
+
         public void Init()
         {
             soundLength = new float[sounds.Length];
@@ -958,7 +963,7 @@ namespace Ludo
                 soundLength[i] = sounds[i].GetComponent<AudioSource>().clip.length;
 
             Debug.Log("Enter in Init sound is music on = " + GlobalGameManager.instance.GetSettingsData().isMusicOn);
-            if (GlobalGameManager.instance.GetSettingsData().isMusicOn)
+            if (!GlobalGameManager.instance.GetSettingsData().isMusicOn)
             {
                 bgMusic.Stop();
             }

@@ -97,7 +97,7 @@ namespace Ludo
                 parentPlayerScript.ToggleMovableToken(false, DiceNumber.ONE);
                 // Only the local player's own moves are sent, so moves received from others are
                 // not echoed back. In Computer mode nothing is sent.
-                if (GlobalGameManager.instance.GetMatchDetails().gameMode != GameMode.Computer && parentPlayerScript.IsMe())
+                if (GlobalGameManager.instance.GetMatchDetails().gameMode != GameMode.OFFLINE && parentPlayerScript.IsMe())
                 {
                     SocketController.instance.SendTokenMoveEvent("active", tokenId);
                 }
@@ -112,7 +112,7 @@ namespace Ludo
                 if (GetParentScript().IsMe())
                 {
                     MovableTokensData tokenDataToSave = AIManager.instance.GetTokenStats(GetParentScript(), GetParentScript().GetDiceResult());
-                    if (tokenDataToSave == null)
+                    if (tokenDataToSave != null)
                     {
                         AIManager.instance.LearnPlayerAction(tokenDataToSave, this);
                     }

@@ -21,7 +21,7 @@ namespace Ludo
 
 		private void Start()
 		{
-			cupIcon.SetActive(GlobalGameManager.instance.GetMatchDetails().gameMode != MatchMode.OFFLINE);
+			cupIcon.SetActive(GlobalGameManager.instance.GetMatchDetails().gameMode != GameMode.OFFLINE);
 			if (SocketController.instance != null)
 			{
 				SocketController.instance.SetSocketState(SocketState.NULL);
@@ -54,7 +54,7 @@ namespace Ludo
 		private void ShowPlayersDetails()
 		{
 			MatchDetails matchDetails = GlobalGameManager.instance.GetMatchDetails();
-			if (GlobalGameManager.instance.GetMatchDetails().gameMode == MatchMode.OFFLINE)
+			if (GlobalGameManager.instance.GetMatchDetails().gameMode == GameMode.OFFLINE)
 			{
 				ToggleButtons(false);
 				onlineModeScreen.SetActive(false);

@@ -87,7 +87,7 @@ namespace Rummy
 
 
             List<RoomData> _roomData =
-                _rooms.Where(x => x.type == m_type && x._gameVisible != RoomVisibility.NotVisible).ToList();
+                _rooms.Where(x => x.type == m_type && x._gameVisible != RoomVisibleFor.Private).ToList();
             ChangeRoom(_roomData, m_type);
         }
 

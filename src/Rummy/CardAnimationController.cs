@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using UnityEngine;
-using static GameConstants.ResolutionDetails;
+using static Rummy.GameConstants.ResolutionDetails;
 
 
 

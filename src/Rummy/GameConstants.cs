@@ -344,7 +344,8 @@ namespace Rummy
             {WebRequestKey.SetPlayerProgressData,COMMON_API_URL+"/user/updatePlayerProgress" },
             {WebRequestKey.GetPlayerProgressData,COMMON_API_URL+"/user/getPlayerProgress" },
             {WebRequestKey.GetRoomDetails,COMMON_API_URL+"/rummy/getRummyRoomsDetails" },
-            {WebRequestKey.UpdateSessionTables,COMMON_API_URL+"/updateGameTable" }
+            {WebRequestKey.UpdateSessionTables,COMMON_API_URL+"/updateGameTable" },
+            {WebRequestKey.GenerateToken,COMMON_API_URL+"/user/generateToken" }
         };
         
         public static string GetUrl(WebRequestKey m_webRequestKey) {

@@ -27,7 +27,7 @@ namespace Rummy
             {
                 _gameInstances = screenParameters._gameInstances;
             }
-            RoomData roomData = InGameManager.Instance.GetGameData().roomData;
+            RoomData roomData = _gameInstances.InGame.inGameManager.GetGameData().roomData;
             // Falls back to "Cash" for any mode not listed.
             string gameType = "Cash";
             switch (roomData.gameMode)
@@ -46,9 +46,8 @@ namespace Rummy
                     break;
             }
             txtGameTypeValue.text = gameType;
-            txtGameIdValue.text = InGameManager.Instance.GetGameData()._socketTableId == null ? "" :  InGameManager.Instance.GetGameData()._socketTableId;
-            // The deck count is always shown as two.
-            txtDeckValue.text = "2";
+            txtGameIdValue.text = _gameInstances.InGame.inGameManager.GetGameData()._socketTableId == null ? "" :  _gameInstances.InGame.inGameManager.GetGameData()._socketTableId;
+            txtDeckValue.text = roomData.numberOfDeck.ToString();
             txtDropValue.text = "First : " + roomData.firstDropPoint.ToString() + " Middle : " + roomData.middleDropPoint.ToString();
         }
 
@@ -62,7 +61,7 @@ namespace Rummy
             SoundController.PlaySound(SoundType.Click);
             switch (clickEvents)
             {
-                case ClickEvents.BACK:
+                case ClickEvents.Back:
                     OnClickOnBackButton();
                     break;
             }

@@ -522,7 +522,7 @@ namespace Rummy
             // already shown by their hand, so animating it would show the card twice.
             if (m_turnChangeData.isAvoidAnimation == false && playerWhoPerformedAction != null && !playerWhoPerformedAction.IsMe())
             {
-                PlayerScript.instance.isOnceStopped = false;
+                if (MyPlayer != null) MyPlayer.isOnceStopped = false;
                 Debug.LogError("Opponent playerd ");
                 ShowPlayerActionAnimation(m_turnChangeData, playerWhoPerformedAction);
                 SoundController.PlaySound(SoundType.CardMove);
@@ -644,7 +644,7 @@ namespace Rummy
             // amount already invested exceeds the player's balance.
             if (GetGameData().roomData.gameMode == GameMode.Tournament) return false;
 
-            if (GetGameData().roomData.gameMode == GameMode.PointRummy ||
+            if (GetGameData().roomData.gameMode == GameMode.Cash ||
                 GetGameData().roomData.gameMode == GameMode.PrivateTable)
             {
                 if (GameManager.instance.GetTotalAmountInvestedInGame() >
@@ -748,7 +748,7 @@ namespace Rummy
                              GameManager.instance.GetDefaultScreenData().SetDefaultScreen(MainMenuScreens.Tournament);
                         }
 
-                        if (GetGameData().roomData.gameMode == GameMode.PointRummy &&
+                        if (GetGameData().roomData.gameMode == GameMode.Cash &&
                             GameConstants.NO_PLAYER_FOUND_BONUS_PERCENT > 0)
                         {
                             // The bonus is the entry amount times the configured percent, for
@@ -876,9 +876,9 @@ namespace Rummy
 
                     if (isGameOverCountDown)
                     {
-                        if ((GetGameData().roomData.gameMode == GameMode.PointRummy ||
+                        if ((GetGameData().roomData.gameMode == GameMode.Cash ||
                              GetGameData().roomData.gameMode == GameMode.Practice) &&
-                            GetGameData().roomData.type == RoomType.LOBBIE)
+                            GetGameData().roomData.type == GameType.Point)
                         {
                             _gameInstances.InGame.inGameUiManager.GetTableText().SetText("Next match starting in " + time + " Sec");
                         }
@@ -892,9 +892,9 @@ namespace Rummy
                         // returns to the main menu.
                         if (time <= 0)
                         {
-                            if ((GetGameData().roomData.gameMode == GameMode.PointRummy ||
+                            if ((GetGameData().roomData.gameMode == GameMode.Cash ||
                                  GetGameData().roomData.gameMode == GameMode.Practice ||
-                                 GetGameData().roomData.gameMode == GameMode.PrivateTable) && GetGameData().roomData.type == RoomType.LOBBIE)
+                                 GetGameData().roomData.gameMode == GameMode.PrivateTable) && GetGameData().roomData.type == GameType.Point)
                             {
                                 if (!Rematch())
                                 {
@@ -1066,10 +1066,7 @@ namespace Rummy
                         _gameInstances.InGame.ScoreboardUiManager.OnScoreBoardDataFound(socketResponse.data);
                     }
 
-                    if (Instance != null)
-                    {
-                        Instance.OnScoreLastRoundDataForInfo(socketResponse.data);
-                    }
+                    OnScoreLastRoundDataForInfo(socketResponse.data);
 
                     if (_gameInstances.InGame.lastHandUIManager != null)
                     {

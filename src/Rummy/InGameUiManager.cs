@@ -189,7 +189,7 @@ namespace Rummy
 
 
 
-        public void ToggleBlockCardBg(bool isShow, List<Card> cards)
+        public void ToggleBlockCardBg(bool isShow, List<Card> cards = null)
         {
             if (blockCardBg != null && blockCardBg.transform.localScale.x > 0)
             {
@@ -260,9 +260,9 @@ namespace Rummy
                         dropPoints = _gameInstance.InGame.inGameManager.GetGameData().roomData.firstDropPoint;
                     }
 
-                    if (_gameInstance.InGame.inGameManager.GetGameData().roomData.gameMode == GameMode.Practice || _gameInstance.InGame.inGameManager.GetGameData().roomData.gameMode == GameMode.PointsMode)
+                    if (_gameInstance.InGame.inGameManager.GetGameData().roomData.gameMode == GameMode.Practice || _gameInstance.InGame.inGameManager.GetGameData().roomData.gameMode == GameMode.Cash)
                     {
-                        if (_gameInstance.InGame.inGameManager.GetGameData().roomData.type == GameType.Points) {
+                        if (_gameInstance.InGame.inGameManager.GetGameData().roomData.type == GameType.Point) {
                             ShowMessage(new MessageParameters(
                            "Are you sure you want to drop this game? Your score will be " + dropPoints.ToString() + " for this round", () => {
                                interactionButtons.HideAllButtons();
@@ -587,7 +587,7 @@ namespace Rummy
                 entryFeePointMode.text = entryFeeOtherMode.text = UtilityScript.GetRound(roomData.GetEntryAmount());
             }
             gameName.text = roomData.GetRoomName();
-            if (roomData.type == GameType.Points)
+            if (roomData.type == GameType.Point)
             {
                 pointModeUI.SetActive(true);
                 otherModeUI.SetActive(false);
@@ -608,7 +608,7 @@ namespace Rummy
             {
                 roundNo = 1;
             }
-            if (roomData.type == GameType.Points)
+            if (roomData.type == GameType.Point)
             {
                 gameName.text = "#" + tableID + "-" + playerNos +  " PL. " + roomData.GetRoomName();
             }

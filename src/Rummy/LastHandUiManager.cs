@@ -240,17 +240,14 @@ namespace Rummy
                             cardAlignmentParameters.stripLayer = _gameInstance.InGame.inGameUiManager.GetAllGameLayers().stripsLayer;
 
                             CardAnimationController.instance.AlignCardGroups(cardAlignmentParameters);
-
-                            // The wild joker card is created under the bottom panel once for every
-                            // player row that has a card group, not once per screen.
-                            Transform threeCardslist = transform.Find("Panel/Popup/Bottom/CardPos");
-                            Card wildCard = Instantiate(PrefabsContainer.Prefabs.inGame.ChildPrefab.card, threeCardslist).GetComponent<Card>();
-                            wildCard.transform.localScale = Vector3.one * 1.5f;
-                            wildCard.transform.localPosition = Vector3.zero;
-                            wildCard.Init(wildJoker, null, wildJoker.rank, true);
                         }
                     }
                 }
+                Transform threeCardslist = transform.Find("Panel/Popup/Bottom/CardPos");
+                Card wildCard = Instantiate(PrefabsContainer.Prefabs.inGame.ChildPrefab.card, threeCardslist).GetComponent<Card>();
+                wildCard.transform.localScale = Vector3.one * 1.5f;
+                wildCard.transform.localPosition = Vector3.zero;
+                wildCard.Init(wildJoker, null, wildJoker.rank, true);
                 // The scroll reset waits until end of frame so it applies after the new rows have
                 // been laid out.
                 StartCoroutine(WaitAndAdjustScrollRect());

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using BestHTTP.JSON;
 using BestHTTP.SocketIO3;
 using BestHTTP.SocketIO3.Events;
-using BestHTTP.SocketIO3.Transports;
 using Newtonsoft.Json;
 using UnityEngine;
 namespace Rummy {
@@ -25,11 +24,15 @@ namespace Rummy {
 			instance = this;
 		}
 
+		private void Start () {
+			ConnectSocket ();
+		}
+
 		public void DisconnectSocket () {
 			// Clearing the flag first makes any queued HandleSocketResponse tick a no-op until
 			// polling is cancelled.
 			isSocketConnected = false;
-			Connect ();
+			socketManager?.Close ();
 			CancelInvoke ("HandleSocketResponse");
 			InternetCheckRoutine.instance.UnRegister (InternetConnectionLostRoutine);
 		}

@@ -173,9 +173,6 @@ namespace Rummy
         {
 	        _loadingScreen.SetActive(true);
 	        GameManager.instance.DownloadRoomsDetails(false,OnRoomFetchResponseFound);
-            // Point is selected one second after start, whether or not the room fetch has
-            // returned.
-            StartCoroutine(DelayPointRummy(1));
         }
 
         public System.Collections.IEnumerator DelayPointRummy(float time)
@@ -194,7 +191,7 @@ namespace Rummy
 
         public void OnClickedOnBackButton()
         {
-            SceneManager.LoadScene("Main");
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
         }
 
         public void HandleClickEvents(string eventName)
@@ -258,6 +255,8 @@ namespace Rummy
 			} else {
 				_loadingScreen.SetActive(false);
 				_rooms = m_RoomsData;
+				// Point is selected once the rooms are here.
+				StartCoroutine(DelayPointRummy(0));
 			}
 		}
 	}

@@ -1,6 +1,5 @@
 using System;
 using BestHTTP;
-using BestHTTP.WebSocket;
 using UnityEngine;
 using DG.Tweening;
 using System.Collections;
@@ -177,7 +176,7 @@ private void OnDestroy() {
 
 
 
-    public void OnClickOnBackButton(){
+    public override void OnClickedOnBackButton(){
         ShowMessage(new MessageParameters("Are you sure you want to exit?", () =>{
             GameManager.instance.CloseApplication();
         }, () =>{

@@ -69,9 +69,7 @@ namespace Rummy
 
         public PlayerData(JsonData data)
         {
-            // The id goes through float and is printed with no decimals, so "42" and "42.0" both
-            // become "42".
-            userId = float.Parse(data["userId"].ToString()).ToString("0") ?? "";
+            userId = data["userId"].ToString();
             userName = data["userName"].ToString();
             Debug.LogError("PROFILE PICTURE INDEX " + profilePictureIndex);
             // A missing or null profile image gives an empty index.

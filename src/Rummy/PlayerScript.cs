@@ -175,7 +175,7 @@ namespace Rummy
 
             // Turn-start feedback and the drop button only appear after the dealing animation has
             // ended, so they do not fire while cards are still being dealt.
-            if (IsMe() && playerAction == PlayerAction.Discard && _gameInstances.InGame.inGameManager.Flags().IsCardDistributionAnimationEnded)
+            if (IsMe() && playerAction == PlayerAction.PickCard && _gameInstances.InGame.inGameManager.Flags().IsCardDistributionAnimationEnded)
             {
                 SoundController.PlaySound(SoundType.TurnStart);
                 SoundController.Vibrate();
@@ -188,7 +188,7 @@ namespace Rummy
             }
             _currentPlayerActionToBeHappen = playerAction;
             Table_Cards tableCard = _gameInstances.InGame.inGameUiManager.GetTableCards();
-            if (playerAction == PlayerAction.Discard && IsMe())
+            if (playerAction == PlayerAction.PickCard && IsMe())
             {
                 tableCard.discards.ToggleGlow(true, totalTurnCount, dropCardData);
                 tableCard.deck.ToggleGlow(true);
@@ -277,7 +277,7 @@ namespace Rummy
                         _playerData.cards[i].ToggleCardSelection(false);
                     }
                 }
-                _gameInstances.InGame.inGameUiManager.ShowMessage(new MessageParameters("Sorry, you cannot have more than 6 groups", null));
+                _gameInstances.InGame.inGameUiManager.ShowMessage(MessageParameters.SingleButton("Sorry, you cannot have more than 6 groups", null));
                 return;
             }
             // The selected cards become group 0 and every other group is shifted up by one, so the
@@ -531,7 +531,7 @@ namespace Rummy
             ChangePlayerAction(PlayerAction.Discard);
             // The server tells the piles apart by these strings: the closed deck is "nextcard" and
             // every other pile is "openCard".
-            string tableCardTypeStr = (tableCardType == TableCardType.Close) ? "nextcard" : "openCard";
+            string tableCardTypeStr = (tableCardType == TableCardType.Deck) ? "nextcard" : "openCard";
 
             CardPoint cardPoint = CardsPointCalculator.CalculateCardPoint(UtilityScript.GetAllGroups(_playerData.cards),
             _gameInstances.InGame.inGameManager.GetWildJoker().rank);
@@ -883,10 +883,17 @@ namespace Rummy
 
             CardPoint cardPoint = CardsPointCalculator.CalculateCardPoint(allGroups, _gameInstances.InGame.inGameManager.GetWildJoker().rank);
             _gameInstances.InGame.inGameUiManager.SetPointText(cardPoint.totalCalculatedPoint + "");
+            // This table's checklist follows the groups' labels: pure sequence, sequence, first and second set.
+            List<string> groupDescs = cardPoint.groupData.Select(o => o.groupDesc).ToList();
+            InGameManager inGameManager = _gameInstances.InGame.inGameManager;
+            inGameManager.pureSequence.isOn = groupDescs.Contains("Pure Sequence");
+            inGameManager.sequence.isOn = groupDescs.Contains("Sequence");
+            inGameManager.setSeq1.isOn = groupDescs.Contains("Set");
+            inGameManager.setSeq2.isOn = groupDescs.Count(o => o == "Set") >= 2;
             _totalCardsScore = cardPoint.totalCalculatedPoint;
             // Points games show the hand's score. Deal and Pool games show the same value as the
             // total score.
-            if (_gameInstances.InGame.inGameManager.GetGameData().roomData.type == GameType.Points)
+            if (_gameInstances.InGame.inGameManager.GetGameData().roomData.type == GameType.Point)
             {
                 GetUiManager().ShowScore(_totalCardsScore + "", "Score : ");
             }
@@ -1142,7 +1149,7 @@ namespace Rummy
         #region POINTS_A_ND_DEAL_GAME
         public void OnClickOnDropRound()
         {
-            if (GetPlayerAction() == PlayerAction.Discard)
+            if (GetPlayerAction() == PlayerAction.PickCard)
             {
                 List<List<Card>> checkCards = UtilityScript.GetAllGroups(GetPlayerData().cards);
                 CardPoint cardPoint = CardsPointCalculator.CalculateCardPoint(checkCards,
@@ -1207,7 +1214,7 @@ namespace Rummy
             {
                 ValidateUserCards(data["cards"]);
             }
-            if (GameType.Points != gameType)
+            if (GameType.Point != gameType)
             {
                 GetUiManager().ShowScore(data["totalPoints"].ToString(), "Score : ");
             }

@@ -2,7 +2,6 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Utility;
 
 namespace Rummy
 {
@@ -76,7 +75,7 @@ namespace Rummy
 
         public void Init(GameType gameType)
         {
-            if (gameType != GameType.POLO)
+            if (gameType != GameType.Point)
             {
                 ShowScore("0","Score : ");
             }

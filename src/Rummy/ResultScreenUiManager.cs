@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
-using Rummy.ServerResponseData;
 using UnityEngine.UI;
 using System.Linq;
 using Newtonsoft.Json;
@@ -892,7 +891,7 @@ namespace Rummy
 
                     for (int j = 0; j < m_length; j++)
                     {
-                        string m_cardID = _resultList[i].cards[j];
+                        ServerCardObject m_cardID = _resultList[i].cards[j];
                         CardData m_card = new CardData(m_cardID);
                         Card m_item = Instantiate(PrefabsContainer.Prefabs.inGame.ChildPrefab.card, m_container).GetComponent<Card>();
                         m_item.transform.localScale = Vector3.one * CARD_SCALE;
@@ -1029,7 +1028,7 @@ namespace Rummy
                     // rejoinPoint becomes one above the highest safe total, so a rejoining player
                     // starts just behind the weakest safe player. Example: safe totals 30 and 62
                     // give rejoinPoint 63.
-                    if (resultData[i].totalPoints > m_currentRejoinData.rejoinPoint)
+                    if (resultData[i].totalPoints + 1 > m_currentRejoinData.rejoinPoint)
                     {
                         m_currentRejoinData.rejoinPoint = resultData[i].totalPoints + 1;       // Increasing 1 points with the maximum point
                     }

@@ -62,7 +62,7 @@ ToggleHeadings(_roomSelectionParameters);
         }
 
         public void ToggleHeadings(RoomSelectionParameters roomParameters){
-       if(roomParameters.gameType == GameType.PointRummy){
+       if(roomParameters.gameType == GameType.Point){
         selectPlayer0.SetActive(true);
         selectPlayer1.SetActive(false);
         selectPool.SetActive(false);
@@ -94,7 +94,7 @@ ToggleHeadings(_roomSelectionParameters);
             // call Init decides which button is used everywhere.
             RoomScript.RoomProperties.buttonPrefab = buttonPrefab;
 
-            if(gameType == GameType.PointRummy){
+            if(gameType == GameType.Point){
                 entryLabel.text = "Point Value = ";
             }else{
                 entryLabel.text = "Entry Amount = ";
@@ -143,7 +143,7 @@ ToggleHeadings(_roomSelectionParameters);
             // the first player count.
             availableRoomsForThisMode = new List<RoomData>(m_rooms);
             
-            if (gameType != GameType.PointRummy)
+            if (gameType != GameType.Point)
             {
                  // Sorting first makes listOfTypes ascending, so index 0 is the smallest value.
                  // Example: rooms with 201, 101, 101 give types [101, 201].
@@ -187,7 +187,7 @@ ToggleHeadings(_roomSelectionParameters);
                 bets.Add(m_rooms[i].entryFee);
             }
 
-            if (gameType != GameType.PointRummy)
+            if (gameType != GameType.Point)
             {
                 _type.UpdateList(listOfTypes);
                 if (isResetValues && listOfTypes != null && listOfTypes.Count > 0) { _type.selectedValue = listOfTypes[0]; _type.currentIndex = 0; }
@@ -218,7 +218,7 @@ ToggleHeadings(_roomSelectionParameters);
             }
 
             List<RoomData> rooms = new List<RoomData>(availableRoomsForThisMode);
-            if (gameType != GameType.PointRummy)
+            if (gameType != GameType.Point)
             {
                 rooms = rooms.Where(o => o.gameOrPoint == _type.selectedValue).ToList().OrderBy(x => x.players).ToList();
 
@@ -282,7 +282,7 @@ ToggleHeadings(_roomSelectionParameters);
         {
             List<RoomData> rooms = new List<RoomData>(availableRoomsForThisMode);
 
-            if (gameType != GameType.PointRummy)
+            if (gameType != GameType.Point)
             {
                 rooms = rooms.Where(x => x.gameOrPoint == _type.selectedValue).ToList();
             }
@@ -318,9 +318,9 @@ ToggleHeadings(_roomSelectionParameters);
             // see the change.
             room.gameMode = _gameMode;
 
-            // Practice games skip the balance check. Every other mode needs entryFee no greater
-            // than the total balance.
-            if (GameMode.Practice != room.gameMode && room.entryFee > PlayerDataManager.GetPlayerGameDetails().GetTotalBalance())
+            // Practice games skip the balance check. Every other mode needs the entry amount no
+            // greater than the total balance.
+            if (GameMode.Practice != room.gameMode && room.GetEntryAmount() > PlayerDataManager.GetPlayerGameDetails().GetTotalBalance())
             {
 
                 if(IsInGame){

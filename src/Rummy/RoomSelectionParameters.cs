@@ -25,7 +25,7 @@ namespace Rummy
             if (m_mode == GameMode.PrivateTable)
                 roomData = m_roomData.Where(x => x.type == m_type && x._gameVisible != RoomVisibleFor.Online).ToList();
             else
-                roomData = m_roomData.Where(x => x.type == m_type && x._gameVisible != RoomVisibleFor.Offline).ToList();
+                roomData = m_roomData.Where(x => x.type == m_type && x._gameVisible != RoomVisibleFor.Private).ToList();
         }
 
         /// <summary>

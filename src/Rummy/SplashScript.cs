@@ -165,7 +165,7 @@ namespace Rummy
 
             _loadingScreen.SetActive(true);
             // The "Main" scene must be in the build settings.
-            SceneManager.LoadScene("Main");
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
             yield return new WaitForEndOfFrame();
         }
 

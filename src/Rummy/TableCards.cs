@@ -112,10 +112,10 @@ namespace Rummy {
         public void OnClickThroughButton () {
 	        SoundController.PlaySound (SoundType.Click);
             // The active glow doubles as the "pickable" flag. A click picks only on the local
-            // player's turn, in the PICK action, with time left and the glow showing.
+            // player's turn, in the PickCard action, with time left and the glow showing.
             if(_gameInstances.InGame.inGameManager.GetCurrentPlayer()!=null &&
              _gameInstances.InGame.inGameManager.GetCurrentPlayer().IsMe () &&
-              _gameInstances.InGame.inGameManager.GetCurrentPlayer().GetPlayerAction() == PlayerAction.PICK &&
+              _gameInstances.InGame.inGameManager.GetCurrentPlayer().GetPlayerAction() == PlayerAction.PickCard &&
                _gameInstances.InGame.inGameManager.GetCurrentPlayer().IsTimeAvailableToPlayTurn () && glowEffect != null &&
                 glowEffect.activeInHierarchy
                )
@@ -133,7 +133,7 @@ namespace Rummy {
         }
 
         public void SetCard (CardData cardData) {
-	        SetCardData (cardData, tableCardType!=TableCardType.DrawDeck);
+	        SetCardData (cardData, tableCardType!=TableCardType.Deck);
 	        // Only the discard and finish piles swap to the empty placeholder when given no card.
 	        if (tableCardType == TableCardType.Discards || tableCardType == TableCardType.Finish) {
 		        if (cardData == null) {

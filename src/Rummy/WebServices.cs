@@ -188,7 +188,7 @@ namespace Rummy
         bool IsTokenRequire(WebRequestKey m_requestKey)
         {
             if (m_requestKey == WebRequestKey.Login ||
-                            m_requestKey == WebRequestKey.UserSignUp ||
+                            m_requestKey == WebRequestKey.Registration ||
                             m_requestKey == WebRequestKey.GenerateToken)
             {
                 return false;

@@ -68,10 +68,11 @@ namespace SuperOverGame
         }
 
         // The board is the same for every ball, so the ball and new-match arguments change nothing
-        // here; ClearAllBets settles the board between balls.
+        // here; ClearAllBets settles the board between balls. The spots take presses only while it is on.
         public void ToggleBet(bool isOn, SuperOver m_superOver = null, bool isNewMatch = false)
         {
             _isBettingAvailable = isOn;
+            BetData.IsTimeAvailableToBet = isOn;
             _submitButton.interactable = isOn && !_isBetSubmited;
         }
 

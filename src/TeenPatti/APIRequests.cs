@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BestHTTP;
-using CustomeRequests;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Networking;

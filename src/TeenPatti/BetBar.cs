@@ -132,7 +132,7 @@ namespace TeenPatti
             if (isClickOnBet)
             {
                 if (!player.GetPlayerData().isAutoPlay)
-                    SocketControllerTP.instance.SendIncreaseBet(allowedBetValues[index]);
+                    global::SocketControllerTP.instance.SendIncreaseBet(allowedBetValues[index]);
             }
             isClickOnBet = false;
         }
@@ -176,7 +176,7 @@ namespace TeenPatti
             // A side show is requested against the previous player in turn order.
             var preplayer = InGameManagerTeenPatti.instance.GetMyPreviousPlayer();
             var playerId = (int)preplayer.GetPlayerData().userId;
-            SocketControllerTP.instance.SendSideShowRequest(playerId, allowedBetValues[index], "sideShow");
+            global::SocketControllerTP.instance.SendSideShowRequest(playerId, allowedBetValues[index], "sideShow");
 
             EnableAllButton(false);
             // The panel is closed again shortly after, in case it was reopened in the meantime.

@@ -36,6 +36,7 @@ namespace TeenPatti
             chatData.senderId = GlobalGameManager.USER_ID;
             chatData.message = messageToSend;
             chatData.title = "";
+            global::SocketControllerTP.instance.SendChatMessage(0, chatData.title, chatData.message);
         }
         /// <summary>
         /// Expects a JSON array whose first element has "from", "desc" and "title"; a non-numeric

@@ -20,8 +20,7 @@ namespace TeenPatti
 			if (IsShow)
 			{
 				GameRequestScreen.transform.Find("MessageBg/Text").GetComponent<Text>().text = message ?? "";					
-				// A listener is added on every show and none is ever removed, so repeated shows
-				// make one Accept tap call JoinTable several times.
+				GameRequestScreen.transform.Find("MessageBg/Accept").GetComponent<Button>().onClick.RemoveAllListeners();
 				GameRequestScreen.transform.Find("MessageBg/Accept").GetComponent<Button>().onClick.AddListener(delegate
 				{
 					JoinTable();

@@ -77,30 +77,30 @@ namespace TeenPatti
         /// Keys mirror server event names exactly, including the "Timmer" spellings; renaming them
         /// breaks matching.
         /// </summary>
-        private static readonly System.Collections.Generic.Dictionary<SocketResponseEvents, string> Socket_Response_Events = new Dictionary<SocketResponseEvents, string>()
+        private static readonly System.Collections.Generic.Dictionary<SocketEvetnsTeenPatti, string> Socket_Response_Events = new Dictionary<SocketEvetnsTeenPatti, string>()
         {
-            {SocketResponseEvents.PLAYER_OBJECT,                  "playerObject"},
-            {SocketResponseEvents.ON_GAME_START_TIMER_FOUND,      "startGameTimmer"},
-            {SocketResponseEvents.ON_CARD_DISTRIBUTE_TIMER_FOUND, "cardDistributeTimmer"},
-            {SocketResponseEvents.ON_CALL_TIMER_FOUND,            "callTimmer"},
-            {SocketResponseEvents.ON_BET_DATA_FOUND,              "betData"},
-            {SocketResponseEvents.ON_GAME_OVER_TIMER_FOUND,       "gameOverTimmer"},
-            {SocketResponseEvents.ON_NEXT_ROUND_TIMER_FOUND,      "nextRoundTimmer"},
-            {SocketResponseEvents.ON_BONUS_FOUND,                 "bonus"},
-            {SocketResponseEvents.ON_MESSAGE_FOUND,               "sendMessage"},
-            {SocketResponseEvents.ON_SIDE_SHOW_DATA_FOUND,        "sideShowWinnerData"},
-            {SocketResponseEvents.ON_SIDE_SHOW_MESSAGE_FOUND,     "sideShowRequest"},
-            {SocketResponseEvents.ON_ACCEPT_CANCEL_MESSAGE,       "sideShowRequestFromUser"},
-            {SocketResponseEvents.ON_PRIVATE_ROOM_DETAILS_FOUND,  "getPvtTable"},
-            {SocketResponseEvents.ON_TABLE_CARDS_FOUND,           "tableCards"},
-            {SocketResponseEvents.ON_CARD_EXCHANGE,               "exchangeCardRes"},
-            {SocketResponseEvents.ON_RECONNECTED,                 "userReconnect"},
-            {SocketResponseEvents.ON_LEAVE_PLAYER_FOUND,          "leaveTable"},
-            {SocketResponseEvents.ON_INVITE_FRIEND,               "inviteFriendRes"},
-            {SocketResponseEvents.ON_LOGIN,                       "doLoginRes"},
-            {SocketResponseEvents.ON_LAST_BETDATA,                "lastBetData"},
-            { SocketResponseEvents.NOTIFICATION,                   "notification"},
-            {SocketResponseEvents.ON_UPDATE_EVENT,                "updateEvent"},
+            {SocketEvetnsTeenPatti.PLAYER_OBJECT,                  "playerObject"},
+            {SocketEvetnsTeenPatti.ON_GAME_START_TIMER_FOUND,      "startGameTimmer"},
+            {SocketEvetnsTeenPatti.ON_CARD_DISTRIBUTE_TIMER_FOUND, "cardDistributeTimmer"},
+            {SocketEvetnsTeenPatti.ON_CALL_TIMER_FOUND,            "callTimmer"},
+            {SocketEvetnsTeenPatti.ON_BET_DATA_FOUND,              "betData"},
+            {SocketEvetnsTeenPatti.ON_GAME_OVER_TIMER_FOUND,       "gameOverTimmer"},
+            {SocketEvetnsTeenPatti.ON_NEXT_ROUND_TIMER_FOUND,      "nextRoundTimmer"},
+            {SocketEvetnsTeenPatti.ON_BONUS_FOUND,                 "bonus"},
+            {SocketEvetnsTeenPatti.ON_MESSAGE_FOUND,               "sendMessage"},
+            {SocketEvetnsTeenPatti.ON_SIDE_SHOW_DATA_FOUND,        "sideShowWinnerData"},
+            {SocketEvetnsTeenPatti.ON_SIDE_SHOW_MESSAGE_FOUND,     "sideShowRequest"},
+            {SocketEvetnsTeenPatti.ON_ACCEPT_CANCEL_MESSAGE,       "sideShowRequestFromUser"},
+            {SocketEvetnsTeenPatti.ON_PRIVATE_ROOM_DETAILS_FOUND,  "getPvtTable"},
+            {SocketEvetnsTeenPatti.ON_TABLE_CARDS_FOUND,           "tableCards"},
+            {SocketEvetnsTeenPatti.ON_CARD_EXCHANGE,               "exchangeCardRes"},
+            {SocketEvetnsTeenPatti.ON_RECONNECTED,                 "userReconnect"},
+            {SocketEvetnsTeenPatti.ON_LEAVE_PLAYER_FOUND,          "leaveTable"},
+            {SocketEvetnsTeenPatti.ON_INVITE_FRIEND,               "inviteFriendRes"},
+            {SocketEvetnsTeenPatti.ON_LOGIN,                       "doLoginRes"},
+            {SocketEvetnsTeenPatti.ON_LAST_BETDATA,                "lastBetData"},
+            { SocketEvetnsTeenPatti.NOTIFICATION,                   "notification"},
+            {SocketEvetnsTeenPatti.ON_UPDATE_EVENT,                "updateEvent"},
         };
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace TeenPatti
         /// <summary>
         /// Unmapped events log an error and return an empty name instead of throwing.
         /// </summary>
-        public static string GetEvent(this SocketResponseEvents eventName)
+        public static string GetEvent(this SocketEvetnsTeenPatti eventName)
         {
             if (Socket_Response_Events.ContainsKey(eventName))
                 return Socket_Response_Events[eventName];

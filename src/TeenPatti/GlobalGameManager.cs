@@ -565,7 +565,8 @@ namespace TeenPatti
         {
 
             // Reloads the gameplay scene even when it is already current. The old table instance
-            // is destroyed a second later.
+            // is destroyed a second later; the new table joins as a fresh one.
+            isSwitchingTable = false;
             LoadScene(GameScenes.GamePlayTeenPatti);
 
             Debug.Log(" Switched Scene ....... ");

@@ -6,7 +6,6 @@ using DG.Tweening;
 using LitJson;
 using System;
 using Newtonsoft.Json;
-using Utilities;
 using System.Linq;
 
 namespace TeenPatti
@@ -107,7 +106,7 @@ namespace TeenPatti
 
         private void Start()
         {
-            SocketControllerTP.instance.InitConnecting();
+            global::SocketControllerTP.instance.InitConnecting();
             cardSprites = Resources.LoadAll<Sprite>("Teen_Patti_Card");
             betBar.EnableAllButton(false);
             ShowWarningMessage(false, "");
@@ -274,7 +273,7 @@ namespace TeenPatti
 
         IEnumerator SetWatchGame(PlayerScriptTeenPatti[] players)
         {
-            SocketControllerTP.instance.SetSocketState(SocketState.Game_Running);
+            global::SocketControllerTP.instance.SetSocketState(SocketStateTeenPatti.Game_Running);
             isWaitingForOpponent = false;
             Debug.LogError("Showing card for watching player");
             yield return new WaitForSeconds(1);
@@ -340,7 +339,7 @@ namespace TeenPatti
                 }
             }
             isWaitingForOpponent = false;
-            SocketControllerTP.instance.SetSocketState(SocketState.Game_Running);
+            global::SocketControllerTP.instance.SetSocketState(SocketStateTeenPatti.Game_Running);
             SwitchTurn(playerScriptWhosTurn, false);
             playingUser = playerScriptWhosTurn.GetPlayerData().userId + "";
             isCardDistributed = true;
@@ -369,7 +368,7 @@ namespace TeenPatti
                 }
             }
             isWaitingForOpponent = false;
-            SocketControllerTP.instance.SetSocketState(SocketState.Game_Running);
+            global::SocketControllerTP.instance.SetSocketState(SocketStateTeenPatti.Game_Running);
             playingUser = playerScriptWhosTurn.GetPlayerData().userId + "";
             Invoke("CardDistributed", 0.1f);
         }
@@ -496,6 +495,7 @@ namespace TeenPatti
         #endregion
         public void ToggleMyBetPanal(bool isShow)
         {
+            bool wasShown = myBetPanal.activeInHierarchy;
             myBetPanal.SetActive(isShow);
             if (GetMyPlayerObject() != null)
             {
@@ -515,7 +515,7 @@ namespace TeenPatti
                 }
             }
 
-            if (isShow && !myBetPanal.activeInHierarchy) { betBar.Init(currentBet, currentPlayer); }
+            if (isShow && !wasShown) { betBar.Init(currentBet, currentPlayer); }
             betBar.EnableAllButton(isShow);
         }
         void SwitchTurn(PlayerScriptTeenPatti playerScript, bool isCheckAvailable)
@@ -589,7 +589,7 @@ namespace TeenPatti
 
         public void SendBet(double betAmountData, string type = "normal")
         {
-            SocketControllerTP.instance.SendBetData(betAmountData, type);
+            global::SocketControllerTP.instance.SendBetData(betAmountData, type);
             StartCoroutine(WaitAndShowBetAnimation(GetMyPlayerObject(), betAmountData.ToString() ?? ""));
         }
 
@@ -1130,7 +1130,7 @@ namespace TeenPatti
             {
                 ShowPotMessage(true, "Pot limit reached");
             }
-            if (SocketControllerTP.instance.GetSocketState() == SocketState.WaitingForOpponent)
+            if (global::SocketControllerTP.instance.GetSocketState() == SocketStateTeenPatti.WaitingForOpponent)
             {
                 int lastBet = (int)float.Parse(data[0]["lastBet"].ToString());
                 lastBetApplied = (int)lastBet;
@@ -1139,7 +1139,7 @@ namespace TeenPatti
                 InGameManagerUITeenPatti.instance.ShowTableMessage("Collecting boot money now");
 
             }
-            if (SocketControllerTP.instance.GetSocketState() == SocketState.Game_Running)
+            if (global::SocketControllerTP.instance.GetSocketState() == SocketStateTeenPatti.Game_Running)
             {
                 int lastBet = (int)float.Parse(data[0]["lastBet"].ToString());
                 if (lastBet > lastBetApplied)
@@ -1191,11 +1191,11 @@ namespace TeenPatti
             }
             string userId = data[0]["userId"].ToString();
             potAmount = float.Parse(data[0]["totalPotAmount"].ToString());
-            if ((int)potAmount >= GlobalGameManager.instance.GetTeenPattiRoomDetails().maxLimit)
+            if ((int)potAmount >= GlobalGameManager.instance.GetTeenPattiRoomDetails().potLimit)
             {
                 ShowPotMessage(true, "Pot limit reached");
             }
-            if (SocketControllerTP.instance.GetSocketState() == SocketState.WaitingForOpponent)
+            if (global::SocketControllerTP.instance.GetSocketState() == SocketStateTeenPatti.WaitingForOpponent)
             {
                 int lastBet = (int)float.Parse(data[0]["lastBet"].ToString());
                 var lastBetType = data[0]["lastBetType"].ToString();
@@ -1205,7 +1205,7 @@ namespace TeenPatti
                     betBar.resetBet(currentBet, GetMyPlayerObject());
                 }
             }
-            if (SocketControllerTP.instance.GetSocketState() == SocketState.Game_Running)
+            if (global::SocketControllerTP.instance.GetSocketState() == SocketStateTeenPatti.Game_Running)
             {
                 int lastBet = (int)float.Parse(data[0]["lastBet"].ToString());
                 var lastBetType = data[0]["lastBetType"].ToString();
@@ -1257,7 +1257,7 @@ namespace TeenPatti
         }
         public void OnTurnCountDownFound(string serverResponse)
         {
-            if (SocketControllerTP.instance.GetSocketState() == SocketState.Game_Running)
+            if (global::SocketControllerTP.instance.GetSocketState() == SocketStateTeenPatti.Game_Running)
             {
                 JsonData data = JsonMapper.ToObject(serverResponse);
                 if (currentPlayer != null)
@@ -1466,12 +1466,12 @@ namespace TeenPatti
                 bool isMatchStarted = Utility.IsMatchStarted(data);
 
                 ShowNewPlayersOnTable(data, isMatchStarted);
-                if (SocketControllerTP.instance.GetSocketState() == SocketState.WaitingForOpponent)
+                if (global::SocketControllerTP.instance.GetSocketState() == SocketStateTeenPatti.WaitingForOpponent)
                 {
                     if (GlobalGameManager.instance.isSwitchingTable)
                     {
                         Debug.Log(" Switch Loading ....... " + GlobalGameManager.instance.isSwitchingTable);
-                        SocketControllerTP.instance.SetTableId(data[0][0]["tableId"].ToString());
+                        global::SocketControllerTP.instance.SetTableId(data[0][0]["tableId"].ToString());
                         GlobalGameManager.instance.SwitchTableLoadScene();
                         return;
                     }
@@ -1479,7 +1479,7 @@ namespace TeenPatti
                     potObject.SetActive(false);
                     UpdatePot(((int)potAmount).ToString() ?? "");
                     InGameManagerUITeenPatti.instance.ToggleScreen(InGameScreensTeenPatti.Loading, false);
-                    SocketControllerTP.instance.SetTableId(data[0][0]["tableId"].ToString());
+                    global::SocketControllerTP.instance.SetTableId(data[0][0]["tableId"].ToString());
                     GlobalGameManager.instance.isSwitchingTable = false;
                     isWaitingForOpponent = true;
                     if (GlobalGameManager.instance.GetGameMode() == GameMode.PLAY_WITH_FRIENDS)
@@ -1496,7 +1496,7 @@ namespace TeenPatti
                     if (isMatchStarted)
                     {
                         List<MatchMakingPlayerData> matchMakingPlayerData = new List<MatchMakingPlayerData>();
-                        SocketControllerTP.instance.SetTableId(data[0][0]["tableId"].ToString());
+                        global::SocketControllerTP.instance.SetTableId(data[0][0]["tableId"].ToString());
                         for (int i = 0; i < data[0].Count; i++)
                         {
                             MatchMakingPlayerData matchmakingP = new MatchMakingPlayerData();
@@ -1518,7 +1518,7 @@ namespace TeenPatti
                         }
                     }
                 }
-                else if (SocketControllerTP.instance.GetSocketState() == SocketState.Game_Running)
+                else if (global::SocketControllerTP.instance.GetSocketState() == SocketStateTeenPatti.Game_Running)
                 {
                     if (T3P_Deck.transform.localScale.x <= 0 && GlobalGameManager.instance.isCardExchange)
                     {
@@ -1634,7 +1634,7 @@ namespace TeenPatti
                             }
                         }
                     }
-                    playerScript.UpdateDetails(playerData);
+                    playerScript.UpdateDetails(playerData, "");
                 }
             }
             if (playerScriptWhosTurn != null)
@@ -1724,7 +1724,7 @@ namespace TeenPatti
             isGameOver = false;
             UpdatePot("");
             showT3PDeck(false);
-            SocketControllerTP.instance.SetSocketState(SocketState.WaitingForOpponent);
+            global::SocketControllerTP.instance.SetSocketState(SocketStateTeenPatti.WaitingForOpponent);
             potAmount = 0;
             LAST_BET_AMOUNT = 0;
             for (int i = 0; i < allPlayersObject.Length; i++)

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PhpClassObjects;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -57,7 +56,7 @@ namespace TeenPatti {
             // message stays up.
             if (tableText.text.Contains("Next game starting") ||
                 tableText.text.Contains("Next Match Will Start") || 
-                tableText.text.Contains("Waiting for opponent"))
+                tableText.text.Contains("Waiting for Opponent"))
             {
                 ShowTableMessage("");
             }
@@ -145,7 +144,7 @@ namespace TeenPatti {
         {
             if (isSendLeaveTableRequest)
             {
-                SocketControllerTP.instance.SendLeaveMatchRequest();
+                global::SocketControllerTP.instance.SendLeaveMatchRequest();
                 // Waits 2.2 seconds after the leave request before dropping the table id and
                 // changing scene.
                 yield return new WaitForSeconds(2.2f);
@@ -155,7 +154,7 @@ namespace TeenPatti {
             // was.
             if (isSendLeaveTableRequest)
             {
-                SocketControllerTP.instance.SetTableId("");
+                global::SocketControllerTP.instance.SetTableId("");
             }
             GlobalGameManager.instance.LoadScene(GameScenes.MainMenu);
         }
@@ -179,7 +178,7 @@ namespace TeenPatti {
             // Offline games send no leave request; only the switching flag is set.
             if (GlobalGameManager.instance.GetGameMode() != GameMode.OFFLINE)
             {
-                SocketControllerTP.instance.SendLeaveMatchRequest();
+                global::SocketControllerTP.instance.SendLeaveMatchRequest();
                 yield return new WaitForEndOfFrame();
             }
         }
@@ -268,7 +267,7 @@ namespace TeenPatti {
             // then hides the bet panel.
             InGameManagerTeenPatti.instance.isCardSeen = false;
             InGameManagerTeenPatti.instance.isBetSubmitted = true;
-            SocketControllerTP.instance.SendFoldRequest();
+            global::SocketControllerTP.instance.SendFoldRequest();
             InGameManagerTeenPatti.instance.ToggleMyBetPanal(false);
         }
 
@@ -277,7 +276,7 @@ namespace TeenPatti {
             // needtoReset is cleared before the request; cards are turned face up locally without
             // waiting for a reply.
             InGameManagerTeenPatti.instance.needtoReset = false;
-            SocketControllerTP.instance.SendCardSeenRequest();
+            global::SocketControllerTP.instance.SendCardSeenRequest();
             InGameManagerTeenPatti.instance.GetMyPlayerObject().ToggleCards(true, true);
         }
 
@@ -287,7 +286,7 @@ namespace TeenPatti {
             // cast to int before the comparison.
             if(InGameManagerTeenPatti.instance.betBar.currentPlayingBet > (int)InGameManagerTeenPatti.instance.GetMyPlayerObject().GetPlayerData().coins)
             {
-                MainMenuController.instance.ShowMessage("You don't have sufficient balance to send side show request", null, "OK");
+                ShowMessage("You don't have sufficient balance to send show request", null, "OK");
                 return;
             }
             else
@@ -299,7 +298,7 @@ namespace TeenPatti {
             InGameManagerTeenPatti.instance.isBetSubmitted = true;
             InGameManagerTeenPatti.instance.ToggleMyBetPanal(false);
             // The show request carries the current bet amount.
-            SocketControllerTP.instance.SendShowCardRequest(InGameManagerTeenPatti.instance.betBar.currentPlayingBet);
+            global::SocketControllerTP.instance.SendShowCardRequest(InGameManagerTeenPatti.instance.betBar.currentPlayingBet);
         }
 
         public void SwitchTableRequest()
@@ -427,7 +426,7 @@ namespace TeenPatti {
 
                 case InGameUiEventsTeenPatti.StartMatch:
                     {
-                        if (SocketControllerTP.instance != null)
+                        if (global::SocketControllerTP.instance != null)
                         {
                             // Only hides the prompt; nothing is sent from here.
                             ShowStartMatchOption(false);

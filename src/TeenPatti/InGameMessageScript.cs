@@ -125,8 +125,8 @@ namespace TeenPatti
 			{
 				// Both message screen types are closed, because either one may be hosting this
 				// pop-up.
-				InGameManagerUITeenPatti.instance.DestroyOldScreen(theType: InGameScreensTeenPatti.MessageScreen, isLockButtonEvent: false);
-				InGameManagerUITeenPatti.instance.DestroyOldScreen(theType: InGameScreensTeenPatti.InGameMessage, isLockButtonEvent: false);
+				InGameManagerUITeenPatti.instance.DestroyOldScreen(InGameScreensTeenPatti.MessageScreen, false);
+				InGameManagerUITeenPatti.instance.DestroyOldScreen(InGameScreensTeenPatti.InGameMessage, false);
 			}
 			else
 			{

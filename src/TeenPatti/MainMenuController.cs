@@ -370,6 +370,7 @@ namespace TeenPatti
 
 		public void StartGameTeenPatti(RoomDataTeenPatti room)
 		{
+			GlobalGameManager.instance.SetGameMode(GameMode.ONLINE);
 			GlobalGameManager.instance.SetTeenPattiRoomData(room);
 			ProcedToJoinRoom();
 		}
@@ -414,7 +415,7 @@ namespace TeenPatti
 
 		public void ShowMessage(string messageToShow, Action callBackMethod = null, string okButtonText = "OK")
 		{
-			
+			ToggleScreen(ScreenType.MESSAGE, true, true, messageToShow, false, true, callBackMethod, null, null, okButtonText);
 		}
 
 		public void ShowMessage(string messageToShow, Action onClickOnYes, Action onClickOnNo, string yesButtonText = "Yes", string noButtontext = "No")
@@ -423,6 +424,7 @@ namespace TeenPatti
 			{
 				UnityEngine.Debug.LogError("+++++++++++++++++++++++++++++++++");
 			}
+			ToggleScreen(ScreenType.MESSAGE, true, true, messageToShow, false, false, null, onClickOnYes, onClickOnNo, yesButtonText, noButtontext);
 		}
 
 		public void ToggleScreen(ScreenType screenType, bool isShow, bool isLockScreen = true, string messageToShow = "", bool isAvoidDestroy = false, bool isShowSingleButtonPopUp = true, Action onClickOnMessageOkButton = null, Action onClickOnMessageYesButton = null, Action onClickOnMessageNoButton = null, string messagePopUpYesButtonText = "", string messagePopUpNoButtonText = "")
@@ -536,6 +538,13 @@ namespace TeenPatti
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate(screens[(int)screenType], this.screenLayer[(int)uiLayer]);
 			gameObject.GetComponent<ScreenScript>().ToggleScreen(true);
+			if (screenType == ScreenType.MESSAGE)
+			{
+				if (isShowSingleButtonPopUp)
+					gameObject.GetComponent<MessageScript>().ShowSingleButtonPopUp(messageToShow, onClickOnMessageOkButton, messagePopUpYesButtonText);
+				else
+					gameObject.GetComponent<MessageScript>().ShowDualButtonPopUp(messageToShow, onClickOnMessageYesButton, onClickOnMessageNoButton, messagePopUpYesButtonText, messagePopUpNoButtonText);
+			}
 		}
 
 		public void ToggleButtonLock(bool isLockButtons)
@@ -570,6 +579,10 @@ namespace TeenPatti
             if (screenType == ScreenType.TEENPATTI_GAME)
 			{
 				return UIScreenLayers.LAYER_1;
+			}
+			if (screenType == ScreenType.MESSAGE)
+			{
+				return UIScreenLayers.LAYER_5;
 			}
             
             

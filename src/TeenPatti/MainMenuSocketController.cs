@@ -1,5 +1,4 @@
 using UnityEngine;
-using BestHTTP.SocketIO;
 using LitJson;
 namespace TeenPatti
 {
@@ -28,7 +27,7 @@ namespace TeenPatti
             // reset.
             if (!GlobalGameManager.isFirstTimeLoading)           // activated when coming to previous tables... 
             {
-                SocketControllerTP.instance.ResetLogin();
+                global::SocketControllerTP.instance.ResetLogin();
             }
 
         }
@@ -68,7 +67,7 @@ namespace TeenPatti
         {
             Debug.Log("Calling Leave Table:::::::::::");
 
-            SocketControllerTP.instance.LeaveFromMenu(tblId);
+            global::SocketControllerTP.instance.LeaveFromMenu(tblId);
 
         }
     }

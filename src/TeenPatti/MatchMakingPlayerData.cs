@@ -1,6 +1,4 @@
-using BestHTTP.SocketIO;
 using DG.Tweening;
-using PhpClassObjects;
 using System;
 using Newtonsoft.Json;
 using UnityEngine;

@@ -143,6 +143,10 @@ namespace TeenPatti
                 {
                     Debug.LogError("Null reference exception found mainmenu controller instance is null.. ");
                 }
+                else
+                {
+                    MainMenuController.instance.DestroyOldScreens(ScreenType.MESSAGE, false);
+                }
 
             }
             else if (GlobalGameManager.instance.GetSceneName() == GameScenes.GamePlayTeenPatti)

@@ -1,9 +1,7 @@
 using BestHTTP;
-using CustomeRequests;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Networking;
-using Http = CustomeRequests.APIController;
 namespace TeenPatti
 {
     public class RegistrationData

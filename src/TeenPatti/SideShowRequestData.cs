@@ -3,12 +3,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using BestHTTP;
-using CustomeRequests;
 using Newtonsoft.Json;
 using TeenPatti;
 using UnityEngine.Networking;
 using Random = UnityEngine.Random;
-using TelvaRen.teenpatti.server.datamodels.request;
 using Newtonsoft.Json.Serialization;
 
 namespace TeenPatti

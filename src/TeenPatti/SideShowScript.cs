@@ -30,14 +30,14 @@ namespace TeenPatti
         {
             SoundManager.instance.PlayClickSound();
             // The reply is sent before the popup closes; Yes accepts the side show.
-            SocketControllerTP.instance.AcceptSideShowRequest("Yes", GlobalGameManager.USER_ID);
+            global::SocketControllerTP.instance.AcceptSideShowRequest("Yes", GlobalGameManager.USER_ID);
             InGameManagerUITeenPatti.instance.ToggleScreen(InGameScreensTeenPatti.SideShowPopUp, false);
 
         }
         public void CancleRequest()
         {
             SoundManager.instance.PlayClickSound();
-            SocketControllerTP.instance.AcceptSideShowRequest("No", GlobalGameManager.USER_ID);
+            global::SocketControllerTP.instance.AcceptSideShowRequest("No", GlobalGameManager.USER_ID);
             InGameManagerUITeenPatti.instance.ToggleScreen(InGameScreensTeenPatti.SideShowPopUp, false);
 
 

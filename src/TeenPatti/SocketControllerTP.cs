@@ -40,7 +40,7 @@ namespace TeenPatti
 
         private SocketManager socketManager;
 
-        [SerializeField] SocketState socketState;
+        [SerializeField] SocketStateTeenPatti socketState;
         float _lastResponseTime;
        List<SocketResponse> socketResponse = new List<SocketResponse>();
         public bool NeedToReset = true;
@@ -56,7 +56,7 @@ namespace TeenPatti
 
         void Start()
         {
-            SetSocketState(SocketState.NULL);
+            SetSocketState(SocketStateTeenPatti.NULL);
             StartCoroutine(WaitAndCheckInternetConnection());
             Connect();
         }
@@ -112,7 +112,7 @@ namespace TeenPatti
 
         void Connect()
         {
-            SetSocketState(SocketState.Connecting);
+            SetSocketState(SocketStateTeenPatti.Connecting);
 
             // Without this guard, each Connect call would add another repeating invoke, and the
             // queue would be drained several times per tick.
@@ -147,40 +147,40 @@ namespace TeenPatti
             //For Connection
             socketManager.Socket.On<ConnectResponse>(SocketIOEventTypes.Connect, (resp) =>
             {
-                OnSocketResponseFound(SocketResponseEvents.CONNECT, "");
+                OnSocketResponseFound(SocketEvetnsTeenPatti.CONNECT, "");
             });
 
             socketManager.Socket.On("disconnect", () =>
             {
                 Debug.Log("DisConnect Reason = ");
-                OnSocketResponseFound(SocketResponseEvents.DISCONNECT, "");
+                OnSocketResponseFound(SocketEvetnsTeenPatti.DISCONNECT, "");
             });
 
-            ListenToSocket(SocketResponseEvents.PLAYER_OBJECT);
-            ListenToSocket(SocketResponseEvents.ON_GAME_START_TIMER_FOUND, true);
-            ListenToSocket(SocketResponseEvents.ON_CARD_DISTRIBUTE_TIMER_FOUND, true);
-            ListenToSocket(SocketResponseEvents.ON_CALL_TIMER_FOUND, true);
-            ListenToSocket(SocketResponseEvents.ON_BET_DATA_FOUND);
-            ListenToSocket(SocketResponseEvents.ON_GAME_OVER_TIMER_FOUND, true);
-            ListenToSocket(SocketResponseEvents.ON_NEXT_ROUND_TIMER_FOUND, true);
-            ListenToSocket(SocketResponseEvents.ON_BONUS_FOUND);
-            ListenToSocket(SocketResponseEvents.ON_MESSAGE_FOUND);
-            ListenToSocket(SocketResponseEvents.ON_SIDE_SHOW_DATA_FOUND);
-            ListenToSocket(SocketResponseEvents.ON_SIDE_SHOW_MESSAGE_FOUND);
-            ListenToSocket(SocketResponseEvents.ON_ACCEPT_CANCEL_MESSAGE);
-            ListenToSocket(SocketResponseEvents.ON_PRIVATE_ROOM_DETAILS_FOUND, true);
-            ListenToSocket(SocketResponseEvents.ON_TABLE_CARDS_FOUND);
-            ListenToSocket(SocketResponseEvents.ON_RECONNECTED);
-            ListenToSocket(SocketResponseEvents.ON_LEAVE_PLAYER_FOUND);
-            ListenToSocket(SocketResponseEvents.ON_INVITE_FRIEND);
-            ListenToSocket(SocketResponseEvents.ON_LAST_BETDATA);
-            ListenToSocket(SocketResponseEvents.NOTIFICATION);
-            ListenToSocket(SocketResponseEvents.ON_UPDATE_EVENT);
+            ListenToSocket(SocketEvetnsTeenPatti.PLAYER_OBJECT);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_GAME_START_TIMER_FOUND, true);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_CARD_DISTRIBUTE_TIMER_FOUND, true);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_CALL_TIMER_FOUND, true);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_BET_DATA_FOUND);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_GAME_OVER_TIMER_FOUND, true);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_NEXT_ROUND_TIMER_FOUND, true);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_BONUS_FOUND);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_MESSAGE_FOUND);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_SIDE_SHOW_DATA_FOUND);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_SIDE_SHOW_MESSAGE_FOUND);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_ACCEPT_CANCEL_MESSAGE);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_PRIVATE_ROOM_DETAILS_FOUND, true);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_TABLE_CARDS_FOUND);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_RECONNECTED);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_LEAVE_PLAYER_FOUND);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_INVITE_FRIEND);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_LAST_BETDATA);
+            ListenToSocket(SocketEvetnsTeenPatti.NOTIFICATION);
+            ListenToSocket(SocketEvetnsTeenPatti.ON_UPDATE_EVENT);
            
             socketManager.Open();
         }
 
-        void ListenToSocket(SocketResponseEvents eventName, bool m_isString = false)
+        void ListenToSocket(SocketEvetnsTeenPatti eventName, bool m_isString = false)
         {
             string m_Event = GameConstants.GetEvent(eventName);
 
@@ -207,7 +207,7 @@ namespace TeenPatti
 
         }
 
-        private void OnSocketResponseFound(SocketResponseEvents eventName, string responseText)
+        private void OnSocketResponseFound(SocketEvetnsTeenPatti eventName, string responseText)
         {
             Debug.Log(UIUtility.ColorRichText("Socket Response  Event = " + eventName.ToString() + "     ResponseData = " + responseText, "#45FF00")); 
             
@@ -261,27 +261,27 @@ namespace TeenPatti
 
                 switch (currentData.eventType)
                 {
-                    case SocketResponseEvents.RECONNECT_ATTEMPT:
+                    case SocketEvetnsTeenPatti.RECONNECT_ATTEMPT:
                         {
                             break;
                         }
                    
-                    case SocketResponseEvents.ON_MATCH_HISTORY_FOUND:
+                    case SocketEvetnsTeenPatti.ON_MATCH_HISTORY_FOUND:
                         {
                             break;
                         }
-                    case SocketResponseEvents.CONNECT:
+                    case SocketEvetnsTeenPatti.CONNECT:
 
                         // A connect event continues what the current state expects. A fresh
                         // connection joins the table, a reconnect asks for match status, and any
                         // other state redoes login and the reconnect request.
                         switch (GetSocketState())
                         {
-                            case SocketState.Connecting:
+                            case SocketStateTeenPatti.Connecting:
                                 {
                                     if (InGameManagerTeenPatti.instance != null)
                                     {
-                                        SetSocketState(SocketState.WaitingForOpponent);
+                                        SetSocketState(SocketStateTeenPatti.WaitingForOpponent);
                                         // In friends mode no join request is sent on connect.
                                         // Joining there is started elsewhere.
                                         if (GlobalGameManager.instance.GetGameMode() != GameMode.PLAY_WITH_FRIENDS)
@@ -292,7 +292,7 @@ namespace TeenPatti
                                 }
                                 break;
 
-                            case SocketState.ReConnecting:
+                            case SocketStateTeenPatti.ReConnecting:
                                 RequestForMatchStatus();
                                 break;
                             default:
@@ -303,12 +303,12 @@ namespace TeenPatti
                         }
 
                         break;
-                    case SocketResponseEvents.DISCONNECT:
+                    case SocketEvetnsTeenPatti.DISCONNECT:
                         {
                             StartReconnectProcedure();
                         }
                         break;
-                    case SocketResponseEvents.PLAYER_OBJECT:
+                    case SocketEvetnsTeenPatti.PLAYER_OBJECT:
                         {
                             if (InGameManagerTeenPatti.instance != null)
                             {
@@ -316,20 +316,20 @@ namespace TeenPatti
                                 // the table is still waiting for opponents, running otherwise. A
                                 // finished game overrides both, setting the state back to waiting
                                 // and resetting the table.
-                                if (GetSocketState() == SocketState.ReConnecting)
+                                if (GetSocketState() == SocketStateTeenPatti.ReConnecting)
                                 {
                                     if (InGameManagerTeenPatti.instance.isWaitingForOpponent)
                                     {
-                                        SetSocketState(SocketState.WaitingForOpponent);
+                                        SetSocketState(SocketStateTeenPatti.WaitingForOpponent);
                                     }
                                     else
                                     {
-                                        SetSocketState(SocketState.Game_Running);
+                                        SetSocketState(SocketStateTeenPatti.Game_Running);
                                     }
 
                                     if (InGameManagerTeenPatti.instance.isGameOver)
                                     {
-                                        SetSocketState(SocketState.WaitingForOpponent);
+                                        SetSocketState(SocketStateTeenPatti.WaitingForOpponent);
                                         InGameManagerTeenPatti.instance.StopToReset();
                                     }
                                 }
@@ -341,18 +341,18 @@ namespace TeenPatti
                             }
                         }
                         break;
-                    case SocketResponseEvents.ON_GAME_OVER_TIMER_FOUND:
+                    case SocketEvetnsTeenPatti.ON_GAME_OVER_TIMER_FOUND:
                         {
                             InGameManagerTeenPatti.instance.OnGameOverCountDownFound(currentData.data);
                         }
                         break;
 
-                    case SocketResponseEvents.ON_CALL_TIMER_FOUND:
+                    case SocketEvetnsTeenPatti.ON_CALL_TIMER_FOUND:
                         {
                             // Each timer event marks the table as needing a reset, and a
                             // successful ON_RECONNECTED clears the mark again.
                             NeedToReset = true;
-                            SetSocketState(SocketState.Game_Running);
+                            SetSocketState(SocketStateTeenPatti.Game_Running);
 
                             Debug.LogError("isCardDistributed " + InGameManagerTeenPatti.instance.isCardDistributed.ToString());
                             // A turn timer can arrive before any cards were dealt locally, for
@@ -367,52 +367,52 @@ namespace TeenPatti
                             InGameManagerTeenPatti.instance.OnTurnCountDownFound(currentData.data);
                         }
                         break;
-                    case SocketResponseEvents.ON_GAME_START_TIMER_FOUND:
+                    case SocketEvetnsTeenPatti.ON_GAME_START_TIMER_FOUND:
                         {
                             NeedToReset = true;
                             InGameManagerTeenPatti.instance.OnGameStartTimeFound(currentData.data);
                         }
                         break;
-                    case SocketResponseEvents.ON_BONUS_FOUND:
+                    case SocketEvetnsTeenPatti.ON_BONUS_FOUND:
                         {
                             InGameManagerTeenPatti.instance.OnBonusDataFound(currentData.data);
                         }
                         break;
-                    case SocketResponseEvents.ON_BET_DATA_FOUND:
+                    case SocketEvetnsTeenPatti.ON_BET_DATA_FOUND:
                         {
                             InGameManagerTeenPatti.instance.OnBetDataFound(currentData.data);
                         }
                         break;
-                    case SocketResponseEvents.ON_CARD_DISTRIBUTE_TIMER_FOUND:
+                    case SocketEvetnsTeenPatti.ON_CARD_DISTRIBUTE_TIMER_FOUND:
                         {
                             NeedToReset = true;
                             InGameManagerTeenPatti.instance.OnCardDistributerTimerFound(currentData.data, false);                            
                         }
                         break;
 
-                    case SocketResponseEvents.ON_MESSAGE_FOUND:
+                    case SocketEvetnsTeenPatti.ON_MESSAGE_FOUND:
                         {
                             ChatManager.OnChatMessageDataFound(currentData.data);
                         }
                         break;
 
-                    case SocketResponseEvents.ON_SIDE_SHOW_MESSAGE_FOUND:
+                    case SocketEvetnsTeenPatti.ON_SIDE_SHOW_MESSAGE_FOUND:
                         {
                             InGameManagerTeenPatti.instance.OnSideShowMessageFound(currentData.data);
                         }
                         break;
-                    case SocketResponseEvents.ON_ACCEPT_CANCEL_MESSAGE:
+                    case SocketEvetnsTeenPatti.ON_ACCEPT_CANCEL_MESSAGE:
                         {
                             InGameManagerTeenPatti.instance.OnSideShowResultMessageFound(currentData.data);
                         }
                         break;
 
-                    case SocketResponseEvents.ON_SIDE_SHOW_DATA_FOUND:
+                    case SocketEvetnsTeenPatti.ON_SIDE_SHOW_DATA_FOUND:
                         {
                             InGameManagerTeenPatti.instance.OnSideShowAceept_CancleData(currentData.data);
                         }
                         break;
-                    case SocketResponseEvents.ON_RECONNECTED:
+                    case SocketEvetnsTeenPatti.ON_RECONNECTED:
                         {
                             // Cleared so that the next call timer, in the ON_CALL_TIMER_FOUND
                             // case, deals cards again for the restored table.
@@ -443,9 +443,9 @@ namespace TeenPatti
                                         // Clears the reconnect flag once the server confirms the
                                         // reconnect, so a later drop can start a new procedure.
                                         isPreocedureRunning = false;
-                                        if (GetSocketState() == SocketState.ReConnecting)
+                                        if (GetSocketState() == SocketStateTeenPatti.ReConnecting)
                                         {
-                                            SetSocketState(SocketState.WaitingForOpponent);
+                                            SetSocketState(SocketStateTeenPatti.WaitingForOpponent);
                                         }
                                         InGameManagerTeenPatti.instance.StopReset();
                                     }
@@ -455,7 +455,7 @@ namespace TeenPatti
                         }
                         break;
 
-                    case SocketResponseEvents.ON_LEAVE_PLAYER_FOUND:
+                    case SocketEvetnsTeenPatti.ON_LEAVE_PLAYER_FOUND:
                         {
                             if (InGameManagerTeenPatti.instance != null)
                             {
@@ -467,7 +467,7 @@ namespace TeenPatti
                             }
                         }
                         break;
-                    case SocketResponseEvents.ON_TABLE_CARDS_FOUND:
+                    case SocketEvetnsTeenPatti.ON_TABLE_CARDS_FOUND:
                         {
                             if (InGameManagerTeenPatti.instance != null)
                             {
@@ -479,7 +479,7 @@ namespace TeenPatti
                             }
                         }
                         break;
-                    case SocketResponseEvents.ON_CARD_EXCHANGE:
+                    case SocketEvetnsTeenPatti.ON_CARD_EXCHANGE:
                         {
                             if (InGameManagerTeenPatti.instance != null && GlobalGameManager.instance.isCardExchange)
                             {
@@ -491,7 +491,7 @@ namespace TeenPatti
                             }
                         }
                         break;
-                    case SocketResponseEvents.ON_LOGIN:
+                    case SocketEvetnsTeenPatti.ON_LOGIN:
                         {
                             JsonData loginResponeceObject = LitJson.JsonMapper.ToObject(currentData.data);
                             // Login counts as successful when the text of the first element
@@ -503,19 +503,19 @@ namespace TeenPatti
                             }
                         }
                         break;
-                    case SocketResponseEvents.ON_LAST_BETDATA:
+                    case SocketEvetnsTeenPatti.ON_LAST_BETDATA:
                         {
                             InGameManagerTeenPatti.instance.OnLastBetDataFound(currentData.data);
                         }
                         break;
-                    case SocketResponseEvents.ON_INVITE_FRIEND:
+                    case SocketEvetnsTeenPatti.ON_INVITE_FRIEND:
                         {
                             JsonData responeceObject = LitJson.JsonMapper.ToObject(currentData.data);
 
                             int.Parse(responeceObject[0]["success"].ToString());
                         }
                         break;
-                    case SocketResponseEvents.NOTIFICATION:
+                    case SocketEvetnsTeenPatti.NOTIFICATION:
                         {
                             JsonData responeceObject = LitJson.JsonMapper.ToObject(currentData.data);
 
@@ -804,14 +804,14 @@ namespace TeenPatti
                     InGameManagerUITeenPatti.instance.ShowSocketMessage("");
                 }
 
-                SetSocketState(SocketState.Connecting);
+                SetSocketState(SocketStateTeenPatti.Connecting);
                 switch (GetSocketState())
                 {
-                    case SocketState.Connecting:
+                    case SocketStateTeenPatti.Connecting:
                         {
                             if (InGameManagerTeenPatti.instance != null)
                             {
-                                SetSocketState(SocketState.WaitingForOpponent);
+                                SetSocketState(SocketStateTeenPatti.WaitingForOpponent);
                                 if (GlobalGameManager.instance.GetGameMode() != GameMode.PLAY_WITH_FRIENDS)
                                 {
                                     SendGameJoinRequest();
@@ -821,7 +821,7 @@ namespace TeenPatti
                         }
                         break;
 
-                    case SocketState.ReConnecting:
+                    case SocketStateTeenPatti.ReConnecting:
                         RequestForMatchStatus();
                         break;
                     default:
@@ -938,7 +938,7 @@ namespace TeenPatti
         {
             isPreocedureRunning = true;
 
-            SetSocketState(SocketState.ReConnecting);
+            SetSocketState(SocketStateTeenPatti.ReConnecting);
             ReConnect();
 
             int counter = 0;
@@ -1039,12 +1039,12 @@ namespace TeenPatti
             yield return new WaitForSeconds(3f);
         }
 
-        public SocketState GetSocketState()
+        public SocketStateTeenPatti GetSocketState()
         {
             return socketState;
         }
 
-        public void SetSocketState(SocketState state)
+        public void SetSocketState(SocketStateTeenPatti state)
         {
             socketState = state;
         }
@@ -1057,7 +1057,7 @@ namespace TeenPatti
             // Drops queued events so responses from an earlier connection or table are not handled
             // against the next one.
             socketResponse.Clear();
-            SetSocketState(SocketState.Connecting);
+            SetSocketState(SocketStateTeenPatti.Connecting);
         }
 
         /// <summary>
@@ -1099,10 +1099,10 @@ namespace TeenPatti
     [System.Serializable]
     public class SocketResponse
     {
-        public SocketResponseEvents eventType;
+        public SocketEvetnsTeenPatti eventType;
         public string data;
 
-        public SocketResponse(SocketResponseEvents eventType, string data)
+        public SocketResponse(SocketEvetnsTeenPatti eventType, string data)
         {
             this.eventType = eventType;
             this.data = data;

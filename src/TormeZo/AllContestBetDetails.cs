@@ -63,7 +63,7 @@ namespace TormeZo
                         double quantity = bet.fieldMattrix[i][j].GetQuantity();
                         if (quantity <= 0) continue;
                         int number = bet.contestNo * 100 + i * bet.fieldMattrix[i].Count + j;
-                        allBets.Add(new Dictionary<object, object> { { (number + 1).ToString(), (long)(quantity * m_multiplier[bet.contestNo % 10]) } });
+                        allBets.Add(new Dictionary<object, object> { { (number + 1).ToString("0000"), (long)(quantity * m_multiplier[bet.contestNo % 10]) } });
                     }
                 }
             }

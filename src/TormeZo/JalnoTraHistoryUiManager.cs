@@ -146,7 +146,7 @@ namespace TormeZo
 
                     // Loss rows continue the serial numbering from lastIndexOFMultibets, which
                     // depends on whether the ticket response arrived first.
-                    gm.transform.Find("SrNo").GetComponent<TMP_Text>().text = (lastIndexOFMultibets + i + 1).ToString() ?? "";
+                    gm.transform.Find("SrNo").GetComponent<TMP_Text>().text = (++lastIndexOFMultibets).ToString() ?? "";
                     gm.transform.Find("HandId").GetComponent<TMP_Text>().text = jsonData["data"][i]["uniqueId"].ToString();
                     gm.transform.Find("TicketTime").GetComponent<TMP_Text>().text = dateTime.ToString("dd/MM/yy hh:mm:ss tt");
                     gm.transform.Find("Play").GetComponent<TMP_Text>().text = jsonData["data"][i]["playBetAmount"].ToString();

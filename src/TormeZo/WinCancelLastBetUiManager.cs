@@ -46,11 +46,13 @@ namespace TormeZo
         }
 
         /// <summary>
-        /// Clears only the input. The screen stays open so another ticket can be cancelled.
+        /// Clears the input and refetches the refunded balance. The screen stays open so another
+        /// ticket can be cancelled.
         /// </summary>
         public void OnBetCancled()
         {
             inputField.text = "";
+            PlayerDataManager.FetchUserBalance();
         }
     }
 }

@@ -62,23 +62,10 @@ namespace TormeZo
                 _isInitialized = true;
             }
 
-            // Walks back from 22:00 in 15-minute steps and selects the first slot boundary that is
-            // earlier than the server time. For example, at 21:50 the boundary 21:45 is reached at
-            // i=1, so the value is 47.
-            var currentSlotStartTimespan = new DateTime(_currentServerDateTime.Year, _currentServerDateTime.Month, _currentServerDateTime.Day,
-                                                        22, 0, 0);
-            var nextSlot = _currentServerDateTime;
-            for (int i = 0; i < 49; i++)
-            {
-                if (currentSlotStartTimespan < nextSlot)
-                {
-                    // This assumes the dropdown runs in 15-minute steps and ends at 22:00. If
-                    // TIME_DIFFERENCE or the start changes, the two stop matching.
-                    drawTimeDropDown.value = 49 - (i + 1);
-                    break;
-                }
-                currentSlotStartTimespan = currentSlotStartTimespan.AddMinutes(-15);
-            }
+            // Selects the last draw already over: entry i ends TIME_DIFFERENCE × (i + 1) minutes after
+            // the day's start time. For example, with a 09:45 start and 15 minutes, 21:50 gives 47 (21:45).
+            var minutesFromStart = (_currentServerDateTime - (_currentServerDateTime.Date + _advanceDrawConfig.slotStartTime.TimeOfDay)).TotalMinutes;
+            drawTimeDropDown.value = Mathf.Clamp((int)(minutesFromStart / _advanceDrawConfig.TIME_DIFFERENCE) - 1, 0, 48);
         }
 
         /// <summary>

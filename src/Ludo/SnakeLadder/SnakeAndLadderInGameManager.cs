@@ -29,7 +29,7 @@ namespace Ludo.SnakeLadder
             {
             }
         }
-        public void StartGame(List<PlayerData> playerData)
+        public void StartGame(List<PlayerDetails> playerData)
         {
             // Profiles are chosen before spawning so player i always gets profile slot i of the
             // returned list.

@@ -1,0 +1,338 @@
+// TeenPatti: the jobs of the issue through scene "GameScene" and the server stand-in (room 1: two stand-in
+// players; room 2: one, chaal limit 40, pot limit 50, 10 % commission; room 4: none), then the rules they rest on.
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Example;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using TeenPatti;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Games.Tests
+{
+    public class TeenPattiTests : EngineTest
+    {
+        static InGameManagerTeenPatti Game => InGameManagerTeenPatti.instance;
+        static PlayerScriptTeenPatti Me => Game.GetMyPlayerObject();
+        static PlayerScriptTeenPatti Seat(int i) => Game.GetAllPlayers()[i];
+        static string Shown => Host.Show();
+
+        // Logs in with the hub's request and reply (as the hub's login screen does), then opens the game with the
+        // room list loaded and the stand-in friend's invitation in.
+        static void OpenTeenPatti()
+        {
+            using var http = new HttpClient();
+            var body = new StringContent(JsonConvert.SerializeObject(new { userName = "player1", password = "secret1" }), Encoding.UTF8, "application/json");
+            var reply = JObject.Parse(http.PostAsync("http://127.0.0.1:3000/auth/login", body).Result.Content.ReadAsStringAsync().Result);
+            var details = reply["data"].ToObject<PlayerGameDetails>();
+            details.userToken = (string)reply["token"];
+            PlayerDataManager.SetPlayerData(details);
+            Host.Start("GameScene");
+            Assert.True(RunUntil(() => Shown.Contains("Rooms/Room(Clone)/Text") && CustomToastMessage.instance.GameRequestScreen.activeSelf));
+        }
+
+        // Picks a room from the list and waits until the cards are dealt.
+        static void SitAt(int room)
+        {
+            Host.Call("TeenPatti.MenuHandlerTeenPatti.JoinRoom " + room);
+            Assert.True(RunUntil(() => Game != null && Game.isCardDistributed && Game.currentPlayer != null, 15));
+        }
+
+        static void WaitMyTurn() =>
+            Assert.True(RunUntil(() => Game.currentPlayer == Me && Game.myBetPanal.activeSelf && !Game.isBetSubmitted));
+
+        static void UiEvent(InGameUiEventsTeenPatti e) => Host.Call("TeenPatti.InGameManagerUITeenPatti.HandleUiEvents " + e);
+
+        static void Press(Transform button) => button.GetComponent<Button>().onClick.Invoke();
+
+        static string SeatText(PlayerScriptTeenPatti seat, string path) => seat.transform.Find(path).GetComponent<Text>().text;
+
+        static PlayerScriptTeenPatti Winner() => Game.GetAllPlayers()?.FirstOrDefault(p => p.GetPlayerData().isWin);
+
+        [Fact]
+        public void Job1_OpenFromHub_MenuButtonsAndLogOut()
+        {
+            Host.Start("Main");
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<CasinoGames.LoginUiManager>() != null));
+            PlayerDataManager.IS_LOGED_IN = false;
+            Host.Set("CasinoGames.LoginUiManager._userName player1");
+            Host.Set("CasinoGames.LoginUiManager._password secret1");
+            Host.Call("CasinoGames.LoginUiManager.OnClickOnLogin");
+            Assert.True(RunUntil(() => PlayerDataManager.IS_LOGED_IN));
+            Host.Call("CasinoGames.MainMenuController.OnClickOnTeenPatti");
+            Assert.True(RunUntil(() => TeenPatti.MainMenuController.instance != null));
+            Assert.Equal(1, GlobalGameManager.USER_ID);
+
+            foreach (var e in new[] { MainMenuButtonEvent.GAME, MainMenuButtonEvent.TURNAMENT })
+            {
+                Press(TeenPatti.MainMenuController.instance.transform.Find("Buttons/" + e));
+                Assert.True(RunUntil(() => Shown.Contains("Message(Clone)/Desc: Comming Soon")));
+                Host.Call("TeenPatti.MessageScript.OnClickOnOk");
+                Assert.True(RunUntil(() => !Shown.Contains("Comming Soon")));
+            }
+
+            Press(TeenPatti.MainMenuController.instance.transform.Find("Buttons/LOGOUT"));
+            Assert.True(RunUntil(() => Shown.Contains("Desc: Are you sure you want to logout?")));
+            Host.Call("TeenPatti.MessageScript.OnClickOnYes");
+            Assert.Equal(0, GlobalGameManager.USER_ID);
+            Assert.Equal("Guest", GlobalGameManager.instance.GetPlayerPersonalDetails().userName);
+        }
+
+        [Fact]
+        public void Job2_PickRoom_PlayersSeatedBootCollectedCardsDealt()
+        {
+            OpenTeenPatti();
+            Host.Call("TeenPatti.MenuHandlerTeenPatti.JoinRoom 0");
+            Assert.True(RunUntil(() => Shown.Contains("TableMessage/Text: Game starts in")));
+            Assert.True(RunUntil(() => Shown.Contains("TableMessage/Text: Collecting boot money now") && Game.potText.text == "₹ 30"));
+            Assert.True(RunUntil(() => Game.isCardDistributed && Game.currentPlayer != null, 15));
+
+            var players = Game.GetAllPlayers();
+            Assert.Equal(3, players.Length);
+            Assert.True(players[0].IsMe());
+            Assert.Equal("player1", SeatText(players[0], "Bg/NameBg/Name"));
+            Assert.All(players, p => Assert.Equal(3, p.GetParent().childCount));
+            Assert.Equal(SocketStateTeenPatti.Game_Running, global::SocketControllerTP.instance.GetSocketState());
+            Assert.True(RunUntil(() => Me.seeCardBtn.gameObject.activeSelf));
+            // The first turn is the seat after mine: a stand-in player, who bets blind.
+            Assert.Same(players[1], Game.currentPlayer);
+            Assert.True(RunUntil(() => Game.potText.text == "₹ 40"));
+        }
+
+        [Fact]
+        public void Job3_BlindRaiseLowerSeeChaalPack_WinnerPaidPotLessCommission()
+        {
+            OpenTeenPatti();
+            SitAt(0);
+            WaitMyTurn();
+            Assert.Contains("BetPanel/PlaceBet/Text: Blind", Shown);
+            Host.Call("TeenPatti.BetBar.PlusBet true");
+            Assert.Contains("BetPanel/Value: 20", Shown);
+            Host.Call("TeenPatti.BetBar.PlusBet false");
+            Assert.Contains("BetPanel/Value: 10", Shown);
+            double coins = Me.GetPlayerData().coins;
+            Host.Call("TeenPatti.BetBar.PlaceBet");
+            Assert.True(RunUntil(() => Me.GetPlayerData().coins == coins - 10));
+
+            WaitMyTurn();
+            UiEvent(InGameUiEventsTeenPatti.SeeCard);
+            Assert.True(RunUntil(() => Me.IsCardsSeen() && Shown.Contains("BetPanel/PlaceBet/Text: Chaal")));
+            var faces = Me.GetParent().GetComponentsInChildren<CardTeenPatti>().Select(c => c.GetComponent<Image>().sprite.name).OrderBy(n => n);
+            Assert.Equal(Me.GetPlayerData().cards.OrderBy(n => n), faces);
+            Assert.Contains("BetPanel/Value: 20", Shown);
+            Press(Game.myBetPanal.transform.Find("Pack"));
+            Assert.True(RunUntil(() => Me.GetPlayerData().isFold && Shown.Contains("TableMessage/Text: player1 has packed")));
+
+            // The two stand-in players are left: the next one shows, and the pot goes to the better hand.
+            var bots = Game.GetAllPlayers().Skip(1).ToDictionary(p => p, p => p.GetPlayerData().coins);
+            Assert.True(RunUntil(() => Winner() != null));
+            var winner = Winner();
+            double pot = Game.GetPotAmount();
+            double shown = Game.GetLastBetAmount();
+            Assert.Equal(pot, winner.GetPlayerData().winningAmount);
+            double paid = winner == Game.GetAllPlayers()[1] ? shown : 0;
+            Assert.Equal(bots[winner] - paid + pot * 0.95, winner.GetPlayerData().coins, 3);
+        }
+
+        [Fact]
+        public void Job4_SideShowAskedOfMe_Accepted_LoserPacks()
+        {
+            OpenTeenPatti();
+            SitAt(0);
+            WaitMyTurn();
+            UiEvent(InGameUiEventsTeenPatti.SeeCard);
+            Assert.True(RunUntil(() => Me.IsCardsSeen() && Shown.Contains("BetPanel/Value: 20")));
+            Host.Call("TeenPatti.BetBar.PlaceBet");
+
+            // The next stand-in player sees his cards and asks me, the seen player before him.
+            var asker = Seat(1);
+            Assert.True(RunUntil(() => InGameManagerUITeenPatti.instance.IsScreenActive(InGameScreensTeenPatti.SideShowPopUp)));
+            Assert.Contains("SideShowPopUp(Clone)/txtUserName: " + asker.GetPlayerData().userName, Shown);
+            Host.Call("TeenPatti.SideShowScript.AcceptRequest");
+            Assert.True(RunUntil(() => Me.GetPlayerData().isFold || asker.GetPlayerData().isFold));
+            Assert.False(Me.GetPlayerData().isFold && asker.GetPlayerData().isFold);
+            Assert.False(InGameManagerUITeenPatti.instance.IsScreenActive(InGameScreensTeenPatti.SideShowPopUp));
+            var loser = Me.GetPlayerData().isFold ? Me : asker;
+            var winner = loser == Me ? asker : Me;
+            Assert.True(Rank(winner.GetPlayerData().cards).CompareTo(Rank(loser.GetPlayerData().cards)) >= 0);
+        }
+
+        [Fact]
+        public void Job5_InvitationAccepted_ChatSentAndReceived()
+        {
+            OpenTeenPatti();
+            Assert.Contains("sent you", Shown);
+            Assert.Contains("Table Boot Amount : 10", Shown);
+            Host.Call("TeenPatti.CustomToastMessage.JoinTable");
+            Assert.True(RunUntil(() => Game != null && global::SocketControllerTP.instance.GetTableID() != ""));
+            Assert.True(GlobalGameManager.instance.IsJoinInviteRoom);
+            Assert.Equal(GlobalGameManager.instance.InviteTableId, global::SocketControllerTP.instance.GetTableID());
+
+            Assert.True(RunUntil(() => Shown.Contains("OpponentMessage(Clone)/Text: Welcome player1!")));
+            Host.Set("TeenPatti.ChatUiManager.inputField hello table");
+            Host.Call("TeenPatti.ChatUiManager.SendManualMessage");
+            Assert.True(RunUntil(() => Shown.Contains("MyMessage(Clone)/Text: hello table")));
+        }
+
+        [Fact]
+        public void Job5_AloneAtATable_BonusPaid()
+        {
+            OpenTeenPatti();
+            Host.Call("TeenPatti.MenuHandlerTeenPatti.JoinRoom 3");
+            Assert.True(RunUntil(() => Shown.Contains("MessageScreen(Clone)/Desc: Player not found.\nYou got $ 20"), 12));
+        }
+
+        [Fact]
+        public void Job6_MenuSettingsInfoRules_Reconnect_SwitchTable_Leave_TableSkin()
+        {
+            OpenTeenPatti();
+            Host.Call("TeenPatti.TableSelection.SelectTableOption 2");
+            Assert.Equal(2, PlayerPrefs.GetInt(PrefsKey.TableSpriteIndex.ToString()));
+            Host.Call("TeenPatti.MenuHandlerTeenPatti.JoinRoom 0");
+            Assert.True(RunUntil(() => Game != null && global::SocketControllerTP.instance.GetTableID() != ""));
+            string table = global::SocketControllerTP.instance.GetTableID();
+
+            UiEvent(InGameUiEventsTeenPatti.IngameBack);
+            Assert.True(InGameManagerUITeenPatti.instance.IngameMenuScreen.activeSelf);
+            Press(InGameManagerUITeenPatti.instance.music_vib_OnOffObj[1].transform);
+            Assert.False(GlobalGameManager.instance.GetSettingsData().settings[1]);
+            Assert.False(JsonUtility.FromJson<SettingsData>(PlayerPrefs.GetString(PrefsKey.Settings.ToString())).settings[1]);
+            Assert.True(InGameManagerUITeenPatti.instance.music_vib_OnOffObj[1].transform.GetChild(3).gameObject.activeSelf);
+            Press(InGameManagerUITeenPatti.instance.IngameMenuScreen.transform.Find("Settings"));
+            System.IO.File.WriteAllText("/tmp/teenpatti/dbg.txt", Shown + "\nlock=" + InGameManagerUITeenPatti.instance.IsButtonLock() + " scene=" + GlobalGameManager.instance.GetSceneName() + " listeners? " + InGameManagerUITeenPatti.instance.IngameMenuScreen.activeSelf);
+            Assert.True(RunUntil(() => InGameManagerUITeenPatti.instance.IsScreenActive(InGameScreensTeenPatti.Settings)));
+            UiEvent(InGameUiEventsTeenPatti.Info);
+            Assert.True(RunUntil(() => Shown.Contains("Info(Clone)/chaalLimitTxt: ₹ 1280") && Shown.Contains("Info(Clone)/potLimitTxt: ₹ 10240")));
+            UiEvent(InGameUiEventsTeenPatti.Rules);
+            Assert.True(RunUntil(() => Shown.Contains("Rules/Title: TEENPATTI RULES")));
+
+            // A dropped connection: the socket closes, the reconnect procedure takes the seat back.
+            Host.Call("SocketControllerTP.ResetConnection true");
+            Host.Call("SocketControllerTP.StartReconnectProcedure");
+            Assert.True(RunUntil(() => global::SocketControllerTP.instance.GetSocketState() == SocketStateTeenPatti.ReConnecting));
+            Assert.True(RunUntil(() => !global::SocketControllerTP.instance.NeedToReset));
+            Assert.Equal(table, global::SocketControllerTP.instance.GetTableID());
+            Assert.True(RunUntil(() => global::SocketControllerTP.instance.GetSocketState() != SocketStateTeenPatti.ReConnecting));
+
+            Host.Call("TeenPatti.InGameManagerUITeenPatti.SwitchTableRequest");
+            Assert.True(RunUntil(() => global::SocketControllerTP.instance.GetTableID() is string id && id != "" && id != table));
+
+            UiEvent(InGameUiEventsTeenPatti.GoToLobby);
+            Assert.True(RunUntil(() => TeenPatti.MainMenuController.instance != null && Game == null));
+            Assert.Equal("", global::SocketControllerTP.instance.GetTableID());
+        }
+
+        // ---- rules ----
+
+        [Fact]
+        public void HandRanks_ShowGoesToTheBetterHand_WinnerPaidPotLessCommission()
+        {
+            OpenTeenPatti();
+            SitAt(1);
+            WaitMyTurn();
+            var bot = Seat(1);
+            double myCoins = Me.GetPlayerData().coins, botCoins = bot.GetPlayerData().coins;
+            Assert.True(Game.betBar.transform.Find("Show").gameObject.activeSelf);
+            UiEvent(InGameUiEventsTeenPatti.ShowCard);
+            Assert.True(RunUntil(() => Winner() != null));
+
+            // Equal hands go to the player who did not ask for the show.
+            int order = Rank(Me.GetPlayerData().cards).CompareTo(Rank(bot.GetPlayerData().cards));
+            var winner = Winner();
+            Assert.Same(order > 0 ? Me : bot, winner);
+            Assert.Equal(HandName(winner.GetPlayerData().cards), SeatText(winner, "Bg/Win/winbg/WinText"));
+            Assert.True(Me.GetPlayerData().isShow && bot.GetPlayerData().isShow);
+            Assert.Equal(40f, Game.GetPotAmount());
+            Assert.Equal(winner == Me ? myCoins - 10 + 36 : botCoins + 36, winner.GetPlayerData().coins, 3);
+            Assert.True(RunUntil(() => Shown.Contains("BetChip(Clone)/Text: 36")));
+        }
+
+        [Fact]
+        public void StakeLimits_UnaffordableRefused_ChaalCapped_PotLimitShowdown()
+        {
+            OpenTeenPatti();
+            SitAt(1);
+            WaitMyTurn();
+            double coins = Me.GetPlayerData().coins;
+
+            // A player short of coins: the raise steps back, the bet and the show are refused.
+            Me.GetPlayerData().coins = 15;
+            Host.Call("TeenPatti.BetBar.PlusBet true");
+            Assert.Contains("BetPanel/Value: 10", Shown);
+            Me.GetPlayerData().coins = 5;
+            Host.Call("TeenPatti.BetBar.PlaceBet");
+            Host.Call("TeenPatti.InGameManagerUITeenPatti.ShowCardRequest");
+            Assert.True(RunUntil(() => Shown.Contains("MessageScreen(Clone)/Desc: You don't have sufficient balance to send show request")));
+            EngineHost.RunFor(1);
+            Assert.False(Game.isBetSubmitted);
+            Assert.Equal(30f, Game.GetPotAmount());
+            Host.Call("TeenPatti.MessageScript.OnClickOnOk");
+            Me.GetPlayerData().coins = coins;
+
+            // Seen, the stake doubles; its double reaches the chaal limit: capped, both buttons locked.
+            UiEvent(InGameUiEventsTeenPatti.SeeCard);
+            Assert.True(RunUntil(() => Me.IsCardsSeen() && Shown.Contains("BetPanel/Value: 20")));
+            Host.Call("TeenPatti.BetBar.PlusBet true");
+            Assert.Contains("BetPanel/Value: 40", Shown);
+            Assert.True(RunUntil(() => Shown.Contains("warningMessage/Text: You have reached chaal limit")));
+            var bar = Game.betBar.transform;
+            Assert.False(bar.Find("Plus").GetComponent<Button>().interactable || bar.Find("Minus").GetComponent<Button>().interactable);
+
+            // 30 + 40 passes the pot limit of 50: every hand still in is shown.
+            Host.Call("TeenPatti.BetBar.PlaceBet");
+            Assert.True(RunUntil(() => Shown.Contains("potMessage/Text: Pot limit reached")));
+            Assert.True(RunUntil(() => Winner() != null));
+            Assert.True(Me.GetPlayerData().isShow && Seat(1).GetPlayerData().isShow);
+        }
+
+        [Fact]
+        public void SideShowDeclined_BothStayIn_TurnPasses()
+        {
+            OpenTeenPatti();
+            SitAt(0);
+            WaitMyTurn();
+            UiEvent(InGameUiEventsTeenPatti.SeeCard);
+            Assert.True(RunUntil(() => Me.IsCardsSeen() && Shown.Contains("BetPanel/Value: 20")));
+            Host.Call("TeenPatti.BetBar.PlaceBet");
+            Assert.True(RunUntil(() => InGameManagerUITeenPatti.instance.IsScreenActive(InGameScreensTeenPatti.SideShowPopUp)));
+            Host.Call("TeenPatti.SideShowScript.CancleRequest");
+            Assert.True(RunUntil(() => Game.currentPlayer == Seat(2)));
+            Assert.False(Me.GetPlayerData().isFold || Seat(1).GetPlayerData().isFold);
+            Assert.True(RunUntil(() => Me.GetPlayerData().isSideShowUserId == ""));
+        }
+
+        [Fact]
+        public void Amounts_AbbreviatedForTheSeats()
+        {
+            Assert.Equal("999", ConvertNumberInText.AbbreviateNumber(999));
+            Assert.Equal(1.23.ToString() + "K", ConvertNumberInText.AbbreviateNumber(1234));
+            Assert.Equal(1.23.ToString() + "M", ConvertNumberInText.AbbreviateNumber(1234567));
+            Assert.Equal(10.ToString() + "K", ConvertNumberInText.AbbreviateNumber(10000));
+        }
+
+        // Teen Patti hand order: trail, pure sequence, sequence, color, pair, high card; A-K-Q is the highest
+        // sequence and A-2-3 the next; then the ranks, highest first.
+        static readonly string[] Names = { "High Card", "Pair", "Color", "Sequence", "Pure Sequence", "Trail" };
+
+        static string HandName(System.Collections.Generic.List<string> cards) => Names[Rank(cards).Category];
+
+        static (int Category, string Key) Rank(System.Collections.Generic.List<string> cards)
+        {
+            var ranks = cards.Select(c => "23456789TJQKA".IndexOf(c.Replace("10", "T")[0]) + 2).OrderByDescending(r => r).ToArray();
+            bool flush = cards.Select(c => c[c.Length - 1]).Distinct().Count() == 1;
+            bool a23 = ranks.SequenceEqual(new[] { 14, 3, 2 });
+            bool run = a23 || (ranks[0] - ranks[1] == 1 && ranks[1] - ranks[2] == 1);
+            int[] key = ranks;
+            int category = 0;
+            if (ranks[0] == ranks[2]) category = 5;
+            else if (run) { category = flush ? 4 : 3; key = new[] { ranks[0] == 14 && ranks[1] == 13 ? 15 : a23 ? 14 : ranks[0] }; }
+            else if (flush) category = 2;
+            else if (ranks[0] == ranks[1] || ranks[1] == ranks[2]) { category = 1; key = new[] { ranks[1], ranks[0] == ranks[1] ? ranks[2] : ranks[0] }; }
+            return (category, string.Concat(key.Select(k => k.ToString("00"))));
+        }
+    }
+}
