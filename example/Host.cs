@@ -107,11 +107,18 @@ namespace Example
         static List<Component> Live(Type type) => typeof(Component).IsAssignableFrom(type)
             ? UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().ToList() : new List<Component>();
 
+        // The game's types first, then the plug-ins' and the engine's (a date picker, a button).
+        static readonly System.Reflection.Assembly[] assemblies = { typeof(CasinoGames.GameManager).Assembly, typeof(CalenderPicker.Calender).Assembly, typeof(GameObject).Assembly };
+
         static List<Type> FindTypes(string name)
         {
-            var asm = typeof(CasinoGames.GameManager).Assembly;
-            var exact = asm.GetType(name);
-            return exact != null ? new List<Type> { exact } : asm.GetTypes().Where(t => t.Name == name || t.FullName.Replace('+', '.') == name).ToList();
+            foreach (var asm in assemblies)
+            {
+                var exact = asm.GetType(name);
+                var found = exact != null ? new List<Type> { exact } : asm.GetTypes().Where(t => t.Name == name || t.FullName.Replace('+', '.') == name).ToList();
+                if (found.Count > 0) return found;
+            }
+            return new List<Type>();
         }
 
         public static Type FindType(string name) => FindTypes(name).FirstOrDefault();

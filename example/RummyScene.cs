@@ -57,7 +57,7 @@ namespace Example
             EngineHost.RegisterResource("Scriptables/Card_Properties", properties);
 
             rummyMainMenu = RummyMenu();
-            rummyInGame = RummyTable(card);
+            rummyInGame = RummyTable();
         }
 
         static void BuildRummyScene()
@@ -77,7 +77,7 @@ namespace Example
         }
 
         // ---- the MainMenu prefab: lobby, room selection, message and the screens this area has no class for ----
-        static GameObject RummyMenu() => Prefab("RummyMainMenu", root =>
+        static GameObject RummyMenu() => RummyNoParameters(Prefab("RummyMainMenu", root =>
         {
             root.AddComponent<ScreenParameterHolder>();
             var menu = root.AddComponent<MainMenuController>();
@@ -86,7 +86,7 @@ namespace Example
             RummyField(menu, "rootObject", root);
             var tables = root.AddComponent<MultiTableUIManager>();
             RummyField(tables, "gamePrefab", RummyRunningGame());
-        });
+        }));
 
         static List<PrefabsContainer.MainMenu.ScreenPrefab> RummyMenuScreens()
         {
@@ -158,9 +158,23 @@ namespace Example
         });
 
         // ---- the InGame prefab: one table ----
-        static GameObject RummyTable(GameObject card)
+        static GameObject RummyTable()
         {
-            var table = Prefab("RummyInGame", root =>
+            var table = Prefab("RummyInGame", RummyTableParts);
+            // Screens a table spawns later register themselves, and a pile's highlight copy is optional: the wiring step
+            // must not have filled them.
+            var inGame = table.GetComponent<GameInstance>().InGame;
+            foreach (var field in new[] { "ScoreboardUiManager", "lastHandUIManager" })
+            {
+                var f = typeof(GameInstance.InGameInstances).GetField(field);
+                var made = (Component)f.GetValue(inGame);
+                if (made != null) UnityEngine.Object.DestroyImmediate(made.gameObject);
+                f.SetValue(inGame, null);
+            }
+            return RummyNoParameters(RummyUnwire<TableCards>(table, "highLighEffect"));
+        }
+
+        static void RummyTableParts(GameObject root)
         {
             root.AddComponent<ScreenParameterHolder>();
             var instance = root.AddComponent<GameInstance>();
@@ -224,18 +238,6 @@ namespace Example
                 for (int i = 1; i < count; i++)
                     Child(template, count + "/" + i).transform.localPosition = new Vector3(-300 + 600f * i / count, 300, 0);
             RummyField(ui, "playerPositionTemplate", template);
-        });
-            // Screens a table spawns later register themselves, and a pile's highlight copy is optional: the wiring step
-            // must not have filled them.
-            var inGame = table.GetComponent<GameInstance>().InGame;
-            foreach (var field in new[] { "ScoreboardUiManager", "lastHandUIManager" })
-            {
-                var f = typeof(GameInstance.InGameInstances).GetField(field);
-                var made = (Component)f.GetValue(inGame);
-                if (made != null) UnityEngine.Object.DestroyImmediate(made.gameObject);
-                f.SetValue(inGame, null);
-            }
-            return RummyUnwire<TableCards>(table, "highLighEffect");
         }
 
         static TableCards RummyTableCard(GameObject canvas, string name, TableCardType type, Vector3 position)
@@ -291,6 +293,7 @@ namespace Example
                 var submit = go.AddComponent<CardSubmissionUiManager>();
                 submit.timerText = RummyComp<Text>(go, "Timer");
                 submit.submitButton = RummyLabel(go, "Submit", "Submit");
+                submit.submitButton.SetActive(false);
                 RummyField(submit, "_loadingButton", RummyLabel(go, "Sending", "Sending..."));
                 submit.popUpMessage = RummyLabel(go, "Confirm", "Submit your cards?");
                 submit.popUpMessage.SetActive(false);
@@ -304,9 +307,12 @@ namespace Example
                 RummyField(result, "countDownText", RummyComp<Text>(go, "CountDown"));
                 RummyField(result, "headingText", RummyComp<Text>(go, "Heading"));
                 RummyField(result, "waitingMessage", RummyLabel(go, "Waiting", "Waiting for the results..."));
-                RummyField(result, "splitButton", RummyLabel(go, "Split", "Split"));
-                RummyField(result, "reJoinButton", RummyLabel(go, "Rejoin", "Rejoin"));
-                RummyField(result, "_leaveTableButton", RummyLabel(go, "LeaveTable", "Leave table"));
+                // The buttons show once the results say they apply.
+                foreach (var (field, path, label) in new[] { ("splitButton", "Split", "Split"), ("reJoinButton", "Rejoin", "Rejoin"), ("_leaveTableButton", "LeaveTable", "Leave table") })
+                {
+                    RummyField(result, field, RummyLabel(go, path, label));
+                    go.transform.Find(path).gameObject.SetActive(false);
+                }
                 Child(go, "Panel/Popup/Bottom/CardPos");
                 var split = Child(go, "SplitWindow");
                 RummyField(result, "_splitUI", new ResultScreenUiManager.SplitUI
@@ -447,11 +453,23 @@ namespace Example
         }
 
         // ---- shared parts ----
-        static GameObject RummyScreen(string name, Action<GameObject> build) => Prefab("Rummy" + name, go =>
+        static GameObject RummyScreen(string name, Action<GameObject> build) => RummyNoParameters(Prefab("Rummy" + name, go =>
         {
             go.AddComponent<ScreenParameterHolder>();
             build(go);
-        });
+        }));
+
+        // A screen's parameters come only from the loader that spawns it.
+        static GameObject RummyNoParameters(GameObject prefab)
+        {
+            foreach (var holder in prefab.GetComponentsInChildren<ScreenParameterHolder>(true))
+            {
+                var made = holder._screenParameters?._gameInstances;
+                if (made != null && made.transform.parent == holder.transform) UnityEngine.Object.DestroyImmediate(made.gameObject);
+                holder._screenParameters = null;
+            }
+            return prefab;
+        }
 
         // The canvas a screen loader draws in, with one layer per ScreenLayer.
         static GameObject RummyCanvas(GameObject root, ScreenLoader loader)

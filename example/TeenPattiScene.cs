@@ -17,6 +17,8 @@ namespace Example
         static void BuildGameSceneScene()
         {
             Spawn("Main Camera", go => { go.tag = "MainCamera"; go.AddComponent<Camera>().orthographic = true; });
+            // The hub's web layer (kept from the hub; a second copy removes itself) serves the balance fetch.
+            Spawn("WebServices", go => go.AddComponent<CasinoGames.WebServices>());
             Spawn("TeenPatti", go =>
             {
                 var manager = go.AddComponent<GlobalGameManager>();

@@ -43,7 +43,7 @@ namespace Example
             throw new MissingFieldException(target.GetType().Name, name);
         }
 
-        static GameObject Hidden(GameObject root, string path)
+        static GameObject WinHidden(GameObject root, string path)
         {
             var go = Child(root, path);
             go.SetActive(false);
@@ -181,14 +181,14 @@ namespace Example
             var tickets = Child(canvas, "Tickets", typeof(JalnoTraHistoryUiManager)).GetComponent<JalnoTraHistoryUiManager>();
             var ticketScreen = Child(tickets.gameObject, "Screen");
             WinField(tickets, "screenObj", ticketScreen);
-            WinField(tickets, "_loadingScreen", Hidden(ticketScreen, "Loading"));
+            WinField(tickets, "_loadingScreen", WinHidden(ticketScreen, "Loading"));
             WinText(ticketScreen, "Loading/Label", "Loading...");
             WinField(tickets, "_container", Child(ticketScreen, "List").transform);
             WinField(tickets, "_otherBetsButton", WinComp<Button>(ticketScreen, "OtherBets"));
             WinField(tickets, "_advanceBetButton", WinComp<Button>(ticketScreen, "AdvanceBets"));
-            WinField(tickets, "_betHistoryPopup", Hidden(ticketScreen, "BetDetails"));
+            WinField(tickets, "_betHistoryPopup", WinHidden(ticketScreen, "BetDetails"));
             WinField(tickets, "_bethistoryContainer1", Child(ticketScreen, "BetDetails/List").transform);
-            WinField(tickets, "ticketIdTextObj", Hidden(ticketScreen, "Copied"));
+            WinField(tickets, "ticketIdTextObj", WinHidden(ticketScreen, "Copied"));
             WinText(ticketScreen, "Copied/Text");
             tickets.ticketIDText = WinText(ticketScreen, "Copied/TicketId");
             WinField(tickets, "_elementPrefab", Prefab("TicketRow", row =>
@@ -206,20 +206,20 @@ namespace Example
 
             // Results of one draw ("result").
             var results = Child(canvas, "Results", typeof(WinResultHistoryUiManager)).GetComponent<WinResultHistoryUiManager>();
-            results.parentScreen = Hidden(results.gameObject, "Screen");
+            results.parentScreen = WinHidden(results.gameObject, "Screen");
             results.calenderPrefab = calender;
             results.dateText = WinText(results.parentScreen, "Date");
             results.drawTimeDropDown = WinComp<TMP_Dropdown>(results.parentScreen, "DrawTime");
-            results.loadingScreen = Hidden(results.parentScreen, "Loading");
+            results.loadingScreen = WinHidden(results.parentScreen, "Loading");
             results.numberParent = Child(results.parentScreen, "Numbers").transform;
             for (int i = 0; i < 100; i++) WinText(results.parentScreen, "Numbers/" + i.ToString("00") + "/Text");
 
             // Results of a whole day ("player").
             var day = Child(canvas, "DayResults", typeof(PlayerUiManager)).GetComponent<PlayerUiManager>();
-            day.parentScreen = Hidden(day.gameObject, "Screen");
+            day.parentScreen = WinHidden(day.gameObject, "Screen");
             day.calenderPrefab = calender;
             day.dateText = WinText(day.parentScreen, "Date");
-            day.loadingScreen = Hidden(day.parentScreen, "Loading");
+            day.loadingScreen = WinHidden(day.parentScreen, "Loading");
             day.container = Child(day.parentScreen, "List").transform;
             Child(day.parentScreen, "List/Top");
             day.resultHeadingPrefab = Prefab("DrawHeading", go => WinText(go, "Text"));
@@ -227,25 +227,25 @@ namespace Example
 
             // Cancel a ticket by id, claim a ticket by barcode, support.
             var cancel = Child(canvas, "Cancel", typeof(WinCancelLastBetUiManager)).GetComponent<WinCancelLastBetUiManager>();
-            cancel.parentScreen = Hidden(cancel.gameObject, "Screen");
+            cancel.parentScreen = WinHidden(cancel.gameObject, "Screen");
             cancel.inputField = WinComp<TMP_InputField>(cancel.parentScreen, "TicketId");
 
             var claim = Child(canvas, "Claim", typeof(WinTicketClaimUiManager)).GetComponent<WinTicketClaimUiManager>();
             claim.barcodeInputField = WinComp<TMP_InputField>(claim.gameObject, "Barcode");
-            claim.parentScreen = Hidden(claim.gameObject, "Screen");
-            claim.loadingScreen = Hidden(claim.parentScreen, "Loading");
-            claim.errorScreen = Hidden(claim.parentScreen, "Error");
+            claim.parentScreen = WinHidden(claim.gameObject, "Screen");
+            claim.loadingScreen = WinHidden(claim.parentScreen, "Loading");
+            claim.errorScreen = WinHidden(claim.parentScreen, "Error");
             claim.errorText = WinText(claim.errorScreen, "Text");
             claim.successScreen = Child(claim.parentScreen, "Success");
             claim.ticketNoText = WinText(claim.successScreen, "TicketNo");
             claim.winningText = WinText(claim.successScreen, "Total");
             claim.container = Child(claim.successScreen, "List").transform;
-            claim.noWinningsText = Hidden(claim.successScreen, "NoWinnings");
+            claim.noWinningsText = WinHidden(claim.successScreen, "NoWinnings");
             WinText(claim.noWinningsText, "Text", "No winnings on this ticket");
             claim.winElementPrefab = Prefab("WinRow", go => { WinText(go, "SrNo"); WinText(go, "Number"); WinText(go, "WinPoints"); });
 
             var support = Child(canvas, "Support", typeof(WinSupportUiManager)).GetComponent<WinSupportUiManager>();
-            support.parentScreen = Hidden(support.gameObject, "Screen");
+            support.parentScreen = WinHidden(support.gameObject, "Screen");
             support.title = WinComp<TMP_InputField>(support.parentScreen, "Title");
             support.contactNo = WinComp<TMP_InputField>(support.parentScreen, "ContactNo");
             support.reason = WinComp<TMP_InputField>(support.parentScreen, "Reason");
@@ -268,7 +268,7 @@ namespace Example
             WinField(game, "englandRunText", WinText(canvas, "Score/First"));
             WinField(game, "russiaLabel", WinText(canvas, "Score/SecondLabel", "RSA:"));
             WinField(game, "russiaRunText", WinText(canvas, "Score/Second"));
-            var popup = Hidden(canvas, "WinnerPopUp");
+            var popup = WinHidden(canvas, "WinnerPopUp");
             popup.transform.localScale = Vector3.zero;
             WinField(game, "winnerPopUp", popup);
             WinField(game, "winnerText", WinText(popup, "Text"));
@@ -321,7 +321,7 @@ namespace Example
             WinField(over, "_historyTexts", Enumerable.Range(1, 10).Select(i => WinText(over.gameObject, "History/" + i)).ToArray());
 
             var balls = Child(canvas, "Balls", typeof(SuperOverCharacterAnimationController)).GetComponent<SuperOverCharacterAnimationController>();
-            var ballPopup = Hidden(balls.gameObject, "BallPopUp");
+            var ballPopup = WinHidden(balls.gameObject, "BallPopUp");
             WinField(balls, "_ballResultPopUp", ballPopup);
             WinField(balls, "_ballResultText", WinText(balls.gameObject, "LastBall"));
             WinField(balls, "_cardTexts", Enumerable.Range(1, 12).Select(i => WinText(balls.gameObject, "Cards/" + i)).ToArray());

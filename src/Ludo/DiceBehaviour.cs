@@ -18,9 +18,10 @@ namespace Ludo
         private bool isRolling;
         private Action<DiceNumber> onRollFinished;
 
-        // The faces come from the "Dice/<colour>" sprites, one per number.
+        // The faces come from the "Dice/<colour>" sprites, one per number. The dice waits for its player's turn.
         protected void Initialize(Action<DiceNumber> m_onRollFinished, string colorName)
         {
+            ToggleDiceButton(false, false);
             onRollFinished = m_onRollFinished;
             diceColor = colorName;
             diceFaces = Resources.LoadAll<Sprite>("Dice/" + colorName);

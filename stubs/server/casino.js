@@ -201,7 +201,6 @@ module.exports = function (ctx) {
       p.gameId = table.gameId;
       p.roundBet = p.bets.reduce((s, b) => s + b.totalBet, 0);
       p.winAmount = p.bets.reduce((s, b) => s + readBets(b.betData).reduce((w, bet) => w + bet.amt * payout(room, bet, res), 0), 0);
-      if (process.env.CASINO_DEBUG) console.log('settle', room.roulleteRoomId, JSON.stringify(res), JSON.stringify(p.bets.map(b => b.betData)), p.winAmount);
       if (room.isTakeBet === 1 && !room.isManualMode) p.pendingWin += p.winAmount;
       else user.totalWallet += p.winAmount;
     }

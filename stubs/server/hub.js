@@ -39,8 +39,10 @@ module.exports = function (ctx) {
 
   // Only the rooms the admin keeps active are listed.
   route(API, '/game/getRoomsDetails', () => {
-    const slotStart = new Date();
-    slotStart.setUTCHours(0, 0, 0, 0);
+    // The client lists the 49 draws after startTime: start 24 slots back (not before midnight) so the coming draws show.
+    const slotMs = data.slotMinutes * 60000, midnight = new Date();
+    midnight.setHours(0, 0, 0, 0);
+    const slotStart = new Date(Math.max(midnight.getTime(), midnight.getTime() + Math.floor((Date.now() - midnight) / slotMs) * slotMs - 24 * slotMs));
     const rooms = data.rooms.filter(r => r.status === 'active');
     if (rooms.length === 0) return fail('No record found');
     return { success: 1, message: 'Rooms details', data: rooms, startTime: slotStart.toISOString(), slot: data.slotMinutes };

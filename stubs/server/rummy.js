@@ -14,7 +14,7 @@ module.exports = function (ctx) {
   const rooms = data.rummyRooms;
   const API = PORTS.api, GAME = PORTS.rummy;
   const TOSS_TIMER = 10, TOSS_SECONDS = 4, SLACK = 3, SHOW_SECONDS = 30, SUBMIT_SECONDS = 20;
-  const NEXT_ROUND_SECONDS = 15, GAME_OVER_SECONDS = 4, BOT_THINK_MS = 700, MAX_POINTS = 80;
+  const NEXT_ROUND_SECONDS = 15, GAME_OVER_SECONDS = 4, BOT_THINK_MS = 700, MISSED_TURNS_TO_DROP = 3, MAX_POINTS = 80;
   const BOT_NAMES = ['Arjun', 'Meera', 'Kabir', 'Riya', 'Dev', 'Anaya', 'Rohan', 'Isha'];
   const JOKER = 13, ACE = 12, TEN = 8;
   const tables = new Map();
@@ -228,7 +228,7 @@ module.exports = function (ctx) {
   }
 
   function newSeat(userId, userName, bot) {
-    return { userId, userName, bot, cards: [], totalPoints: 0, turns: 0, dropped: null, out: false, left: false,
+    return { userId, userName, bot, cards: [], totalPoints: 0, turns: 0, missed: 0, dropped: null, out: false, left: false,
       rejoinCount: 0, splitRequestType: 0, paid: 0, discarded: [] };
   }
 
@@ -334,8 +334,10 @@ module.exports = function (ctx) {
     const s = t.seats[t.turn];
     emit(t, 'cardDropTimeCount', Math.max(t.count, 0) + ',' + t.turn + ',' + (t.room.cardDropTime + SLACK));
     if (s.bot || t.count > 0) return;
-    // Time is up: a picked card goes back to the open pile, otherwise the turn just passes.
-    if (t.picked) discard(t, s, t.picked);
+    // Time is up: a picked card goes back to the open pile, otherwise the turn just passes; a player who lets three
+    // turns in a row run out is dropped.
+    if (++s.missed >= MISSED_TURNS_TO_DROP) drop(t, s);
+    else if (t.picked) discard(t, s, t.picked);
     else passTurn(t);
   }
 
@@ -398,7 +400,7 @@ module.exports = function (ctx) {
     if (left.length === 1) return endRound(t, left[0]);
     // With only stand-ins left, the round is counted as run out: the first of them wins, the others pay full count.
     if (left.every(x => x.bot)) {
-      left.slice(1).forEach(x => { x.gamePoints = MAX_POINTS; });
+      left.slice(1).forEach(x => { x.gamePoints = MAX_POINTS; x.submitted = true; });
       return endRound(t, left[0]);
     }
     if (t.seats[t.turn] === s) passTurn(t);
@@ -596,6 +598,7 @@ module.exports = function (ctx) {
     if (!myTurn(t, s) || !t.picked) return fail('Not your turn');
     const c = inHand(s, body.dropCard);
     if (!c) return fail('Card not in hand');
+    s.missed = 0;
     discard(t, s, c);
   }));
 

@@ -6,8 +6,8 @@ module.exports = function (ctx) {
   const { data, route, io, PORTS } = ctx;
   const server = io.teenpatti;
   const rooms = data.teenPattiRooms;
-  const START_SECONDS = 3, DEAL_SECONDS = 4, TURN_SECONDS = 20, SIDE_SHOW_SECONDS = 10, OVER_SECONDS = 5;
-  const BOT_THINK_MS = 800, BONUS_AFTER_SECONDS = 6, MAX_SEATS = 5, INVITE_KEEP_MS = 60000;
+  const START_SECONDS = 2, DEAL_SECONDS = 4, TURN_SECONDS = 20, SIDE_SHOW_SECONDS = 10, OVER_SECONDS = 5;
+  const BOT_THINK_MS = 600, BONUS_AFTER_SECONDS = 6, MAX_SEATS = 5, INVITE_KEEP_MS = 60000;
   const BOT_NAMES = ['Aarav', 'Vivaan', 'Ishaan', 'Kabir', 'Riya', 'Meera', 'Anaya', 'Dev'];
   const RANKS = ['2', '3', '4', '5', '6', '7', '8', '9', '10', 'J', 'Q', 'K', 'A'];
   const HAND_NAMES = ['High Card', 'Pair', 'Color', 'Sequence', 'Pure Sequence', 'Trail'];
@@ -77,7 +77,7 @@ module.exports = function (ctx) {
     for (let i = 0; i < room.bots; i++) {
       const id = nextBotId++;
       seat(table, { userId: id, userName: BOT_NAMES[id % BOT_NAMES.length], profile_img: 'Avatars/' + (id % 5 + 1),
-        coins: 50000, playerType: 'Bot', bot: true });
+        coins: 50000, bot: true });
     }
     table.timer = setInterval(() => tick(table), 1000);
     tables.set(table.id, table);
@@ -339,9 +339,9 @@ module.exports = function (ctx) {
     table.sideShow = { from: p, to: target };
     table.phase = 'sideshow';
     table.count = SIDE_SHOW_SECONDS;
+    sendPlayers(table);
     emit(table, 'sideShowRequest', { userId: String(p.userId), sideShowUserId: String(target.userId), tableId: table.id,
       showingMessage: message || p.userName + ' sent side show request to ' + target.userName });
-    sendPlayers(table);
     if (target.bot) setTimeout(() => answerSideShow(table, target, 'Yes'), BOT_THINK_MS);
   }
 
@@ -391,7 +391,7 @@ module.exports = function (ctx) {
     table = table || [...tables.values()].find(t => t.room === room && t.id !== user.lastTableId
       && t.players.length < MAX_SEATS) || newTable(room);
     const p = { userId: user.userId, userName: user.userName, profile_img: 'Avatars/' + (user.userId % 5 + 1),
-      coins: user.totalWallet, playerType: 'Real', socket };
+      coins: user.totalWallet, socket };
     seat(table, p);
     socket.join(roomName(table));
     sendPlayers(table);
@@ -449,10 +449,9 @@ module.exports = function (ctx) {
       if (room) join(socket, user, room, table && table.players.length < MAX_SEATS ? table : null);
     });
     socket.on('takeBet', onTable((table, p, body) => bet(table, p, Number(body.coins))));
-    socket.on('increaseBet', onTable((table, p, body) => {
-      p.raise = Number(body.coins);
-      socket.to(roomName(table)).emit('lastBetData', betReply(table, p, table.lastBet, 'Stake changed'));
-    }));
+    // The others hear of a player's stake change with the table's last bet and pot.
+    socket.on('increaseBet', onTable((table, p) =>
+      socket.to(roomName(table)).emit('lastBetData', betReply(table, p, table.lastBet, 'Stake changed'))));
     socket.on('seenCards', onTable((table, p) => see(table, p)));
     socket.on('foldCard', onTable((table, p) => fold(table, p)));
     socket.on('showCards', onTable((table, p, body) => show(table, p, Number(body.coins))));

@@ -2,6 +2,8 @@
 // room's slot minutes (one winning number per contest, some contests with a double), its tickets (bets, advance
 // draws, cancel, claim, history) and the Super Over match (two innings of 6 balls, a bet on every ball).
 // The socket events on port 3001 are shared with casino.js, which hands these rooms to ctx.tables[gameType].
+// Settings (data.win): payout (a winning number pays its points times this), betLockSeconds (a draw takes no bets
+// in its last seconds), pastTickets (drawn tickets each user finds at start), superOver.bettingSeconds/resultSeconds.
 module.exports = function (ctx) {
   const { data, route, io, PORTS } = ctx;
   const API = PORTS.api;
@@ -76,7 +78,7 @@ module.exports = function (ctx) {
     .sort((a, b) => b.slotEnd - a.slotEnd || b.created - a.created);
   const slotJson = t => ({ currentSlot: { startSlotTime: fmt(new Date(t.slotStart)), endSlotTime: fmt(new Date(t.slotEnd)) } });
   const betJson = t => ({ handId: t.uniqueId, dateTime: fmt(new Date(t.created)), totalBet: t.totalBet, betData: t.bets, multiplier: t.multiplier });
-  const currentBets = (user, room) => mine(user, room.roulleteRoomId).filter(t => t.slotEnd === slotAt(Date.now()).end).map(betJson);
+  const currentBets = (user, room) => mine(user, room.roulleteRoomId).filter(t => t.slotEnd === slotAt(Date.now()).end).reverse().map(betJson); // oldest first
   const winPhase = (room, now = Date.now()) => (slotAt(now).end - now) / 1000 > cfg.betLockSeconds ? 'betting' : 'stopbetting';
 
   function winTableMessage(socket, room) {

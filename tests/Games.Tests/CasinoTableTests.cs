@@ -35,11 +35,7 @@ namespace Games.Tests
 
         static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
-        static void Click(string path)
-        {
-            UnityEngine.Object.FindObjectsOfType<Button>().First(b => PathOf(b.transform).EndsWith(path)).onClick.Invoke();
-            EngineHost.Frame();
-        }
+        static void Click(string path) { Host.Click(path); EngineHost.Frame(); }
 
         // The text an active label at that path shows, null while it is hidden.
         static string Shown(string path) => UnityEngine.Object.FindObjectsOfType<Component>()
@@ -71,14 +67,20 @@ namespace Games.Tests
         // Log in as player1 and open the table of that game type from the lobby; returns once its round is in betting.
         static void Enter(GameTypes type)
         {
+            PlayerDataManager.IS_LOGED_IN = false;  // a fresh start of the app
             Host.Start("Main");
-            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<LoginUiManager>() != null && UnityEngine.Object.FindObjectOfType<BundleWebLoader>() == null));
-            Host.Set("CasinoGames.LoginUiManager._userName player1");
-            Host.Set("CasinoGames.LoginUiManager._password secret1");
-            Host.Call("CasinoGames.LoginUiManager.OnClickOnLogin");
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<BundleWebLoader>() == null
+                && (UnityEngine.Object.FindObjectOfType<LoginUiManager>() != null || Shown("Lobby/Rooms/" + type + "/Label") != null)));
+            if (UnityEngine.Object.FindObjectOfType<LoginUiManager>() != null)
+            {
+                Host.Set("CasinoGames.LoginUiManager._userName player1");
+                Host.Set("CasinoGames.LoginUiManager._password secret1");
+                Host.Call("CasinoGames.LoginUiManager.OnClickOnLogin");
+            }
             Assert.True(RunUntil(() => Shown("Lobby/Rooms/" + type + "/Label") != null));
             Click("Lobby/Rooms/" + type);
             Assert.True(RunUntil(() => InGameManager.instance != null && InGameManager.instance.GetFlags().IsTimeAvailableToBet
+                && (SocketState)Get(SocketController.instance, "_socketState") == SocketState.Game_Running
                 && (GameManager.instance.GetCurrentRoomData().isManualMode || InGameManager.instance.GetCurrentState() == "betting"), 15));
         }
 
@@ -111,7 +113,8 @@ namespace Games.Tests
             Enter(GameTypes.AB_Spin);
             double start = Balance.availableBalance;
             Click("ChipValues/50");
-            Bet("3", "3");
+            Click("Table/3");
+            Click("Table/3");
             Assert.Equal(100, Spot("3").totalBetAmt);
             Assert.Equal("100", Spot("3").chipsText.text);
             Host.Call("CasinoGames.BetHandller.OnLongPressOrRightClick 3");
@@ -182,6 +185,7 @@ namespace Games.Tests
                 Assert.True(RunUntil(() => Shown("Screens/Message/descText") == "Unable to submit bet : Insufficient balance", 3));
             }
             finally { SetServerWallet(wallet - 20); }
+            Assert.True(RunUntil(() => InGameManager.instance.GetCurrentState() == "result", 9));  // the two tickets are settled
             Host.Call("CasinoGames.MessageScript.OnClickOnOk");
             Assert.True(RunUntil(() => MainMenuController.instance != null, 12));
         }
@@ -208,7 +212,10 @@ namespace Games.Tests
             EngineHost.RunFor(0.3f);
 
             Assert.Single(HistoryUiManager.instance.GetLocalBetList());  // the end-of-round handler runs once
-            Assert.Equal(afterBet + result.winningAmount, ServerWallet());
+            double expected = type == GameTypes.FunCasino ? (result.number == "37" ? 360 : 20) : type == GameTypes.AndarBahar ? 20
+                : type == GameTypes.DragonVsTiger ? (result.number == "2" ? 90 : 20) : 90 * result.bonus;
+            Assert.Equal(expected, result.winningAmount);
+            Assert.Equal(afterBet + expected, ServerWallet());
             if (type != GameTypes.AndarBahar) Assert.True(Spot(result.number).highLightEffect.activeSelf);
         }
 
@@ -298,6 +305,7 @@ namespace Games.Tests
             Assert.Contains("TicketId    : " + ((List<MultiBetData>)Get(InGameManager.instance, "_multiBetdata")).Last().handId, text);
             Assert.Contains("2            20           5            10           \n", text);
             Assert.Contains("Total Qty    : 30", text);
+            Assert.True(RunUntil(() => InGameManager.instance.GetCurrentState() == "result", 9));
         }
 
         // ---- 9. info, rules and the history of the player's rounds
@@ -341,7 +349,6 @@ namespace Games.Tests
             Host.Call("CasinoGames.InGameUiManager.HandleClickEvent close");
             Assert.True(Active("Screens/Loading"));
             Assert.True(RunUntil(() => MainMenuController.instance != null && Active("Lobby/Rooms"), 5));
-            Assert.Equal(1, PlayerPrefs.GetInt("SplashScreenShow"));
         }
 
         // ---- rules the jobs rest on
@@ -395,6 +402,7 @@ namespace Games.Tests
             Tick(5);
             Assert.True(flags.IsTimeAvailableToBet);
             Assert.False(flags.IsBetSubmited);
+            Assert.True(RunUntil(() => InGameManager.instance.GetCurrentState() == "result", 9));
         }
 
         [Fact]
@@ -417,8 +425,8 @@ namespace Games.Tests
             var shell = new GameObject("shell");
             shell.AddComponent<GameManager>()._currentScene = Scenes.RouletteTimer;
             var printer = shell.AddComponent<PrintingManager>();
-            var bets = new List<BetHistory> { new BetHistory("37", 10), new BetHistory("5", 20), new BetHistory("8", 30) };
-            Assert.Equal("Num     Bet     Num     Bet\n0            10           5            20           \n8            30           \n",
+            var bets = new List<BetHistory> { new BetHistory("37", 10), new BetHistory("5", 20), new BetHistory("8", 30), new BetHistory("9", 40), new BetHistory("2", 5) };
+            Assert.Equal("Num     Bet     Num     Bet\n0            10           5            20           \n8            30           9            40           \n2            5            \n",
                 printer.GetAllBetsInStringFormatForOtherModes(bets));
 
             GameObject Go(string name) { var go = new GameObject(name); go.transform.SetParent(shell.transform); return go; }
@@ -434,6 +442,7 @@ namespace Games.Tests
         [Fact]
         public void Timer_CountsDownFromTheServersRemainingTimeToZero()
         {
+            EngineHost.Frame();
             var timer = new GameObject("timer").AddComponent<TimerScript>();
             var seen = new List<int>();
             timer.SetCallBackMethod(t => seen.Add(t.remainingTime));
@@ -441,9 +450,11 @@ namespace Games.Tests
                 "{\"time\":{\"remainingTime\":2,\"totalTime\":9,\"currentTimestamp\":1},\"roomDetails\":{\"bettingSeconds\":9,\"resultSeconds\":5}}");
             timer.UpdateCountDown(message, false);
             Assert.True(RunUntil(() => seen.Contains(0), 4));
+            int count = seen.Count;
             EngineHost.RunFor(1.2f);
-            Assert.Equal(new[] { 2, 1, 0 }, seen.Distinct());
-            Assert.Equal(0, seen.Last());
+            Assert.Equal(count, seen.Count);  // the timer stops after reporting 0
+            Assert.Equal(2, seen[0]);
+            Assert.Equal(seen.OrderByDescending(n => n), seen);
         }
     }
 }

@@ -38,16 +38,23 @@ namespace Games.Tests
         // Picks a room from the list and waits until the cards are dealt.
         static void SitAt(int room)
         {
-            Host.Call("TeenPatti.MenuHandlerTeenPatti.JoinRoom " + room);
+            Do("TeenPatti.MenuHandlerTeenPatti.JoinRoom " + room);
             Assert.True(RunUntil(() => Game != null && Game.isCardDistributed && Game.currentPlayer != null, 15));
         }
 
         static void WaitMyTurn() =>
             Assert.True(RunUntil(() => Game.currentPlayer == Me && Game.myBetPanal.activeSelf && !Game.isBetSubmitted));
 
-        static void UiEvent(InGameUiEventsTeenPatti e) => Host.Call("TeenPatti.InGameManagerUITeenPatti.HandleUiEvents " + e);
+        // As typed in the example: the call, then a frame.
+        static void Do(string call) => Host.Command("call " + call);
 
-        static void Press(Transform button) => button.GetComponent<Button>().onClick.Invoke();
+        static void UiEvent(InGameUiEventsTeenPatti e) => Do("TeenPatti.InGameManagerUITeenPatti.HandleUiEvents " + e);
+
+        static void Press(Transform button)
+        {
+            button.GetComponent<Button>().onClick.Invoke();
+            EngineHost.Frame();
+        }
 
         static string SeatText(PlayerScriptTeenPatti seat, string path) => seat.transform.Find(path).GetComponent<Text>().text;
 
@@ -61,9 +68,9 @@ namespace Games.Tests
             PlayerDataManager.IS_LOGED_IN = false;
             Host.Set("CasinoGames.LoginUiManager._userName player1");
             Host.Set("CasinoGames.LoginUiManager._password secret1");
-            Host.Call("CasinoGames.LoginUiManager.OnClickOnLogin");
+            Do("CasinoGames.LoginUiManager.OnClickOnLogin");
             Assert.True(RunUntil(() => PlayerDataManager.IS_LOGED_IN));
-            Host.Call("CasinoGames.MainMenuController.OnClickOnTeenPatti");
+            Do("CasinoGames.MainMenuController.OnClickOnTeenPatti");
             Assert.True(RunUntil(() => TeenPatti.MainMenuController.instance != null));
             Assert.Equal(1, GlobalGameManager.USER_ID);
 
@@ -71,13 +78,13 @@ namespace Games.Tests
             {
                 Press(TeenPatti.MainMenuController.instance.transform.Find("Buttons/" + e));
                 Assert.True(RunUntil(() => Shown.Contains("Message(Clone)/Desc: Comming Soon")));
-                Host.Call("TeenPatti.MessageScript.OnClickOnOk");
+                Do("TeenPatti.MessageScript.OnClickOnOk");
                 Assert.True(RunUntil(() => !Shown.Contains("Comming Soon")));
             }
 
             Press(TeenPatti.MainMenuController.instance.transform.Find("Buttons/LOGOUT"));
             Assert.True(RunUntil(() => Shown.Contains("Desc: Are you sure you want to logout?")));
-            Host.Call("TeenPatti.MessageScript.OnClickOnYes");
+            Do("TeenPatti.MessageScript.OnClickOnYes");
             Assert.Equal(0, GlobalGameManager.USER_ID);
             Assert.Equal("Guest", GlobalGameManager.instance.GetPlayerPersonalDetails().userName);
         }
@@ -86,7 +93,7 @@ namespace Games.Tests
         public void Job2_PickRoom_PlayersSeatedBootCollectedCardsDealt()
         {
             OpenTeenPatti();
-            Host.Call("TeenPatti.MenuHandlerTeenPatti.JoinRoom 0");
+            Do("TeenPatti.MenuHandlerTeenPatti.JoinRoom 0");
             Assert.True(RunUntil(() => Shown.Contains("TableMessage/Text: Game starts in")));
             Assert.True(RunUntil(() => Shown.Contains("TableMessage/Text: Collecting boot money now") && Game.potText.text == "₹ 30"));
             Assert.True(RunUntil(() => Game.isCardDistributed && Game.currentPlayer != null, 15));
@@ -95,7 +102,7 @@ namespace Games.Tests
             Assert.Equal(3, players.Length);
             Assert.True(players[0].IsMe());
             Assert.Equal("player1", SeatText(players[0], "Bg/NameBg/Name"));
-            Assert.All(players, p => Assert.Equal(3, p.GetParent().childCount));
+            Assert.True(RunUntil(() => players.All(p => p.GetParent().childCount == 3)));
             Assert.Equal(SocketStateTeenPatti.Game_Running, global::SocketControllerTP.instance.GetSocketState());
             Assert.True(RunUntil(() => Me.seeCardBtn.gameObject.activeSelf));
             // The first turn is the seat after mine: a stand-in player, who bets blind.
@@ -110,12 +117,12 @@ namespace Games.Tests
             SitAt(0);
             WaitMyTurn();
             Assert.Contains("BetPanel/PlaceBet/Text: Blind", Shown);
-            Host.Call("TeenPatti.BetBar.PlusBet true");
+            Do("TeenPatti.BetBar.PlusBet true");
             Assert.Contains("BetPanel/Value: 20", Shown);
-            Host.Call("TeenPatti.BetBar.PlusBet false");
+            Do("TeenPatti.BetBar.PlusBet false");
             Assert.Contains("BetPanel/Value: 10", Shown);
             double coins = Me.GetPlayerData().coins;
-            Host.Call("TeenPatti.BetBar.PlaceBet");
+            Do("TeenPatti.BetBar.PlaceBet");
             Assert.True(RunUntil(() => Me.GetPlayerData().coins == coins - 10));
 
             WaitMyTurn();
@@ -146,13 +153,14 @@ namespace Games.Tests
             WaitMyTurn();
             UiEvent(InGameUiEventsTeenPatti.SeeCard);
             Assert.True(RunUntil(() => Me.IsCardsSeen() && Shown.Contains("BetPanel/Value: 20")));
-            Host.Call("TeenPatti.BetBar.PlaceBet");
+            Do("TeenPatti.BetBar.PlaceBet");
 
             // The next stand-in player sees his cards and asks me, the seen player before him.
             var asker = Seat(1);
             Assert.True(RunUntil(() => InGameManagerUITeenPatti.instance.IsScreenActive(InGameScreensTeenPatti.SideShowPopUp)));
-            Assert.Contains("SideShowPopUp(Clone)/txtUserName: " + asker.GetPlayerData().userName, Shown);
-            Host.Call("TeenPatti.SideShowScript.AcceptRequest");
+            Assert.True(RunUntil(() => Shown.Contains("SideShowPopUp(Clone)/txtUserName: " + asker.GetPlayerData().userName)));
+            EngineHost.RunFor(0.5f);
+            Do("TeenPatti.SideShowScript.AcceptRequest");
             Assert.True(RunUntil(() => Me.GetPlayerData().isFold || asker.GetPlayerData().isFold));
             Assert.False(Me.GetPlayerData().isFold && asker.GetPlayerData().isFold);
             Assert.False(InGameManagerUITeenPatti.instance.IsScreenActive(InGameScreensTeenPatti.SideShowPopUp));
@@ -167,14 +175,14 @@ namespace Games.Tests
             OpenTeenPatti();
             Assert.Contains("sent you", Shown);
             Assert.Contains("Table Boot Amount : 10", Shown);
-            Host.Call("TeenPatti.CustomToastMessage.JoinTable");
+            Do("TeenPatti.CustomToastMessage.JoinTable");
             Assert.True(RunUntil(() => Game != null && global::SocketControllerTP.instance.GetTableID() != ""));
             Assert.True(GlobalGameManager.instance.IsJoinInviteRoom);
             Assert.Equal(GlobalGameManager.instance.InviteTableId, global::SocketControllerTP.instance.GetTableID());
 
             Assert.True(RunUntil(() => Shown.Contains("OpponentMessage(Clone)/Text: Welcome player1!")));
             Host.Set("TeenPatti.ChatUiManager.inputField hello table");
-            Host.Call("TeenPatti.ChatUiManager.SendManualMessage");
+            Do("TeenPatti.ChatUiManager.SendManualMessage");
             Assert.True(RunUntil(() => Shown.Contains("MyMessage(Clone)/Text: hello table")));
         }
 
@@ -182,7 +190,7 @@ namespace Games.Tests
         public void Job5_AloneAtATable_BonusPaid()
         {
             OpenTeenPatti();
-            Host.Call("TeenPatti.MenuHandlerTeenPatti.JoinRoom 3");
+            Do("TeenPatti.MenuHandlerTeenPatti.JoinRoom 3");
             Assert.True(RunUntil(() => Shown.Contains("MessageScreen(Clone)/Desc: Player not found.\nYou got $ 20"), 12));
         }
 
@@ -190,9 +198,9 @@ namespace Games.Tests
         public void Job6_MenuSettingsInfoRules_Reconnect_SwitchTable_Leave_TableSkin()
         {
             OpenTeenPatti();
-            Host.Call("TeenPatti.TableSelection.SelectTableOption 2");
+            Do("TeenPatti.TableSelection.SelectTableOption 2");
             Assert.Equal(2, PlayerPrefs.GetInt(PrefsKey.TableSpriteIndex.ToString()));
-            Host.Call("TeenPatti.MenuHandlerTeenPatti.JoinRoom 0");
+            Do("TeenPatti.MenuHandlerTeenPatti.JoinRoom 0");
             Assert.True(RunUntil(() => Game != null && global::SocketControllerTP.instance.GetTableID() != ""));
             string table = global::SocketControllerTP.instance.GetTableID();
 
@@ -203,7 +211,6 @@ namespace Games.Tests
             Assert.False(JsonUtility.FromJson<SettingsData>(PlayerPrefs.GetString(PrefsKey.Settings.ToString())).settings[1]);
             Assert.True(InGameManagerUITeenPatti.instance.music_vib_OnOffObj[1].transform.GetChild(3).gameObject.activeSelf);
             Press(InGameManagerUITeenPatti.instance.IngameMenuScreen.transform.Find("Settings"));
-            System.IO.File.WriteAllText("/tmp/teenpatti/dbg.txt", Shown + "\nlock=" + InGameManagerUITeenPatti.instance.IsButtonLock() + " scene=" + GlobalGameManager.instance.GetSceneName() + " listeners? " + InGameManagerUITeenPatti.instance.IngameMenuScreen.activeSelf);
             Assert.True(RunUntil(() => InGameManagerUITeenPatti.instance.IsScreenActive(InGameScreensTeenPatti.Settings)));
             UiEvent(InGameUiEventsTeenPatti.Info);
             Assert.True(RunUntil(() => Shown.Contains("Info(Clone)/chaalLimitTxt: ₹ 1280") && Shown.Contains("Info(Clone)/potLimitTxt: ₹ 10240")));
@@ -211,15 +218,16 @@ namespace Games.Tests
             Assert.True(RunUntil(() => Shown.Contains("Rules/Title: TEENPATTI RULES")));
 
             // A dropped connection: the socket closes, the reconnect procedure takes the seat back.
-            Host.Call("SocketControllerTP.ResetConnection true");
-            Host.Call("SocketControllerTP.StartReconnectProcedure");
+            Do("SocketControllerTP.ResetConnection true");
+            Do("SocketControllerTP.StartReconnectProcedure");
             Assert.True(RunUntil(() => global::SocketControllerTP.instance.GetSocketState() == SocketStateTeenPatti.ReConnecting));
             Assert.True(RunUntil(() => !global::SocketControllerTP.instance.NeedToReset));
             Assert.Equal(table, global::SocketControllerTP.instance.GetTableID());
             Assert.True(RunUntil(() => global::SocketControllerTP.instance.GetSocketState() != SocketStateTeenPatti.ReConnecting));
 
-            Host.Call("TeenPatti.InGameManagerUITeenPatti.SwitchTableRequest");
-            Assert.True(RunUntil(() => global::SocketControllerTP.instance.GetTableID() is string id && id != "" && id != table));
+            Do("TeenPatti.InGameManagerUITeenPatti.SwitchTableRequest");
+            Assert.True(RunUntil(() => global::SocketControllerTP.instance.GetTableID() is string id && id != "" && id != table
+                && UnityEngine.Object.FindObjectsOfType<InGameManagerUITeenPatti>().Length == 1));
 
             UiEvent(InGameUiEventsTeenPatti.GoToLobby);
             Assert.True(RunUntil(() => TeenPatti.MainMenuController.instance != null && Game == null));
@@ -261,29 +269,29 @@ namespace Games.Tests
 
             // A player short of coins: the raise steps back, the bet and the show are refused.
             Me.GetPlayerData().coins = 15;
-            Host.Call("TeenPatti.BetBar.PlusBet true");
+            Do("TeenPatti.BetBar.PlusBet true");
             Assert.Contains("BetPanel/Value: 10", Shown);
             Me.GetPlayerData().coins = 5;
-            Host.Call("TeenPatti.BetBar.PlaceBet");
-            Host.Call("TeenPatti.InGameManagerUITeenPatti.ShowCardRequest");
+            Do("TeenPatti.BetBar.PlaceBet");
+            Do("TeenPatti.InGameManagerUITeenPatti.ShowCardRequest");
             Assert.True(RunUntil(() => Shown.Contains("MessageScreen(Clone)/Desc: You don't have sufficient balance to send show request")));
             EngineHost.RunFor(1);
             Assert.False(Game.isBetSubmitted);
             Assert.Equal(30f, Game.GetPotAmount());
-            Host.Call("TeenPatti.MessageScript.OnClickOnOk");
+            Do("TeenPatti.MessageScript.OnClickOnOk");
             Me.GetPlayerData().coins = coins;
 
             // Seen, the stake doubles; its double reaches the chaal limit: capped, both buttons locked.
             UiEvent(InGameUiEventsTeenPatti.SeeCard);
             Assert.True(RunUntil(() => Me.IsCardsSeen() && Shown.Contains("BetPanel/Value: 20")));
-            Host.Call("TeenPatti.BetBar.PlusBet true");
+            Do("TeenPatti.BetBar.PlusBet true");
             Assert.Contains("BetPanel/Value: 40", Shown);
             Assert.True(RunUntil(() => Shown.Contains("warningMessage/Text: You have reached chaal limit")));
             var bar = Game.betBar.transform;
             Assert.False(bar.Find("Plus").GetComponent<Button>().interactable || bar.Find("Minus").GetComponent<Button>().interactable);
 
             // 30 + 40 passes the pot limit of 50: every hand still in is shown.
-            Host.Call("TeenPatti.BetBar.PlaceBet");
+            Do("TeenPatti.BetBar.PlaceBet");
             Assert.True(RunUntil(() => Shown.Contains("potMessage/Text: Pot limit reached")));
             Assert.True(RunUntil(() => Winner() != null));
             Assert.True(Me.GetPlayerData().isShow && Seat(1).GetPlayerData().isShow);
@@ -297,9 +305,10 @@ namespace Games.Tests
             WaitMyTurn();
             UiEvent(InGameUiEventsTeenPatti.SeeCard);
             Assert.True(RunUntil(() => Me.IsCardsSeen() && Shown.Contains("BetPanel/Value: 20")));
-            Host.Call("TeenPatti.BetBar.PlaceBet");
+            Do("TeenPatti.BetBar.PlaceBet");
             Assert.True(RunUntil(() => InGameManagerUITeenPatti.instance.IsScreenActive(InGameScreensTeenPatti.SideShowPopUp)));
-            Host.Call("TeenPatti.SideShowScript.CancleRequest");
+            EngineHost.RunFor(0.5f);
+            Do("TeenPatti.SideShowScript.CancleRequest");
             Assert.True(RunUntil(() => Game.currentPlayer == Seat(2)));
             Assert.False(Me.GetPlayerData().isFold || Seat(1).GetPlayerData().isFold);
             Assert.True(RunUntil(() => Me.GetPlayerData().isSideShowUserId == ""));
