@@ -165,7 +165,6 @@ namespace Example
             return prefab;
         }
 
-        static T Comp<T>(GameObject root, string path) where T : Component => Child(root, path, typeof(T)).GetComponent<T>();
 
         static Button Labelled(GameObject root, string path, string label)
         {
@@ -173,15 +172,6 @@ namespace Example
             return Comp<Button>(root, path);
         }
 
-        static void Field(object target, string name, object value)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
-        }
 
         static Sprite Art(string name)
         {

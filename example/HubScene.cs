@@ -29,7 +29,7 @@ namespace Example
                 }
 
                 var login = Screen(MainMenuScreens.Login, typeof(LoginUiManager)).GetComponent<LoginUiManager>();
-                HubField(login, "_rememberMeIcon", HubLabel(login.gameObject, "_rememberMeIcon", "[x] remember me"));
+                Field(login, "_rememberMeIcon", HubLabel(login.gameObject, "_rememberMeIcon", "[x] remember me"));
                 var lobby = Screen(MainMenuScreens.Lobby);
                 var message = Screen(MainMenuScreens.Message, typeof(MessageScript)).GetComponent<MessageScript>();
                 message.descText = Child(message.gameObject, "descText", typeof(Text)).GetComponent<Text>();
@@ -38,19 +38,12 @@ namespace Example
                 message.dualbuttonPopUp = Child(message.gameObject, "dualbuttonPopUp");
                 message.yesButtonText = Child(message.dualbuttonPopUp, "yesButtonText", typeof(Text)).GetComponent<Text>();
                 message.noButtonText = Child(message.dualbuttonPopUp, "noButtonText", typeof(Text)).GetComponent<Text>();
-                var password = Screen(MainMenuScreens.ChangePassword, typeof(ChangePasswordUIManager));
-                HubField(password.GetComponent<ChangePasswordUIManager>(), "_childData", new ChildData
-                {
-                    oldPassword = Child(password, "oldPassword", typeof(InputField)).GetComponent<InputField>(),
-                    newPassword = Child(password, "newPassword", typeof(InputField)).GetComponent<InputField>(),
-                    confirmPassword = Child(password, "confirmPassword", typeof(InputField)).GetComponent<InputField>(),
-                    errorMessageText = Child(password, "errorMessageText", typeof(Text)).GetComponent<Text>()
-                });
+                Screen(MainMenuScreens.ChangePassword, typeof(ChangePasswordUIManager));
                 Screen(MainMenuScreens.AppDownload, typeof(AppUpdateManager));
                 Screen(MainMenuScreens.SplashScreen);
-                HubField(menu, "screens", screens);
+                Field(menu, "screens", screens);
 
-                HubField(menu, "_userData", new MainMenuController.UserData
+                Field(menu, "_userData", new MainMenuController.UserData
                 {
                     userName = Child(lobby, "userName", typeof(Text)).GetComponent<Text>(),
                     balanceText = Child(lobby, "balanceText", typeof(Text)).GetComponent<Text>()
@@ -63,8 +56,8 @@ namespace Example
                     HubLabel(button, "Label", type.ToString());
                     rooms.Add(new RoomUiData { gameType = type, roomButton = button.GetComponent<Button>(), parentObject = button });
                 }
-                HubField(menu, "allRooms", rooms);
-                HubField(menu, "loadingScreen", HubLabel(root, "loadingScreen", "Loading..."));
+                Field(menu, "allRooms", rooms);
+                Field(menu, "loadingScreen", HubLabel(root, "loadingScreen", "Loading..."));
             });
         }
 
@@ -78,20 +71,20 @@ namespace Example
             var loader = Spawn("BundleWebLoader", go =>
             {
                 var bundle = go.AddComponent<BundleWebLoader>();
-                HubField(bundle, "barImage", Child(go, "uiParent/barImage", typeof(Image)).GetComponent<Image>());
-                HubField(bundle, "percentText", Child(go, "uiParent/percentText", typeof(Text)).GetComponent<Text>());
-                HubField(bundle, "uiParent", go.transform.Find("uiParent").gameObject);
+                Field(bundle, "barImage", Child(go, "uiParent/barImage", typeof(Image)).GetComponent<Image>());
+                Field(bundle, "percentText", Child(go, "uiParent/percentText", typeof(Text)).GetComponent<Text>());
+                Field(bundle, "uiParent", go.transform.Find("uiParent").gameObject);
             });
             Spawn("GameManager", go =>
             {
                 var manager = go.AddComponent<GameManager>();
                 manager.RESOCKET_LOGIN_INTERVAL = 5;
-                HubField(manager, "_cam", camera.GetComponent<Camera>());
-                HubField(manager, "_assetBundleDownloader", loader);
-                HubField(manager, "_scenePrefabList", InspectorPrefabs.Where(p => Enum.GetNames(typeof(Scenes)).Contains(p.Key))
+                Field(manager, "_cam", camera.GetComponent<Camera>());
+                Field(manager, "_assetBundleDownloader", loader);
+                Field(manager, "_scenePrefabList", InspectorPrefabs.Where(p => Enum.GetNames(typeof(Scenes)).Contains(p.Key))
                     .Select(p => new GameManager.SceneData(p.Value, (Scenes)Enum.Parse(typeof(Scenes), p.Key))).ToList());
-                if (InspectorPrefabs.TryGetValue("Timer", out var timer)) HubField(manager, "timerPrefab", timer);
-                if (InspectorPrefabs.TryGetValue("QuizHistory", out var quizHistory)) HubField(manager, "quizHistoryPerfab", quizHistory);
+                if (InspectorPrefabs.TryGetValue("Timer", out var timer)) Field(manager, "timerPrefab", timer);
+                if (InspectorPrefabs.TryGetValue("QuizHistory", out var quizHistory)) Field(manager, "quizHistoryPerfab", quizHistory);
                 var sounds = new List<SoundData>();
                 foreach (SoundTypes type in Enum.GetValues(typeof(SoundTypes)))
                 {
@@ -100,8 +93,8 @@ namespace Example
                     source.clip = AudioClip.Create(type.ToString(), 44100, 1, 44100, false);
                     sounds.Add(new SoundData { soundSource = source, soundType = type });
                 }
-                HubField(manager, "_sounds", sounds);
-                HubField(manager, "_numberSounds", Enumerable.Range(1, 38).Select(n => AudioClip.Create("Number" + n, 44100, 1, 44100, false)).ToArray());
+                Field(manager, "_sounds", sounds);
+                Field(manager, "_numberSounds", Enumerable.Range(1, 38).Select(n => AudioClip.Create("Number" + n, 44100, 1, 44100, false)).ToArray());
             });
         }
 
@@ -113,7 +106,5 @@ namespace Example
             return go;
         }
 
-        static void HubField(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

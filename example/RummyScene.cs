@@ -68,7 +68,7 @@ namespace Example
                 var manager = go.AddComponent<Rummy.GameManager>();
                 manager.LastRoomId = new LastRoomDetils { gameMode = (GameMode[])Enum.GetValues(typeof(GameMode)), roomIds = Enumerable.Repeat("0", 5).ToArray() };
                 var scenes = go.AddComponent<Rummy.SceneManager>();
-                RummyField(scenes, "gameScenes", new List<GameScenes> { new GameScenes(Scenes.MainMenu, rummyMainMenu), new GameScenes(Scenes.InGame, rummyInGame) });
+                Field(scenes, "gameScenes", new List<GameScenes> { new GameScenes(Scenes.MainMenu, rummyMainMenu), new GameScenes(Scenes.InGame, rummyInGame) });
                 go.AddComponent<Rummy.WebServices>();
                 go.AddComponent<InternetCheckRoutine>();
                 go.AddComponent<CardAnimationController>();
@@ -82,10 +82,10 @@ namespace Example
             root.AddComponent<ScreenParameterHolder>();
             var menu = root.AddComponent<MainMenuController>();
             var canvas = RummyCanvas(root, menu);
-            RummyField(menu, "canvasScaler", canvas.GetComponent<CanvasScaler>());
-            RummyField(menu, "rootObject", root);
+            Field(menu, "canvasScaler", canvas.GetComponent<CanvasScaler>());
+            Field(menu, "rootObject", root);
             var tables = root.AddComponent<MultiTableUIManager>();
-            RummyField(tables, "gamePrefab", RummyRunningGame());
+            Field(tables, "gamePrefab", RummyRunningGame());
         }));
 
         static List<PrefabsContainer.MainMenu.ScreenPrefab> RummyMenuScreens()
@@ -102,7 +102,7 @@ namespace Example
                 lobby.point = RummyLabel(go, "Tabs/Points", "[Points]");
                 lobby.pool = RummyLabel(go, "Tabs/Pool", "[Pool]");
                 lobby.deal = RummyLabel(go, "Tabs/Deal", "[Deal]");
-                RummyField(lobby, "_loadingScreen", RummyLabel(go, "Loading", "Loading rooms..."));
+                Field(lobby, "_loadingScreen", RummyLabel(go, "Loading", "Loading rooms..."));
             }));
             Add(MainMenuScreens.RoomSelection, ScreenLayer.Layer_2, RummyUnwire<RoomScript>(RummyScreen("RoomSelection", go => RummyRoomPicker<RoomScript>(go, false)), "_gameInstance"));
             Add(MainMenuScreens.Message, ScreenLayer.Layer_5, RummyMessage());
@@ -119,22 +119,22 @@ namespace Example
         static void RummyRoomPicker<T>(GameObject go, bool isInGame) where T : RoomScript
         {
             var picker = go.AddComponent<T>();
-            RummyField(picker, "IsInGame", isInGame);
-            RummyField(picker, "buttonPrefab", Prefab("RoomValueButton", b => { b.AddComponent<Button>(); Child(b, "Text", typeof(Text)); }));
-            RummyField(picker, "entryLabel", RummyComp<Text>(go, "Entry/Label"));
-            RummyField(picker, "entryAmountText", RummyComp<Text>(go, "Entry/Amount"));
+            Field(picker, "IsInGame", isInGame);
+            Field(picker, "buttonPrefab", Prefab("RoomValueButton", b => { b.AddComponent<Button>(); Child(b, "Text", typeof(Text)); }));
+            Field(picker, "entryLabel", Comp<Text>(go, "Entry/Label"));
+            Field(picker, "entryAmountText", Comp<Text>(go, "Entry/Amount"));
             foreach (var (field, type, title) in new[] { ("_type", RoomScript.PropertyType.Type, "Type"), ("_players", RoomScript.PropertyType.Players, "Players"), ("_bet", RoomScript.PropertyType.Bet, "Bet") })
             {
-                RummyField(picker, field, new RoomScript.RoomProperties
+                Field(picker, field, new RoomScript.RoomProperties
                 {
                     propertyType = type,
                     label = RummyLabel(go, title + "/Label", title).GetComponent<Text>(),
                     container = Child(go, title + "/Values").transform,
-                    slider = RummyComp<Slider>(go, title + "/Slider"),
-                    sliderMinText = RummyComp<Text>(go, title + "/Slider/Min"),
-                    sliderMaxText = RummyComp<Text>(go, title + "/Slider/Max"),
-                    nextButton = RummyComp<Button>(go, title + "/Next"),
-                    prevButton = RummyComp<Button>(go, title + "/Prev")
+                    slider = Comp<Slider>(go, title + "/Slider"),
+                    sliderMinText = Comp<Text>(go, title + "/Slider/Min"),
+                    sliderMaxText = Comp<Text>(go, title + "/Slider/Max"),
+                    nextButton = Comp<Button>(go, title + "/Next"),
+                    prevButton = Comp<Button>(go, title + "/Prev")
                 });
             }
             picker.selectPlayer0 = RummyLabel(go, "Headings/Player0", "Select players and point value");
@@ -147,14 +147,14 @@ namespace Example
         static GameObject RummyMessage() => RummyScreen("Message", go =>
         {
             var message = go.AddComponent<Rummy.MessageScript>();
-            RummyField(message, "_descText", RummyComp<Text>(go, "Description"));
+            Field(message, "_descText", Comp<Text>(go, "Description"));
             message.yesButton = Child(go, "Yes", typeof(Button));
             message.noButton = Child(go, "No", typeof(Button));
             message.okButton = Child(go, "Ok", typeof(Button));
             message.closeBtn = Child(go, "Close", typeof(Button));
-            RummyField(message, "_yesButtonText", RummyComp<Text>(go, "Yes/Text"));
-            RummyField(message, "_noButtonText", RummyComp<Text>(go, "No/Text"));
-            RummyField(message, "_okButtonText", RummyComp<Text>(go, "Ok/Text"));
+            Field(message, "_yesButtonText", Comp<Text>(go, "Yes/Text"));
+            Field(message, "_noButtonText", Comp<Text>(go, "No/Text"));
+            Field(message, "_okButtonText", Comp<Text>(go, "Ok/Text"));
         });
 
         // ---- the InGame prefab: one table ----
@@ -182,39 +182,39 @@ namespace Example
             var ui = root.AddComponent<InGameUiManager>();
             var socket = root.AddComponent<Rummy.SocketController>();
             var tables = root.AddComponent<MultiTableUIManager>();
-            RummyField(tables, "IsInGame", true);
-            RummyField(tables, "gamePrefab", RummyRunningGame());
-            RummyField(instance, "_inGame", new GameInstance.InGameInstances { inGameManager = manager, inGameUiManager = ui, socketController = socket, multiTableUIManager = tables });
+            Field(tables, "IsInGame", true);
+            Field(tables, "gamePrefab", RummyRunningGame());
+            Field(instance, "_inGame", new GameInstance.InGameInstances { inGameManager = manager, inGameUiManager = ui, socketController = socket, multiTableUIManager = tables });
             var canvas = RummyCanvas(root, ui);
 
             manager.infoPopup = Child(canvas, "Info");
-            manager.scoreText = RummyComp<Text>(canvas, "Info/Score");
-            manager.pureSequence = RummyComp<Toggle>(canvas, "Checklist/PureSequence");
-            manager.sequence = RummyComp<Toggle>(canvas, "Checklist/Sequence");
-            manager.setSeq1 = RummyComp<Toggle>(canvas, "Checklist/Set1");
-            manager.setSeq2 = RummyComp<Toggle>(canvas, "Checklist/Set2");
+            manager.scoreText = Comp<Text>(canvas, "Info/Score");
+            manager.pureSequence = Comp<Toggle>(canvas, "Checklist/PureSequence");
+            manager.sequence = Comp<Toggle>(canvas, "Checklist/Sequence");
+            manager.setSeq1 = Comp<Toggle>(canvas, "Checklist/Set1");
+            manager.setSeq2 = Comp<Toggle>(canvas, "Checklist/Set2");
 
-            var hand = RummyComp<RectTransform>(canvas, "Hand");
+            var hand = Comp<RectTransform>(canvas, "Hand");
             hand.sizeDelta = new Vector2(1000, 150);
-            RummyField(ui, "gameLayers", new GameLayers
+            Field(ui, "gameLayers", new GameLayers
             {
                 allCardsParent = hand,
-                topLayerCardParent = RummyComp<RectTransform>(canvas, "Dragged"),
-                stripsLayer = RummyComp<RectTransform>(canvas, "Strips"),
-                emojiAndMessageLayer = RummyComp<RectTransform>(canvas, "Emoji")
+                topLayerCardParent = Comp<RectTransform>(canvas, "Dragged"),
+                stripsLayer = Comp<RectTransform>(canvas, "Strips"),
+                emojiAndMessageLayer = Comp<RectTransform>(canvas, "Emoji")
             });
-            RummyField(ui, "tableCards", new Table_Cards
+            Field(ui, "tableCards", new Table_Cards
             {
                 deck = RummyTableCard(canvas, "Deck", TableCardType.Deck, new Vector3(-100, 100, 0)),
                 discards = RummyTableCard(canvas, "Discards", TableCardType.Discards, new Vector3(0, 100, 0)),
                 show = RummyTableCard(canvas, "Show", TableCardType.Finish, new Vector3(100, 100, 0)),
                 wildJoker = RummyTableCard(canvas, "WildJoker", TableCardType.WildJoker, new Vector3(-200, 100, 0))
             });
-            RummyField(ui, "backButton", RummyComp<Button>(canvas, "Back"));
-            RummyField(ui, "_tableText", new TableText { text = RummyComp<Text>(canvas, "TableText") });
-            RummyField(ui, "_pointText", RummyComp<Text>(canvas, "Points"));
-            RummyField(ui, "blockCardBg", RummyComp<RectTransform>(canvas, "BlockCards"));
-            RummyField(ui, "interactionButtons", new InteractionButtons
+            Field(ui, "backButton", Comp<Button>(canvas, "Back"));
+            Field(ui, "_tableText", new TableText { text = Comp<Text>(canvas, "TableText") });
+            Field(ui, "_pointText", Comp<Text>(canvas, "Points"));
+            Field(ui, "blockCardBg", Comp<RectTransform>(canvas, "BlockCards"));
+            Field(ui, "interactionButtons", new InteractionButtons
             {
                 groupButton = RummyLabel(canvas, "Buttons/Group", "Group").AddComponent<Button>(),
                 discardButton = RummyLabel(canvas, "Buttons/Discard", "Discard").AddComponent<Button>(),
@@ -222,22 +222,22 @@ namespace Example
                 dropButton = RummyLabel(canvas, "Buttons/Drop", "Drop").AddComponent<Button>(),
                 buttonPosTemplate = Child(canvas, "Buttons/Template").transform
             });
-            RummyField(ui, "_topUi", new TopUI
+            Field(ui, "_topUi", new TopUI
             {
                 pointModeUI = Child(canvas, "Top/PointMode"), otherModeUI = Child(canvas, "Top/OtherMode"),
-                gameName = RummyComp<Text>(canvas, "Top/GameName"), balanceText = RummyComp<Text>(canvas, "Top/Balance"),
-                entryFeePointMode = RummyComp<Text>(canvas, "Top/PointMode/Entry"), entryFeeOtherMode = RummyComp<Text>(canvas, "Top/OtherMode/Entry"),
-                winAmtOtherMode = RummyComp<Text>(canvas, "Top/OtherMode/Win"),
+                gameName = Comp<Text>(canvas, "Top/GameName"), balanceText = Comp<Text>(canvas, "Top/Balance"),
+                entryFeePointMode = Comp<Text>(canvas, "Top/PointMode/Entry"), entryFeeOtherMode = Comp<Text>(canvas, "Top/OtherMode/Entry"),
+                winAmtOtherMode = Comp<Text>(canvas, "Top/OtherMode/Win"),
                 scoreboardBtn = Child(canvas, "Top/Scoreboard", typeof(Button)), lastDealBtn = Child(canvas, "Top/LastDeal", typeof(Button))
             });
             // Six seats; the template holds one layout per player count (2 to 6), each with the other seats' places.
             var seats = Enumerable.Range(0, 6).Select(i => RummySeat(canvas, i)).ToArray();
-            RummyField(ui, "playerUiManagers", seats);
+            Field(ui, "playerUiManagers", seats);
             var template = Child(root, "PlayerPositions");
             for (int count = 2; count <= 6; count++)
                 for (int i = 1; i < count; i++)
                     Child(template, count + "/" + i).transform.localPosition = new Vector3(-300 + 600f * i / count, 300, 0);
-            RummyField(ui, "playerPositionTemplate", template);
+            Field(ui, "playerPositionTemplate", template);
         }
 
         static TableCards RummyTableCard(GameObject canvas, string name, TableCardType type, Vector3 position)
@@ -249,8 +249,8 @@ namespace Example
             pile.tableCardType = type;
             pile.imageParent = Child(go, "Image");
             pile.emptyObject = Child(go, "Empty");
-            RummyField(pile, "glowEffect", Child(go, "Glow"));
-            if (type == TableCardType.Discards) RummyField(pile, "discardHistoryButton", Child(go, "History", typeof(Button)));
+            Field(pile, "glowEffect", Child(go, "Glow"));
+            if (type == TableCardType.Discards) Field(pile, "discardHistoryButton", Child(go, "History", typeof(Button)));
             RummyCardFace(pile, Child(go, "Image"));
             return pile;
         }
@@ -267,7 +267,7 @@ namespace Example
             seat.transform.Find("DeclareText").GetComponent<Text>().text = "Declaring...";
             var ui = seat.AddComponent<PlayerUiManager>();
             var data = new PlayerUiManager.PlayerUIData();
-            RummyField(ui, "_playerUiData", data);
+            Field(ui, "_playerUiData", data);
             // What Unity's Reset does in the editor: the seat's parts by their paths.
             typeof(PlayerUiManager).GetMethod("Reset", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ui, null);
             data.cupIcon = seat.transform.Find("Active/Cup").gameObject;
@@ -291,31 +291,31 @@ namespace Example
             Add(InGameScreens.CardSubmission, ScreenLayer.Layer_3, RummyScreen("CardSubmission", go =>
             {
                 var submit = go.AddComponent<CardSubmissionUiManager>();
-                submit.timerText = RummyComp<Text>(go, "Timer");
+                submit.timerText = Comp<Text>(go, "Timer");
                 submit.submitButton = RummyLabel(go, "Submit", "Submit");
                 submit.submitButton.SetActive(false);
-                RummyField(submit, "_loadingButton", RummyLabel(go, "Sending", "Sending..."));
+                Field(submit, "_loadingButton", RummyLabel(go, "Sending", "Sending..."));
                 submit.popUpMessage = RummyLabel(go, "Confirm", "Submit your cards?");
                 submit.popUpMessage.SetActive(false);
-                submit.yesBtn = RummyComp<Button>(go, "Confirm/Yes");
-                submit.noBtn = RummyComp<Button>(go, "Confirm/No");
+                submit.yesBtn = Comp<Button>(go, "Confirm/Yes");
+                submit.noBtn = Comp<Button>(go, "Confirm/No");
             }));
             Add(InGameScreens.Result, ScreenLayer.Layer_3, RummyScreen("Result", go =>
             {
                 var result = go.AddComponent<ResultScreenUiManager>();
-                RummyField(result, "container", Child(go, "Rows").transform);
-                RummyField(result, "countDownText", RummyComp<Text>(go, "CountDown"));
-                RummyField(result, "headingText", RummyComp<Text>(go, "Heading"));
-                RummyField(result, "waitingMessage", RummyLabel(go, "Waiting", "Waiting for the results..."));
+                Field(result, "container", Child(go, "Rows").transform);
+                Field(result, "countDownText", Comp<Text>(go, "CountDown"));
+                Field(result, "headingText", Comp<Text>(go, "Heading"));
+                Field(result, "waitingMessage", RummyLabel(go, "Waiting", "Waiting for the results..."));
                 // The buttons show once the results say they apply.
                 foreach (var (field, path, label) in new[] { ("splitButton", "Split", "Split"), ("reJoinButton", "Rejoin", "Rejoin"), ("_leaveTableButton", "LeaveTable", "Leave table") })
                 {
-                    RummyField(result, field, RummyLabel(go, path, label));
+                    Field(result, field, RummyLabel(go, path, label));
                     go.transform.Find(path).gameObject.SetActive(false);
                 }
                 Child(go, "Panel/Popup/Bottom/CardPos");
                 var split = Child(go, "SplitWindow");
-                RummyField(result, "_splitUI", new ResultScreenUiManager.SplitUI
+                Field(result, "_splitUI", new ResultScreenUiManager.SplitUI
                 {
                     screenObject = split,
                     playerPrefab = Prefab("SplitRow", row =>
@@ -326,8 +326,8 @@ namespace Example
                     }),
                     bottomUIParent = RummyLabel(split, "Bottom", "Split the prize? Yes | No"),
                     container = Child(split, "Rows").transform,
-                    splitTimerText = RummyComp<Text>(split, "Timer"),
-                    winAmountText = RummyComp<Text>(split, "WinAmount")
+                    splitTimerText = Comp<Text>(split, "Timer"),
+                    winAmountText = Comp<Text>(split, "WinAmount")
                 });
             }));
             Add(InGameScreens.Settings, ScreenLayer.Layer_4, RummyScreen("Settings", go =>
@@ -338,7 +338,7 @@ namespace Example
             Add(InGameScreens.OpenDeckHistory, ScreenLayer.Layer_3, RummyScreen("OpenDeckHistory", go =>
             {
                 var history = go.AddComponent<OpenDeckHistoryUiManager>();
-                RummyField(history, "loadingScreen", RummyLabel(go, "Loading", "Loading discards..."));
+                Field(history, "loadingScreen", RummyLabel(go, "Loading", "Loading discards..."));
             }));
             Add(InGameScreens.AddGame, ScreenLayer.Layer_3, RummyUnwire<RoomScript>(RummyScreen("AddGame", go => RummyRoomPicker<AddGameUIManager>(go, true)), "_gameInstance"));
             Add(InGameScreens.GameInfo, ScreenLayer.Layer_3, RummyScreen("GameInfo", go =>
@@ -347,30 +347,30 @@ namespace Example
                 foreach (var (field, title) in new[] { ("txtGameTypeValue", "Mode"), ("txtGameIdValue", "Table"), ("txtDeckValue", "Decks"), ("txtDropValue", "Drop") })
                 {
                     RummyLabel(go, title + "/Label", title);
-                    RummyField(info, field, RummyComp<Text>(go, title + "/Value"));
+                    Field(info, field, Comp<Text>(go, title + "/Value"));
                 }
             }));
             Add(InGameScreens.Scoreboard, ScreenLayer.Layer_3, RummyScreen("Scoreboard", go =>
             {
                 var board = go.AddComponent<ScoreboardUiManager>();
                 GameObject Cell(string name) => Prefab(name, c => { c.AddComponent<Image>(); Child(c, "Text", typeof(Text)); });
-                RummyField(board, "loadingScreen", RummyLabel(go, "Loading", "Loading scores..."));
-                RummyField(board, "noRecordsText", RummyLabel(go, "NoRecords", "No records found"));
-                RummyField(board, "playerNameContainer", Child(go, "Names").transform);
-                RummyField(board, "playerRecordContainer", Child(go, "Rounds").transform);
-                RummyField(board, "playerNamePrefab", Cell("ScoreName"));
-                RummyField(board, "scorePrefab", Cell("ScoreCell"));
-                RummyField(board, "roundNoPrefab", Cell("RoundNo"));
-                RummyField(board, "playerElementPrefab", Prefab("ScoreRound", r => Child(r, "Container")));
-                RummyField(board, "totalScoreContainer", Child(go, "Total/Container").transform.parent.gameObject);
+                Field(board, "loadingScreen", RummyLabel(go, "Loading", "Loading scores..."));
+                Field(board, "noRecordsText", RummyLabel(go, "NoRecords", "No records found"));
+                Field(board, "playerNameContainer", Child(go, "Names").transform);
+                Field(board, "playerRecordContainer", Child(go, "Rounds").transform);
+                Field(board, "playerNamePrefab", Cell("ScoreName"));
+                Field(board, "scorePrefab", Cell("ScoreCell"));
+                Field(board, "roundNoPrefab", Cell("RoundNo"));
+                Field(board, "playerElementPrefab", Prefab("ScoreRound", r => Child(r, "Container")));
+                Field(board, "totalScoreContainer", Child(go, "Total/Container").transform.parent.gameObject);
             }));
             Add(InGameScreens.LastHand, ScreenLayer.Layer_3, RummyScreen("LastHand", go =>
             {
                 var last = go.AddComponent<LastHandUiManager>();
-                RummyField(last, "container", Child(go, "Rows").transform);
-                RummyField(last, "loadingScreen", RummyLabel(go, "Loading", "Loading last deal..."));
-                RummyField(last, "noRecordsText", RummyLabel(go, "NoRecords", "No records found"));
-                RummyField(last, "playerRecordPrefab", RummyResultRow("LastHandRow", "GameScore"));
+                Field(last, "container", Child(go, "Rows").transform);
+                Field(last, "loadingScreen", RummyLabel(go, "Loading", "Loading last deal..."));
+                Field(last, "noRecordsText", RummyLabel(go, "NoRecords", "No records found"));
+                Field(last, "playerRecordPrefab", RummyResultRow("LastHandRow", "GameScore"));
                 Child(go, "Panel/Popup/Bottom/CardPos");
             }));
             Add(InGameScreens.LeaveMenu, ScreenLayer.Layer_4, RummyScreen("LeaveMenu", go =>
@@ -393,12 +393,12 @@ namespace Example
         static void RummyCardFace(Card card, GameObject parent)
         {
             var bg = Child(parent, "Bg", typeof(Image));
-            RummyField(card, "_childCardData", new CardChildData
+            Field(card, "_childCardData", new CardChildData
             {
                 bg = bg.GetComponent<Image>(),
-                text = RummyComp<Text>(bg, "Text"),
-                icon = RummyComp<Image>(bg, "Icon"),
-                bigIcon = RummyComp<Image>(bg, "BigIcon"),
+                text = Comp<Text>(bg, "Text"),
+                icon = Comp<Image>(bg, "Icon"),
+                bigIcon = Comp<Image>(bg, "BigIcon"),
                 jokerIcon = Child(bg, "JokerIcon")
             });
         }
@@ -411,13 +411,13 @@ namespace Example
             var strip = go.AddComponent<CardStripScript>();
             foreach (var part in new[] { "left", "right", "middle" })
             {
-                var image = RummyComp<Image>(go, part);
-                RummyField(strip, part + "Image", image);
-                RummyField(strip, part + "Rect", image.GetComponent<RectTransform>());
+                var image = Comp<Image>(go, part);
+                Field(strip, part + "Image", image);
+                Field(strip, part + "Rect", image.GetComponent<RectTransform>());
             }
             go.transform.Find("middle").GetComponent<RectTransform>().sizeDelta = new Vector2(100, 20);
-            RummyField(strip, "text", RummyComp<Text>(go, "middle/Text"));
-            RummyField(strip, "addHereButtonImage", RummyComp<Image>(go, "AddHere"));
+            Field(strip, "text", Comp<Text>(go, "middle/Text"));
+            Field(strip, "addHereButtonImage", Comp<Image>(go, "AddHere"));
             RummyLabel(go, "AddHere/Label", "Add here");
         });
 
@@ -426,7 +426,7 @@ namespace Example
             go.AddComponent<Image>();
             foreach (var c in new[] { "Name", pointsName, "TotalScore", "WinAmount", "Result" }) Child(go, c, typeof(Text));
             Child(go, "Result/WinCup");
-            RummyComp<RectTransform>(go, "CardContainer").sizeDelta = new Vector2(600, 60);
+            Comp<RectTransform>(go, "CardContainer").sizeDelta = new Vector2(600, 60);
         });
 
         static GameObject RummyRunningGame() => Prefab("RunningGame", go =>
@@ -475,8 +475,8 @@ namespace Example
         static GameObject RummyCanvas(GameObject root, ScreenLoader loader)
         {
             var canvas = Child(root, "Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
-            RummyField(loader, "canvas", canvas.GetComponent<Canvas>());
-            RummyField(loader, "arrayOfScreenLayers", Enum.GetNames(typeof(ScreenLayer)).Select(l => Child(canvas, "Layers/" + l).transform).ToArray());
+            Field(loader, "canvas", canvas.GetComponent<Canvas>());
+            Field(loader, "arrayOfScreenLayers", Enum.GetNames(typeof(ScreenLayer)).Select(l => Child(canvas, "Layers/" + l).transform).ToArray());
             return canvas;
         }
 
@@ -502,16 +502,6 @@ namespace Example
             return prefab;
         }
 
-        static T RummyComp<T>(GameObject root, string path) where T : Component => Child(root, path, typeof(T)).GetComponent<T>();
 
-        static void RummyField(object target, string name, object value)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null) { field.SetValue(target, value); return; }
-            }
-            throw new ArgumentException("no field " + name + " on " + target.GetType().Name);
-        }
     }
 }

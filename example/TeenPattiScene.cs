@@ -128,10 +128,10 @@ namespace Example
             TpText(privateStart, "Text");
             TpButton(privateStart, "BetBtn", UIHandllerScreen.InGameTeenPatti, MainMenuButtonEvent.NULL, InGameUiEventsTeenPatti.StartMatch);
             privateStart.SetActive(false);
-            TpSet(ui, "privateStartMatchObj", privateStart);
-            TpSet(ui, "tableMsgObj", Child(canvas, "TableMessage"));
-            TpSet(ui, "tableText", TpText(canvas, "TableMessage/Text").GetComponent<Text>());
-            TpSet(ui, "switchTableBtn", TpButton(root, "SwitchTable", UIHandllerScreen.InGameTeenPatti, MainMenuButtonEvent.NULL, InGameUiEventsTeenPatti.SwitchTable));
+            Field(ui, "privateStartMatchObj", privateStart);
+            Field(ui, "tableMsgObj", Child(canvas, "TableMessage"));
+            Field(ui, "tableText", TpText(canvas, "TableMessage/Text").GetComponent<Text>());
+            Field(ui, "switchTableBtn", TpButton(root, "SwitchTable", UIHandllerScreen.InGameTeenPatti, MainMenuButtonEvent.NULL, InGameUiEventsTeenPatti.SwitchTable));
             foreach (var e in new[] { InGameUiEventsTeenPatti.IngameBack, InGameUiEventsTeenPatti.Info, InGameUiEventsTeenPatti.Chat })
                 TpButton(root, "Buttons/" + e, UIHandllerScreen.InGameTeenPatti, MainMenuButtonEvent.NULL, e);
 
@@ -139,7 +139,7 @@ namespace Example
             game.playerContainer = Child(canvas, "Players").transform;
             var seats = new PlayerScriptTeenPatti[5];
             for (int i = 0; i < seats.Length; i++) seats[i] = TpSeat(Child(game.playerContainer.gameObject, "Seat" + i), i == 0);
-            TpSet(game, "allPlayersObject", seats);
+            Field(game, "allPlayersObject", seats);
             game.cardAnimationPrefab = Prefab("Card", go =>
             {
                 go.AddComponent<Image>();
@@ -151,7 +151,7 @@ namespace Example
             game.potObject = Child(canvas, "Pot");
             game.potText = TpText(game.potObject, "PotText").GetComponent<Text>();
             foreach (string name in new[] { "warningMessage", "welcomeMessage", "potMessage" })
-                TpSet(game, name, TpText(canvas, name + "/Text").transform.parent.gameObject);
+                Field(game, name, TpText(canvas, name + "/Text").transform.parent.gameObject);
             game.RulesScreen = Child(canvas, "Rules");
             TpText(game.RulesScreen, "Title", "Rummy Rules").AddComponent<TextScript>();
             game.RulesScreen.SetActive(false);
@@ -159,15 +159,15 @@ namespace Example
 
             var betPanel = Child(canvas, "BetPanel");
             var betBar = betPanel.AddComponent<BetBar>();
-            TpSet(betBar, "placeBetText", TpText(betPanel, "PlaceBet/Text", "Blind").GetComponent<Text>());
-            TpSet(betBar, "placeBet", betPanel.transform.Find("PlaceBet").gameObject.AddComponent<Button>());
-            TpSet(betBar, "value", TpText(betPanel, "Value").GetComponent<Text>());
-            TpSet(betBar, "plus", Child(betPanel, "Plus", typeof(Button)).GetComponent<Button>());
-            TpSet(betBar, "minus", Child(betPanel, "Minus", typeof(Button)).GetComponent<Button>());
-            TpSet(betBar, "btnShow", TpButton(betPanel, "Show", UIHandllerScreen.InGameTeenPatti, MainMenuButtonEvent.NULL, InGameUiEventsTeenPatti.ShowCard));
+            Field(betBar, "placeBetText", TpText(betPanel, "PlaceBet/Text", "Blind").GetComponent<Text>());
+            Field(betBar, "placeBet", betPanel.transform.Find("PlaceBet").gameObject.AddComponent<Button>());
+            Field(betBar, "value", TpText(betPanel, "Value").GetComponent<Text>());
+            Field(betBar, "plus", Child(betPanel, "Plus", typeof(Button)).GetComponent<Button>());
+            Field(betBar, "minus", Child(betPanel, "Minus", typeof(Button)).GetComponent<Button>());
+            Field(betBar, "btnShow", TpButton(betPanel, "Show", UIHandllerScreen.InGameTeenPatti, MainMenuButtonEvent.NULL, InGameUiEventsTeenPatti.ShowCard));
             var sideShow = TpButton(betPanel, "SideShow", UIHandllerScreen.InGameTeenPatti, MainMenuButtonEvent.NULL, InGameUiEventsTeenPatti.SideShow);
             Child(sideShow, "Image");
-            TpSet(betBar, "btnsideShow", sideShow);
+            Field(betBar, "btnsideShow", sideShow);
             TpButton(betPanel, "Pack", UIHandllerScreen.InGameTeenPatti, MainMenuButtonEvent.NULL, InGameUiEventsTeenPatti.Pack);
             game.betBar = betBar;
             game.myBetPanal = betPanel;
@@ -189,7 +189,7 @@ namespace Example
             player.seeCardBtn = TpButton(seat, "Bg/SeeCards", UIHandllerScreen.InGameTeenPatti, MainMenuButtonEvent.NULL, InGameUiEventsTeenPatti.SeeCard).GetComponent<Button>();
             var cards = Child(seat, "Cards", typeof(CardGroupParameters));
             cards.GetComponent<CardGroupParameters>().isPlayerCardGroup = isBottom;
-            TpSet(player, "cardsContainer", cards.transform);
+            Field(player, "cardsContainer", cards.transform);
             return player;
         }
 
@@ -254,9 +254,5 @@ namespace Example
             return sprite;
         }
 
-        // Sets a private serialized field, as the inspector does.
-        static void TpSet(object target, string field, object value) =>
-            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
-                .SetValue(target, value);
     }
 }

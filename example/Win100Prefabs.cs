@@ -24,24 +24,14 @@ namespace Example
             EngineHost.RegisterBundleAsset("SuperOver", SuperOverPrefab());
         }
 
-        static T WinComp<T>(GameObject root, string path) where T : Component => Child(root, path, typeof(T)).GetComponent<T>();
 
         static TMP_Text WinText(GameObject root, string path, string text = "")
         {
-            var label = WinComp<TMP_Text>(root, path);
+            var label = Comp<TMP_Text>(root, path);
             label.text = text;
             return label;
         }
 
-        static void WinField(object target, string name, object value)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
-        }
 
         static GameObject WinHidden(GameObject root, string path)
         {
@@ -54,12 +44,12 @@ namespace Example
         static GameObject WinMessage(GameObject root)
         {
             var message = Child(root, "Canvas/Message", typeof(MessageScript)).GetComponent<MessageScript>();
-            message.descText = WinComp<Text>(message.gameObject, "descText");
+            message.descText = Comp<Text>(message.gameObject, "descText");
             message.singleButtonPopUp = Child(message.gameObject, "singleButtonPopUp");
-            message.okButtonText = WinComp<Text>(message.singleButtonPopUp, "okButtonText");
+            message.okButtonText = Comp<Text>(message.singleButtonPopUp, "okButtonText");
             message.dualbuttonPopUp = Child(message.gameObject, "dualbuttonPopUp");
-            message.yesButtonText = WinComp<Text>(message.dualbuttonPopUp, "yesButtonText");
-            message.noButtonText = WinComp<Text>(message.dualbuttonPopUp, "noButtonText");
+            message.yesButtonText = Comp<Text>(message.dualbuttonPopUp, "yesButtonText");
+            message.noButtonText = Comp<Text>(message.dualbuttonPopUp, "noButtonText");
             return message.gameObject;
         }
 
@@ -69,22 +59,22 @@ namespace Example
 
             // Header: draw times, countdown, user, date, balance, last ticket.
             var game = root.AddComponent<WinGameManager>();
-            WinField(game, "betLockTime", 10);
-            WinField(game, "remainingTime", WinText(canvas, "Header/RemainingTime"));
-            WinField(game, "lastTransactionText", WinText(canvas, "Header/LastTicket"));
-            WinField(game, "lastPointsText", WinText(canvas, "Header/LastPoints"));
-            WinField(game, "_drawTimeData", new WinGameManager.DrawTimeData
+            Field(game, "betLockTime", 10);
+            Field(game, "remainingTime", WinText(canvas, "Header/RemainingTime"));
+            Field(game, "lastTransactionText", WinText(canvas, "Header/LastTicket"));
+            Field(game, "lastPointsText", WinText(canvas, "Header/LastPoints"));
+            Field(game, "_drawTimeData", new WinGameManager.DrawTimeData
             {
                 drawTimeText = WinText(canvas, "Header/DrawTime"), drawDateText = WinText(canvas, "Header/DrawDate"),
                 userNameText = WinText(canvas, "Header/UserName"), slotStartTimeText = WinText(canvas, "Header/SlotStart")
             });
             var ui = Child(root, "Ui", typeof(WinGameUiManager)).GetComponent<WinGameUiManager>();
-            WinField(ui, "_canvas", canvas.GetComponent<Canvas>());
-            WinField(ui, "_rootObject", canvas);
-            WinField(ui, "_footerText", WinText(canvas, "Footer"));
-            WinField(ui, "_TodayDateTime", WinText(canvas, "Header/Today"));
-            WinField(ui, "_userBalanceText", WinText(canvas, "Header/Balance"));
-            WinField(ui, "screens", new List<CasinoGames.Screens>
+            Field(ui, "_canvas", canvas.GetComponent<Canvas>());
+            Field(ui, "_rootObject", canvas);
+            Field(ui, "_footerText", WinText(canvas, "Footer"));
+            Field(ui, "_TodayDateTime", WinText(canvas, "Header/Today"));
+            Field(ui, "_userBalanceText", WinText(canvas, "Header/Balance"));
+            Field(ui, "screens", new List<CasinoGames.Screens>
             {
                 new CasinoGames.Screens { screenName = InGameScreens.Message, screenObject = WinMessage(root) },
                 new CasinoGames.Screens { screenName = InGameScreens.Connecting, screenObject = Child(canvas, "Connecting") }
@@ -114,14 +104,14 @@ namespace Example
             WinText(contests.gameObject, "AllHeading/CheckMark/Text", "ticked");
             WinText(contests.gameObject, "SelectAll/Label", "Select all");
             WinText(contests.gameObject, "SelectAll/CheckMark/Text", "ticked");
-            WinField(contests, "_contestUiData", new ContestUiManager.ContestUiData
+            Field(contests, "_contestUiData", new ContestUiManager.ContestUiData
             {
                 contestHeadingButtonParent = contests.transform.Find("Headings"), allContestParent = contests.transform.Find("Columns"),
                 selectAllHeadingContestButtonParent = contests.transform.Find("AllHeading")
             });
-            WinField(contests, "_contestHolder", new ContestUiManager.ContestHolder
+            Field(contests, "_contestHolder", new ContestUiManager.ContestHolder
             {
-                columnsList = new List<ContestColumn>(), selectAllContestButton = WinComp<Button>(contests.gameObject, "SelectAll")
+                columnsList = new List<ContestColumn>(), selectAllContestButton = Comp<Button>(contests.gameObject, "SelectAll")
             });
 
             // The results of the shown column's 10 contests.
@@ -133,7 +123,7 @@ namespace Example
             var multiplier = new WinBettingHandller.ChildData.MultiplierUiData
             {
                 highMultiplierParent = Child(board, "Multiplier/High").transform, lowMultiplierParent = Child(board, "Multiplier/Low").transform,
-                highMultiplierButton = WinComp<Button>(board, "Multiplier/HighButton"), lowMultiplierButton = WinComp<Button>(board, "Multiplier/LowButton")
+                highMultiplierButton = Comp<Button>(board, "Multiplier/HighButton"), lowMultiplierButton = Comp<Button>(board, "Multiplier/LowButton")
             };
             int[] high = { 2, 2, 4, 6, 10, 10, 20, 40, 50, 50 };
             foreach (var rows in new[] { multiplier.highMultiplierParent, multiplier.lowMultiplierParent })
@@ -151,19 +141,19 @@ namespace Example
                 Child(board, "Rows/" + i, typeof(TMP_InputField));
             }
             for (int i = 0; i < 100; i++) Child(board, "Grid/" + i.ToString("00"), typeof(TMP_InputField));
-            WinField(board.GetComponent<WinBettingHandller>(), "_childData", new WinBettingHandller.ChildData
+            Field(board.GetComponent<WinBettingHandller>(), "_childData", new WinBettingHandller.ChildData
             {
                 multiplierUiData = multiplier, columnFieldParent = board.transform.Find("Columns"), rowFieldParent = board.transform.Find("Rows"),
-                matrixFieldParent = board.transform.Find("Grid"), totalBetText = WinText(board, "TotalBet"), submitButton = WinComp<Button>(board, "Submit")
+                matrixFieldParent = board.transform.Find("Grid"), totalBetText = WinText(board, "TotalBet"), submitButton = Comp<Button>(board, "Submit")
             });
             var grid = board.GetComponent<GridLayoutScript>();
             grid.parentTransform = (RectTransform)board.transform.Find("Grid");
             grid.topRightTransform = (RectTransform)Child(board, "GridTopRight").transform;
             var pos = board.GetComponent<WinGamePosChanger>();
-            WinField(pos, "_contestParent", contests.transform.Find("Headings"));
-            WinField(pos, "_bettingRow", board.transform.Find("Columns"));
-            WinField(pos, "_bettingColumn", board.transform.Find("Columns"));
-            WinField(pos, "_amountColumn", board.transform.Find("Rows"));
+            Field(pos, "_contestParent", contests.transform.Find("Headings"));
+            Field(pos, "_bettingRow", board.transform.Find("Columns"));
+            Field(pos, "_bettingColumn", board.transform.Find("Columns"));
+            Field(pos, "_amountColumn", board.transform.Find("Rows"));
 
             // Column (team) filter.
             var teams = Child(canvas, "Teams", typeof(TeamSelectionUiManager)).GetComponent<TeamSelectionUiManager>();
@@ -173,25 +163,25 @@ namespace Example
                 Child(teams.gameObject, "Screen/List/" + c, typeof(Button));
                 Child(teams.gameObject, "Screen/List/" + c + "/CheckMarkBg/Icon");
             }
-            WinField(teams, "teamsParent", teams.transform.Find("Screen/List"));
-            WinField(teams, "screenObj", teams.transform.Find("Screen").gameObject);
-            WinField(teams, "selectAllActiveIcon", Child(teams.gameObject, "Screen/All/Icon"));
+            Field(teams, "teamsParent", teams.transform.Find("Screen/List"));
+            Field(teams, "screenObj", teams.transform.Find("Screen").gameObject);
+            Field(teams, "selectAllActiveIcon", Child(teams.gameObject, "Screen/All/Icon"));
 
             // Ticket history ("account").
             var tickets = Child(canvas, "Tickets", typeof(JalnoTraHistoryUiManager)).GetComponent<JalnoTraHistoryUiManager>();
             var ticketScreen = Child(tickets.gameObject, "Screen");
-            WinField(tickets, "screenObj", ticketScreen);
-            WinField(tickets, "_loadingScreen", WinHidden(ticketScreen, "Loading"));
+            Field(tickets, "screenObj", ticketScreen);
+            Field(tickets, "_loadingScreen", WinHidden(ticketScreen, "Loading"));
             WinText(ticketScreen, "Loading/Label", "Loading...");
-            WinField(tickets, "_container", Child(ticketScreen, "List").transform);
-            WinField(tickets, "_otherBetsButton", WinComp<Button>(ticketScreen, "OtherBets"));
-            WinField(tickets, "_advanceBetButton", WinComp<Button>(ticketScreen, "AdvanceBets"));
-            WinField(tickets, "_betHistoryPopup", WinHidden(ticketScreen, "BetDetails"));
-            WinField(tickets, "_bethistoryContainer1", Child(ticketScreen, "BetDetails/List").transform);
-            WinField(tickets, "ticketIdTextObj", WinHidden(ticketScreen, "Copied"));
+            Field(tickets, "_container", Child(ticketScreen, "List").transform);
+            Field(tickets, "_otherBetsButton", Comp<Button>(ticketScreen, "OtherBets"));
+            Field(tickets, "_advanceBetButton", Comp<Button>(ticketScreen, "AdvanceBets"));
+            Field(tickets, "_betHistoryPopup", WinHidden(ticketScreen, "BetDetails"));
+            Field(tickets, "_bethistoryContainer1", Child(ticketScreen, "BetDetails/List").transform);
+            Field(tickets, "ticketIdTextObj", WinHidden(ticketScreen, "Copied"));
             WinText(ticketScreen, "Copied/Text");
             tickets.ticketIDText = WinText(ticketScreen, "Copied/TicketId");
-            WinField(tickets, "_elementPrefab", Prefab("TicketRow", row =>
+            Field(tickets, "_elementPrefab", Prefab("TicketRow", row =>
             {
                 row.AddComponent<Image>().enabled = false;
                 foreach (var name in new[] { "SrNo", "HandId", "TicketTime", "DrawTime", "Play", "Win" }) WinText(row, name);
@@ -199,8 +189,8 @@ namespace Example
                 foreach (var name in new[] { "Print", "Details", "Cancel", "Claim" }) WinText(Child(row, "Layout/" + name, typeof(Button)), "Label", name);
                 row.transform.Find("Layout/Claim").gameObject.SetActive(false);
             }));
-            WinField(tickets, "_loadMorePrefab", Prefab("LoadMore", row => { row.AddComponent<Button>(); WinText(row, "Label", "Load more"); }));
-            WinField(tickets, "_betDataPrefab", Prefab("BetRow", row => { WinText(row, "number"); WinText(row, "playamt"); }));
+            Field(tickets, "_loadMorePrefab", Prefab("LoadMore", row => { row.AddComponent<Button>(); WinText(row, "Label", "Load more"); }));
+            Field(tickets, "_betDataPrefab", Prefab("BetRow", row => { WinText(row, "number"); WinText(row, "playamt"); }));
 
             var calender = Prefab("Calender", go => go.AddComponent<CalenderPicker.Calender>());
 
@@ -209,7 +199,7 @@ namespace Example
             results.parentScreen = WinHidden(results.gameObject, "Screen");
             results.calenderPrefab = calender;
             results.dateText = WinText(results.parentScreen, "Date");
-            results.drawTimeDropDown = WinComp<TMP_Dropdown>(results.parentScreen, "DrawTime");
+            results.drawTimeDropDown = Comp<TMP_Dropdown>(results.parentScreen, "DrawTime");
             results.loadingScreen = WinHidden(results.parentScreen, "Loading");
             results.numberParent = Child(results.parentScreen, "Numbers").transform;
             for (int i = 0; i < 100; i++) WinText(results.parentScreen, "Numbers/" + i.ToString("00") + "/Text");
@@ -228,10 +218,10 @@ namespace Example
             // Cancel a ticket by id, claim a ticket by barcode, support.
             var cancel = Child(canvas, "Cancel", typeof(WinCancelLastBetUiManager)).GetComponent<WinCancelLastBetUiManager>();
             cancel.parentScreen = WinHidden(cancel.gameObject, "Screen");
-            cancel.inputField = WinComp<TMP_InputField>(cancel.parentScreen, "TicketId");
+            cancel.inputField = Comp<TMP_InputField>(cancel.parentScreen, "TicketId");
 
             var claim = Child(canvas, "Claim", typeof(WinTicketClaimUiManager)).GetComponent<WinTicketClaimUiManager>();
-            claim.barcodeInputField = WinComp<TMP_InputField>(claim.gameObject, "Barcode");
+            claim.barcodeInputField = Comp<TMP_InputField>(claim.gameObject, "Barcode");
             claim.parentScreen = WinHidden(claim.gameObject, "Screen");
             claim.loadingScreen = WinHidden(claim.parentScreen, "Loading");
             claim.errorScreen = WinHidden(claim.parentScreen, "Error");
@@ -246,10 +236,10 @@ namespace Example
 
             var support = Child(canvas, "Support", typeof(WinSupportUiManager)).GetComponent<WinSupportUiManager>();
             support.parentScreen = WinHidden(support.gameObject, "Screen");
-            support.title = WinComp<TMP_InputField>(support.parentScreen, "Title");
-            support.contactNo = WinComp<TMP_InputField>(support.parentScreen, "ContactNo");
-            support.reason = WinComp<TMP_InputField>(support.parentScreen, "Reason");
-            support.desc = WinComp<TMP_InputField>(support.parentScreen, "Description");
+            support.title = Comp<TMP_InputField>(support.parentScreen, "Title");
+            support.contactNo = Comp<TMP_InputField>(support.parentScreen, "ContactNo");
+            support.reason = Comp<TMP_InputField>(support.parentScreen, "Reason");
+            support.desc = Comp<TMP_InputField>(support.parentScreen, "Description");
 
             // Advance draws: one toggle per later draw of the day.
             var advance = Child(canvas, "AdvanceDraw", typeof(AdvanceDrawUiManager)).GetComponent<AdvanceDrawUiManager>();
@@ -262,23 +252,23 @@ namespace Example
         {
             var canvas = Child(root, "Canvas", typeof(Canvas));
             var game = root.AddComponent<SuperOverGameManager>();
-            WinField(game, "betLockTime", 2);
-            WinField(game, "remainingTime", WinText(canvas, "Header/RemainingTime"));
-            WinField(game, "engLabel", WinText(canvas, "Score/FirstLabel", "ENG:"));
-            WinField(game, "englandRunText", WinText(canvas, "Score/First"));
-            WinField(game, "russiaLabel", WinText(canvas, "Score/SecondLabel", "RSA:"));
-            WinField(game, "russiaRunText", WinText(canvas, "Score/Second"));
+            Field(game, "betLockTime", 2);
+            Field(game, "remainingTime", WinText(canvas, "Header/RemainingTime"));
+            Field(game, "engLabel", WinText(canvas, "Score/FirstLabel", "ENG:"));
+            Field(game, "englandRunText", WinText(canvas, "Score/First"));
+            Field(game, "russiaLabel", WinText(canvas, "Score/SecondLabel", "RSA:"));
+            Field(game, "russiaRunText", WinText(canvas, "Score/Second"));
             var popup = WinHidden(canvas, "WinnerPopUp");
             popup.transform.localScale = Vector3.zero;
-            WinField(game, "winnerPopUp", popup);
-            WinField(game, "winnerText", WinText(popup, "Text"));
+            Field(game, "winnerPopUp", popup);
+            Field(game, "winnerText", WinText(popup, "Text"));
 
             var ui = Child(root, "Ui", typeof(SuperOverInGameUiManager)).GetComponent<SuperOverInGameUiManager>();
-            WinField(ui, "_canvas", canvas.GetComponent<Canvas>());
-            WinField(ui, "_rootObject", canvas);
+            Field(ui, "_canvas", canvas.GetComponent<Canvas>());
+            Field(ui, "_rootObject", canvas);
             var balance = WinText(canvas, "Header/Balance");
-            WinField(ui, "_userBalanceText", balance);
-            WinField(ui, "screens", new List<SuperOverGame.Screens>
+            Field(ui, "_userBalanceText", balance);
+            Field(ui, "screens", new List<SuperOverGame.Screens>
             {
                 new SuperOverGame.Screens { screenName = InGameScreens.Message, screenObject = WinMessage(root) },
                 new SuperOverGame.Screens { screenName = InGameScreens.Connecting, screenObject = Child(canvas, "Connecting") }
@@ -296,13 +286,13 @@ namespace Example
                 WinText(spot, "Label", spotNames[i]);
                 ratios.Add(WinText(spot, "Ratio"));
             }
-            WinField(ui, "_winRatioTexts", ratios.ToArray());
-            WinField(bets, "_bettingPlaceData", new BetHandller.BettingPlaceData
+            Field(ui, "_winRatioTexts", ratios.ToArray());
+            Field(bets, "_bettingPlaceData", new BetHandller.BettingPlaceData
             {
                 betParentTransform = bets.transform.Find("Spots"), chipsSpawnParent = Child(bets.gameObject, "Chips").transform,
-                chipsPrefab = Prefab("SuperOverChip", go => { go.AddComponent<Image>(); WinComp<Text>(go, "Text"); })
+                chipsPrefab = Prefab("SuperOverChip", go => { go.AddComponent<Image>(); Comp<Text>(go, "Text"); })
             });
-            WinField(bets, "_amountChipsData", new AmountChipsData
+            Field(bets, "_amountChipsData", new AmountChipsData
             {
                 chipsList = new[] { 10, 20, 50, 100, 500 }.Select(a =>
                 {
@@ -311,20 +301,20 @@ namespace Example
                     return new AmountChipsData.ChipsAmt { amt = a, button = chip.GetComponent<Button>(), activeEffect = Child(chip, "Selected") };
                 }).ToList()
             });
-            WinField(bets, "_balanceUi", new SuperOverBetHandller.BalanceUi { balanceText = balance, totalBetText = WinText(bets.gameObject, "TotalBet") });
-            WinField(bets, "_ballLabelText", WinText(bets.gameObject, "Ball"));
-            WinField(bets, "_submitButton", WinComp<Button>(bets.gameObject, "Submit"));
+            Field(bets, "_balanceUi", new SuperOverBetHandller.BalanceUi { balanceText = balance, totalBetText = WinText(bets.gameObject, "TotalBet") });
+            Field(bets, "_ballLabelText", WinText(bets.gameObject, "Ball"));
+            Field(bets, "_submitButton", Comp<Button>(bets.gameObject, "Submit"));
 
             var over = Child(canvas, "Overs", typeof(OverResutUiManager)).GetComponent<OverResutUiManager>();
-            WinField(over, "_engBallTexts", Enumerable.Range(1, 6).Select(i => WinText(over.gameObject, "ENG/" + i)).ToArray());
-            WinField(over, "_rsaBallTexts", Enumerable.Range(1, 6).Select(i => WinText(over.gameObject, "RSA/" + i)).ToArray());
-            WinField(over, "_historyTexts", Enumerable.Range(1, 10).Select(i => WinText(over.gameObject, "History/" + i)).ToArray());
+            Field(over, "_engBallTexts", Enumerable.Range(1, 6).Select(i => WinText(over.gameObject, "ENG/" + i)).ToArray());
+            Field(over, "_rsaBallTexts", Enumerable.Range(1, 6).Select(i => WinText(over.gameObject, "RSA/" + i)).ToArray());
+            Field(over, "_historyTexts", Enumerable.Range(1, 10).Select(i => WinText(over.gameObject, "History/" + i)).ToArray());
 
             var balls = Child(canvas, "Balls", typeof(SuperOverCharacterAnimationController)).GetComponent<SuperOverCharacterAnimationController>();
             var ballPopup = WinHidden(balls.gameObject, "BallPopUp");
-            WinField(balls, "_ballResultPopUp", ballPopup);
-            WinField(balls, "_ballResultText", WinText(balls.gameObject, "LastBall"));
-            WinField(balls, "_cardTexts", Enumerable.Range(1, 12).Select(i => WinText(balls.gameObject, "Cards/" + i)).ToArray());
+            Field(balls, "_ballResultPopUp", ballPopup);
+            Field(balls, "_ballResultText", WinText(balls.gameObject, "LastBall"));
+            Field(balls, "_cardTexts", Enumerable.Range(1, 12).Select(i => WinText(balls.gameObject, "Cards/" + i)).ToArray());
         });
     }
 }

@@ -3,6 +3,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
@@ -14,15 +16,7 @@ namespace Games.Tests
     public sealed class ServerFixture : IDisposable
     {
         Process server;
-        public static string RepoRoot
-        {
-            get
-            {
-                var dir = AppContext.BaseDirectory;
-                while (!File.Exists(Path.Combine(dir, "Directory.Build.props"))) dir = Path.GetDirectoryName(dir);
-                return dir;
-            }
-        }
+        public static string RepoRoot => typeof(ServerFixture).Assembly.GetCustomAttributes<System.Reflection.AssemblyMetadataAttribute>().First(a => a.Key == "RepoRoot").Value;
 
         public ServerFixture()
         {
