@@ -8,7 +8,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Ludo;
 using UnityEngine;
 using UnityEngine.UI;
@@ -53,7 +52,7 @@ namespace Example
                 container.inGame.listOfScreenPrefabs.Add(new PrefabContainer.InGame.ScreenPrefab { screenObject = prefab, screenName = name, layer = layer });
             }
             Screen(InGameScreens.SocketMessage, ScreenLayer.Layer_4, panel =>
-                LudoField(panel.transform.parent.gameObject.AddComponent<SocketMessageScript>(), "text", LudoLabel(panel, "Text", "Connecting...").GetComponent<Text>()));
+                Field(panel.transform.parent.gameObject.AddComponent<SocketMessageScript>(), "text", LudoLabel(panel, "Text", "Connecting...").GetComponent<Text>()));
             Screen(InGameScreens.SearchingScreen, ScreenLayer.Layer_1, panel =>
             {
                 var searching = panel.transform.parent.gameObject.AddComponent<SearchingScreenManager>();
@@ -71,17 +70,17 @@ namespace Example
             Screen(InGameScreens.Message, ScreenLayer.Layer_5, panel =>
             {
                 var message = panel.transform.parent.gameObject.AddComponent<MessageScript>();
-                LudoField(message, "messageText", LudoLabel(panel, "Text", "").GetComponent<Text>());
+                Field(message, "messageText", LudoLabel(panel, "Text", "").GetComponent<Text>());
                 foreach (var button in new[] { "ok", "yes", "no" })
                 {
                     var go = Child(panel, button + "Button", typeof(Button));
-                    LudoField(message, button + "Button", go);
-                    LudoField(message, button + "ButtonText", LudoLabel(go, "Text", "").GetComponent<Text>());
+                    Field(message, button + "Button", go);
+                    Field(message, button + "ButtonText", LudoLabel(go, "Text", "").GetComponent<Text>());
                 }
             });
             Screen(InGameScreens.Chat, ScreenLayer.Layer_2, panel =>
             {
-                panel.transform.parent.gameObject.AddComponent<ChatManager>().inputField = Child(panel, "Input", typeof(InputField)).GetComponent<InputField>();
+                panel.transform.parent.gameObject.AddComponent<ChatManager>().inputField = Comp<InputField>(panel, "Input");
                 string[] templates = { "Hello!", "Good luck!", "Well played!", "Hurry up!" };
                 for (int i = 0; i < templates.Length; i++) LudoLabel(panel, "Templates/" + i, templates[i]);
             });
@@ -116,14 +115,14 @@ namespace Example
             LudoLabel(winner.onlineModeScreen, "Profile/CoinsBg/Coins", "");
             LudoLabel(winner.onlineModeScreen, "Profile/Namebg/Name", "");
             winner.messageText = LudoTextScript(panel, "Message");
-            LudoField(winner, "loadingScreen", LudoLabel(panel, "Loading", "Loading..."));
+            Field(winner, "loadingScreen", LudoLabel(panel, "Loading", "Loading..."));
             var quiz = Child(panel, "Quiz");
             var data = new WinningScreenManager.QuizData();
-            LudoField(data, "quizScreen", quiz);
-            LudoField(data, "question", LudoLabel(quiz, "Question", "").GetComponent<Text>());
-            LudoField(data, "remainingTimeText", LudoLabel(quiz, "Time", "").GetComponent<Text>());
-            LudoField(data, "englishNote", LudoLabel(quiz, "Note", "Answer the question in time to claim your winning amount"));
-            LudoField(data, "answers", Enumerable.Range(0, 4).Select(i =>
+            Field(data, "quizScreen", quiz);
+            Field(data, "question", LudoLabel(quiz, "Question", "").GetComponent<Text>());
+            Field(data, "remainingTimeText", LudoLabel(quiz, "Time", "").GetComponent<Text>());
+            Field(data, "englishNote", LudoLabel(quiz, "Note", "Answer the question in time to claim your winning amount"));
+            Field(data, "answers", Enumerable.Range(0, 4).Select(i =>
             {
                 var answer = Child(quiz, "Answer" + i, typeof(Button));
                 return new WinningScreenManager.QuizData.Answers
@@ -134,8 +133,8 @@ namespace Example
                     button = answer.GetComponent<Button>()
                 };
             }).ToArray());
-            LudoField(data, "submitButton", Child(quiz, "Submit", typeof(Button)).GetComponent<Button>());
-            LudoField(winner, "_quizData", data);
+            Field(data, "submitButton", Comp<Button>(quiz, "Submit"));
+            Field(winner, "_quizData", data);
         }
 
         // Square (x, y) of the 15x15 board turned a quarter round the centre per seat, as a world position.
@@ -220,13 +219,13 @@ namespace Example
             Spawn("InGameUiManager", go =>
             {
                 var ui = go.AddComponent<InGameUiManager>();
-                LudoField(ui, "canvas", canvas.GetComponent<Canvas>());
-                LudoField(ui, "arrayOfScreenLayers", Enum.GetNames(typeof(ScreenLayer)).Select(l => canvas.transform.Find("Screens/" + l)).ToArray());
+                Field(ui, "canvas", canvas.GetComponent<Canvas>());
+                Field(ui, "arrayOfScreenLayers", Enum.GetNames(typeof(ScreenLayer)).Select(l => canvas.transform.Find("Screens/" + l)).ToArray());
                 var tableId = canvas.transform.Find("TableId").gameObject.AddComponent<TextScript>();
-                LudoField(tableId, "text", tableId.GetComponent<Text>());
-                LudoField(ui, "tableIdText", tableId);
-                LudoField(ui, "boardBgTransform", board.transform);
-                LudoField(ui, "fetchRecordsWarningPopUP", Child(canvas, "FetchRecordsWarning"));
+                Field(tableId, "text", tableId.GetComponent<Text>());
+                Field(ui, "tableIdText", tableId);
+                Field(ui, "boardBgTransform", board.transform);
+                Field(ui, "fetchRecordsWarningPopUP", Child(canvas, "FetchRecordsWarning"));
                 canvas.transform.Find("FetchRecordsWarning").gameObject.SetActive(false);
                 ui.gameHidePanel = LudoLabel(canvas, "HidePanel", "Please wait...");
                 ui.leaveRoomButton = LudoLabel(canvas, "LeaveRoom", "Leave room");
@@ -291,7 +290,7 @@ namespace Example
         static TextScript LudoTextScript(GameObject parent, string path)
         {
             var script = LudoLabel(parent, path, "").AddComponent<TextScript>();
-            LudoField(script, "text", script.GetComponent<Text>());
+            Field(script, "text", script.GetComponent<Text>());
             return script;
         }
 
@@ -300,14 +299,6 @@ namespace Example
             var sprite = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f), 100);
             sprite.name = name;
             return sprite;
-        }
-
-        // A serialized field, private ones of base classes too.
-        static void LudoField(object target, string name, object value)
-        {
-            Type type = target.GetType();
-            while (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null) type = type.BaseType;
-            type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).SetValue(target, value);
         }
     }
 }

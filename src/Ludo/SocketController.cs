@@ -1059,3 +1059,63 @@ namespace Ludo
         }
     }
 }
+
+/// <summary>
+/// NULL is only set in Start, before the first connect.
+/// </summary>
+public enum SocketState
+{
+    Connecting,
+    ReConnecting,
+    WaitingForOpponent,
+    Game_Running,
+    NULL
+}
+
+/// <summary>
+/// Each member is turned into an event name by GameConstant.GetEvent, so renaming a member has to
+/// stay in step with that mapping.
+/// </summary>
+public enum SocketRequestEvents
+{
+    Login,
+    CreatePrivateRoom,
+    JoinRoom,
+    JoinPrivateRoom,
+    RollDice,
+    MoveToken,
+    LeaveTable,
+    ValidateRoomDetails,
+    SendMessage,
+    SendReconnectRequest,
+    SubmitQuizAns,
+    GetPrivateRoomDetails
+}
+
+/// <summary>
+/// Members that are never passed to ListenToSocket are never queued, so they cannot reach
+/// HandleSocketResponse.
+/// </summary>
+public enum SocketResponseEvents
+{
+    CONNECT,
+    RECONNECT_ATTEMPT,
+    DISCONNECT,
+    SINGLE_PLAYER_OBJECT,
+    MATCH_MAKING_COUNT_DOWN,
+    PLAY_GAME,
+    ON_DICE_RESULT_FOUND,
+    ROLL_DICE_COUNT_DOWN,
+    ON_TOKEN_MOVE_EVENT_FOUND,
+    ON_RECONNECTED,
+    ON_MESSAGE_FOUND,
+    ON_ROOM_DETAILS_FOUND,
+    GET_ROOM_DETAILS,
+    IS_BOT_WINNER,
+    ONLINE_PLAYER_COUNT,
+    ON_ADMIN_VALUE_CHANGED,
+    ON_GAME_OVER_COUNT_DOWN_FOUND,
+    ON_END_GAME_INFO,
+    ON_QUIZ_RESULT_FOUND,
+    QUIZ
+}

@@ -62,9 +62,9 @@ namespace Games.Tests
         static double ServerWallet() => (double)Post(3000, "/auth/getUserDetails", new { }, true)["data"]["totalWallet"];
 
         static void SetServerWallet(double amount) =>
-            Post(3000, "/admin/update", new { @event = "user", userName = "player1", set = new { totalWallet = amount } });
+            Post(3000, "/admin/update", new { @event = "user", userName = "casino1", set = new { totalWallet = amount } });
 
-        // Log in as player1 and open the table of that game type from the lobby; returns once its round is in betting.
+        // Log in as casino1 and open the table of that game type from the lobby; returns once its round is in betting.
         static void Enter(GameTypes type)
         {
             PlayerDataManager.IS_LOGED_IN = false;  // a fresh start of the app
@@ -73,7 +73,7 @@ namespace Games.Tests
                 && (UnityEngine.Object.FindObjectOfType<LoginUiManager>() != null || Shown("Lobby/Rooms/" + type + "/Label") != null)));
             if (UnityEngine.Object.FindObjectOfType<LoginUiManager>() != null)
             {
-                Host.Set("CasinoGames.LoginUiManager._userName player1");
+                Host.Set("CasinoGames.LoginUiManager._userName casino1");
                 Host.Set("CasinoGames.LoginUiManager._password secret1");
                 Host.Call("CasinoGames.LoginUiManager.OnClickOnLogin");
             }

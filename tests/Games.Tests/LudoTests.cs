@@ -59,9 +59,10 @@ namespace Games.Tests
             EngineHost.Frame();
         }
 
-        static void OpenOnline(bool quick)
+        // player2: the user whose wallet no other area's tests count.
+        static void OpenOnline(bool quick, string user = "player2", string password = "secret2")
         {
-            LogIn("player1", "secret1");
+            LogIn(user, password);
             Open(m => { m.gameMode = GameMode.ONLINE; m.numberOfPlayers = 2; m.isQuickMode = quick; m.roomId = "1"; m.entryAmount = 10; });
         }
 
@@ -118,7 +119,7 @@ namespace Games.Tests
         public void Online_FindsAnOpponent_PlaysTimedTurns_AndEndsWithTheResult()
         {
             OpenOnline(quick: true);
-            Assert.True(RunUntil(() => Shown.Contains("2Players/0/Name: player1") && Shown.Contains("Message: Waiting for opponent")));
+            Assert.True(RunUntil(() => Shown.Contains("2Players/0/Name: player2") && Shown.Contains("Message: Waiting for opponent")));
             Assert.True(RunUntil(() => Started, 8));
             Assert.Matches("TableId: Table ID: \\d+", Shown);
             var opponent = Opponent;
@@ -190,7 +191,7 @@ namespace Games.Tests
         [InlineData(false, "Wrong answer you lost this quiz and lost your winning amounts also. but dont worry table entry amount will get refunded to your account.", 0)]
         public void Winner_AnswersTheQuizInTime(bool right, string popUp, double gain)
         {
-            var friend = LogIn("player2", "secret2");
+            var friend = LogIn("player1", "secret1");
             OpenOnline(quick: false);
             double wallet = PlayerDataManager.GetPlayerGameDetails().totalWallet;
             // A second real player at the same table, who leaves once the match has started.
@@ -203,7 +204,7 @@ namespace Games.Tests
             {
                 other.Open();
                 Assert.True(RunUntil(() => Started, 8));
-                Assert.Equal("player2", Opponent.GetPlayerData().userName);
+                Assert.Equal("player1", Opponent.GetPlayerData().userName);
                 other.Socket.Emit("leftFromTable", new { tableId = table });
 
                 Assert.True(RunUntil(() => Shown.Contains("Quiz/Question: "), 10));
@@ -221,7 +222,13 @@ namespace Games.Tests
                 PlayerDataManager.FetchLudoUserDetails();
                 Assert.True(RunUntil(() => PlayerDataManager.GetPlayerGameDetails().totalWallet == wallet + gain));
             }
-            finally { other.Close(); }
+            finally
+            {
+                other.Close();
+                using var http = new HttpClient();
+                var restore = new { @event = "user", userName = "player1", set = new { totalWallet = (double)friend["data"]["totalWallet"] } };
+                http.PostAsync("http://127.0.0.1:3000/admin/update", new StringContent(JsonConvert.SerializeObject(restore), Encoding.UTF8, "application/json")).Wait();
+            }
         }
 
         [Fact]

@@ -26,7 +26,7 @@ namespace Games.Tests
         static void OpenTeenPatti()
         {
             using var http = new HttpClient();
-            var body = new StringContent(JsonConvert.SerializeObject(new { userName = "player1", password = "secret1" }), Encoding.UTF8, "application/json");
+            var body = new StringContent(JsonConvert.SerializeObject(new { userName = "teenpatti1", password = "secret1" }), Encoding.UTF8, "application/json");
             var reply = JObject.Parse(http.PostAsync("http://127.0.0.1:3000/auth/login", body).Result.Content.ReadAsStringAsync().Result);
             var details = reply["data"].ToObject<PlayerGameDetails>();
             details.userToken = (string)reply["token"];
@@ -63,16 +63,16 @@ namespace Games.Tests
         [Fact]
         public void Job1_OpenFromHub_MenuButtonsAndLogOut()
         {
+            PlayerDataManager.IS_LOGED_IN = false;  // a fresh start of the app
             Host.Start("Main");
             Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<CasinoGames.LoginUiManager>() != null));
-            PlayerDataManager.IS_LOGED_IN = false;
-            Host.Set("CasinoGames.LoginUiManager._userName player1");
+            Host.Set("CasinoGames.LoginUiManager._userName teenpatti1");
             Host.Set("CasinoGames.LoginUiManager._password secret1");
             Do("CasinoGames.LoginUiManager.OnClickOnLogin");
             Assert.True(RunUntil(() => PlayerDataManager.IS_LOGED_IN));
             Do("CasinoGames.MainMenuController.OnClickOnTeenPatti");
             Assert.True(RunUntil(() => TeenPatti.MainMenuController.instance != null));
-            Assert.Equal(1, GlobalGameManager.USER_ID);
+            Assert.Equal(7, GlobalGameManager.USER_ID);
 
             foreach (var e in new[] { MainMenuButtonEvent.GAME, MainMenuButtonEvent.TURNAMENT })
             {
@@ -101,7 +101,7 @@ namespace Games.Tests
             var players = Game.GetAllPlayers();
             Assert.Equal(3, players.Length);
             Assert.True(players[0].IsMe());
-            Assert.Equal("player1", SeatText(players[0], "Bg/NameBg/Name"));
+            Assert.Equal("teenpatti1", SeatText(players[0], "Bg/NameBg/Name"));
             Assert.True(RunUntil(() => players.All(p => p.GetParent().childCount == 3)));
             Assert.Equal(SocketStateTeenPatti.Game_Running, global::SocketControllerTP.instance.GetSocketState());
             Assert.True(RunUntil(() => Me.seeCardBtn.gameObject.activeSelf));
@@ -132,7 +132,7 @@ namespace Games.Tests
             Assert.Equal(Me.GetPlayerData().cards.OrderBy(n => n), faces);
             Assert.Contains("BetPanel/Value: 20", Shown);
             Press(Game.myBetPanal.transform.Find("Pack"));
-            Assert.True(RunUntil(() => Me.GetPlayerData().isFold && Shown.Contains("TableMessage/Text: player1 has packed")));
+            Assert.True(RunUntil(() => Me.GetPlayerData().isFold && Shown.Contains("TableMessage/Text: teenpatti1 has packed")));
 
             // The two stand-in players are left: the next one shows, and the pot goes to the better hand.
             var bots = Game.GetAllPlayers().Skip(1).ToDictionary(p => p, p => p.GetPlayerData().coins);
@@ -180,7 +180,7 @@ namespace Games.Tests
             Assert.True(GlobalGameManager.instance.IsJoinInviteRoom);
             Assert.Equal(GlobalGameManager.instance.InviteTableId, global::SocketControllerTP.instance.GetTableID());
 
-            Assert.True(RunUntil(() => Shown.Contains("OpponentMessage(Clone)/Text: Welcome player1!")));
+            Assert.True(RunUntil(() => Shown.Contains("OpponentMessage(Clone)/Text: Welcome teenpatti1!")));
             Host.Set("TeenPatti.ChatUiManager.inputField hello table");
             Do("TeenPatti.ChatUiManager.SendManualMessage");
             Assert.True(RunUntil(() => Shown.Contains("MyMessage(Clone)/Text: hello table")));
