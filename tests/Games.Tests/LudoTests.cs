@@ -29,7 +29,7 @@ namespace Games.Tests
         static PlayerScript Me => Game.GetMyPlayerObject();
         static PlayerScript Opponent => Game.GetAllPlayers().First(p => p != null && !p.IsMe());
         static string Shown => Host.Show();
-        static SocketState State => SocketController.instance.GetSocketState();
+        static Ludo.SocketState State => SocketController.instance.GetSocketState();
 
         static T F<T>(object target, string name)
         {
