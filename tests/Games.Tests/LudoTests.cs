@@ -66,7 +66,7 @@ namespace Games.Tests
             Open(m => { m.gameMode = GameMode.ONLINE; m.numberOfPlayers = 2; m.isQuickMode = quick; m.roomId = "1"; m.entryAmount = 10; });
         }
 
-        static bool Started => Game.IsBoardInitialized() && State == SocketState.Game_Running && SearchingScreenManager.instance == null;
+        static bool Started => Game.IsBoardInitialized() && State == Ludo.SocketState.Game_Running && SearchingScreenManager.instance == null;
 
         // Frames as fast as they run, with the game clock sped up; the local player rolls and picks the first token.
         static bool FastForward(Func<bool> done, float seconds = 15, bool play = true)
@@ -258,8 +258,8 @@ namespace Games.Tests
             Assert.True(RunUntil(() => Started, 8));
             string table = Match.tableId;
             SocketController.instance.DisconnectSocket();
-            Assert.True(RunUntil(() => State == SocketState.ReConnecting, 10));
-            Assert.True(RunUntil(() => State == SocketState.Game_Running, 6));
+            Assert.True(RunUntil(() => State == Ludo.SocketState.ReConnecting, 10));
+            Assert.True(RunUntil(() => State == Ludo.SocketState.Game_Running, 6));
             Assert.Equal(table, Match.tableId);
             Assert.True(Game.IsBoardInitialized());
         }
@@ -348,7 +348,7 @@ namespace Games.Tests
             Assert.True(RunUntil(() => Shown.Contains("SearchingScreen(Clone)/Panel/Time: 00:1")));
             string table = Match.tableId;
             EngineHost.SendApplicationPause(false);
-            Assert.True(RunUntil(() => State == SocketState.ReConnecting, 5));
+            Assert.True(RunUntil(() => State == Ludo.SocketState.ReConnecting, 5));
             Assert.Equal(table, F<string>(SocketController.instance, "TABLE_ID"));
             Assert.True(RunUntil(() => Started, 8));
             Assert.Equal(table, Match.tableId);
