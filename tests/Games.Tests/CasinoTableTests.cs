@@ -80,7 +80,7 @@ namespace Games.Tests
             Assert.True(RunUntil(() => Shown("Lobby/Rooms/" + type + "/Label") != null));
             Click("Lobby/Rooms/" + type);
             Assert.True(RunUntil(() => InGameManager.instance != null && InGameManager.instance.GetFlags().IsTimeAvailableToBet
-                && (SocketState)Get(SocketController.instance, "_socketState") == SocketState.Game_Running
+                && (CasinoGames.SocketState)Get(SocketController.instance, "_socketState") == CasinoGames.SocketState.Game_Running
                 && (GameManager.instance.GetCurrentRoomData().isManualMode || InGameManager.instance.GetCurrentState() == "betting"), 15));
         }
 
