@@ -377,6 +377,11 @@ namespace Games.Tests
         public void BettingWindow_OpensAboveTheLockAndSubmitsOnceAtIt()
         {
             Enter(GameTypes.RouletteTimer);
+            // The ticks below are the test's own, but the bet goes to the server's real round: start with time to spare.
+            var time = ((TableMessageData)Get(InGameManager.instance, "_currentTableMessage")).time;
+            if (time.remainingTime - (Time.realtimeSinceStartupAsDouble - time.timeWhenDataStore) < 6)
+                Assert.True(RunUntil(() => InGameManager.instance.GetCurrentState() != "betting", 8)
+                    && RunUntil(() => InGameManager.instance.GetCurrentState() == "betting", 20));
             ((TimerScript)Get(InGameManager.instance, "_timerObject")).StopTimer();
             var flags = InGameManager.instance.GetFlags();
             void Tick(int remaining) => InGameManager.instance.OnCountDownFound(new ProcessedTimeData { remainingTime = remaining, totalTime = 9 });
