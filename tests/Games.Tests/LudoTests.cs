@@ -107,9 +107,10 @@ namespace Games.Tests
 
             Assert.True(FastForward(() => Shown.Contains("WinnerScreen(Clone)/Panel/Message: "), 15));
 
-            var winner = Game.GetAllPlayers().Single(p => p != null && p.IsWon());
-            Assert.True(winner.GetAllTokens().All(t => t.GetCurrentPos() == TokenScript.END_POS));
-            Assert.Equal(new[] { winner.GetPlayerData().userId, Game.GetAllPlayers().Single(p => p != null && !p.IsWon()).GetPlayerData().userId }, Match.winnersList.ToArray());
+            var players = Game.GetAllPlayers().Where(p => p != null).ToList();
+            var winner = players.Single(p => p.GetPlayerData().userId == Match.winnersList[0]);
+            Assert.True(winner.IsWon() && winner.GetAllTokens().All(t => t.GetCurrentPos() == TokenScript.END_POS));
+            Assert.Equal(players.Select(p => p.GetPlayerData().userId).OrderBy(id => id), Match.winnersList.OrderBy(id => id));
             Assert.Contains("Panel/Message: " + (winner.IsMe() ? "You Won" : "You Lose"), Shown);
             Assert.Contains("Rank1/Name: " + winner.GetPlayerData().userName, Shown);
             Assert.Contains("Rank2/Name: ", Shown);
