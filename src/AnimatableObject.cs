@@ -127,7 +127,7 @@ public class AnimatableObject : MonoBehaviour
         transform.DOScale(initialScale, .2f).SetEase(Ease.OutBack);
     }
 	/// <summary>
-	/// Moves, scales or fades out over animationTime; the object stays active afterwards, except with HIDE.
+	/// Moves, scales or fades out over 0.4s; the object stays active afterwards, except with HIDE.
 	/// </summary>
 	public void ShowOutAnimation()
 	{
@@ -159,22 +159,22 @@ public class AnimatableObject : MonoBehaviour
                 case AnimationDirection.FADE:
                     if (isText)
                     {
-                        GetText().DOFade(0, animationTime);
+                        GetText().DOFade(0, .4f);
                     }
                     else
                     {
-                        GetImage().DOFade(0, animationTime);
+                        GetImage().DOFade(0, .4f);
                     }
                     return;
 
 			}
             if (animationDirection == AnimationDirection.SCALE)
             {
-                transform.DOScale(Vector3.zero, animationTime).SetEase(Ease.InBack);
+                transform.DOScale(Vector3.zero, .4f).SetEase(Ease.InBack);
             }
             else
             {
-                transform.DOLocalMove(tempPosition, animationTime).SetEase(Ease.InBack, .8f);
+                transform.DOLocalMove(tempPosition, .4f).SetEase(Ease.InBack, .8f);
             }
         }
 	}

@@ -153,7 +153,7 @@ public class PrintingManager : MonoBehaviour
     /// <summary>
     /// Formats Win100 bets two per line as number, quantity and amount. Quantity is the amount
     /// divided by the multiplier: a flat value parsed from m_multiplier, or, if it holds an "h", a
-    /// value looked up by the second character of betPosition.
+    /// value looked up by the number's hundreds digit (its row).
     /// </summary>
     public string GetAllBetsInStringFormatForWinGame(List<CasinoGames.BetHistory> betData, string m_multiplier)
     {
@@ -185,9 +185,9 @@ public class PrintingManager : MonoBehaviour
             int selectedMultiplierValue = multiplierAmount;
             if (useArray)
             {
-                // betPosition needs at least two characters here; the digit indexes the 10-entry
-                // table, e.g. "05" gives 10.
-                int firstDigit = int.Parse(betData[i].betPosition[1] + "");
+                // The number's second digit (its row) indexes the 10-entry table, e.g. "0523"
+                // gives 10.
+                int firstDigit = int.Parse(strNum[1] + "");
                 selectedMultiplierValue = multipliers[firstDigit];
             }
             // Integer division drops any remainder: 25 at a multiplier of 10 gives 2.

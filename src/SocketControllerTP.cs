@@ -404,7 +404,7 @@ public class SocketControllerTP : MonoBehaviour
                     break;
                 case SocketEvetnsTeenPatti.ON_LOGIN:
                     JsonData ress = JsonMapper.ToObject(socketResponded.data);
-                    string responseData = ress[0].ToJson();
+                    string responseData = ress[0].ToString();
                     // Any login response whose text contains "success" counts as success and stops
                     // the retry coroutine.
                     if (responseData.Contains("success"))//if login is success no need to retry
@@ -510,11 +510,11 @@ public class SocketControllerTP : MonoBehaviour
     #region REQUEST METHODS
     /// <summary>
     /// Sends at most one queued request per tick, oldest first, so requests leave in the order they
-    /// were queued, spaced by REQUEST_SEND_DELAY; while the socket is closed they wait in the queue.
+    /// were queued, spaced by REQUEST_SEND_DELAY.
     /// </summary>
     void SendSocketRequest()
     {
-        if (socketRequest.Count > 0 && socketManager.Socket.IsOpen)
+        if (socketRequest.Count > 0)
         {
             SocketRequestTeenPatti socketRequester = socketRequest[0];
             socketRequest.RemoveAt(0);
@@ -928,7 +928,7 @@ public class SocketControllerTP : MonoBehaviour
 
     public void SendBetData(double betAmount, string type)
     {
-        string plainRequestData = JsonMapper.ToJson(new BetData1() { userId = GlobalGameManager.USER_ID + "", tableId = TABLE_ID, coins = betAmount, type = type });
+        string plainRequestData = JsonMapper.ToJson(new BetData1() { userId = GlobalGameManager.USER_ID + "", tableId = TABLE_ID, coins = betAmount });
         object jsonRequestData = BestHTTP.JSON.Json.Decode(plainRequestData);
         SocketRequestTeenPatti socketRequester = new SocketRequestTeenPatti();
         socketRequester.emitEvent = "takeBet";
@@ -1184,7 +1184,8 @@ public class SocketControllerTP : MonoBehaviour
     }
 
     /// <summary>
-    /// An empty id (the table was left) is saved too; only a real id stores the match details.
+    /// An empty id (the table was left) is saved too; only a real id is parsed into the room details
+    /// and stores the match details.
     /// </summary>
     public void SetTableId(string tableIdToAssign)
     {
@@ -1192,6 +1193,7 @@ public class SocketControllerTP : MonoBehaviour
         PlayerPrefsData.SaveData(PrefsKey.TableId, tableIdToAssign);
         if(tableIdToAssign.Length > 0)
         {
+            GlobalGameManager.instance.GetTeenPattiRoomDetails().teenPattiRoomId = int.Parse(tableIdToAssign);
             PlayerPrefsData.SaveData(PrefsKey.PreviousMatchDetails, JsonUtility.ToJson(GlobalGameManager.instance.GetTeenPattiRoomDetails()));
         }
     }

@@ -95,14 +95,7 @@ namespace CasinoGames
 
         private void InstallEXE(string filePath)
         {
-            try
-            {
-                System.Diagnostics.Process.Start(filePath);
-            }
-            catch (Exception ex)
-            {
-                MainMenuController.instance.ShowMessage("Error while installing update " + ex.Message, () => { Application.Quit(); }, "Ok");
-            }
+            System.Diagnostics.Process.Start(filePath);
         }
 
         private IEnumerator WaitAndShowDownloadBar(UnityWebRequest web)

@@ -261,11 +261,13 @@ namespace CasinoGames
                     if (WinTicketClaimUiManager.instance != null) WinTicketClaimUiManager.instance.OnClaimTicketSocketResponseFound(response.data);
                     break;
                 case SocketResponseEvents.CANCEL_BET:
-                    if (JsonUtility.IsSuccess(JsonMapper.ToObject(response.data)))
+                    JsonData cancelAnswer = JsonMapper.ToObject(response.data);
+                    if (JsonUtility.IsSuccess(cancelAnswer))
                     {
                         if (JalnoTraHistoryUiManager.instance != null) JalnoTraHistoryUiManager.instance.OnTicketCanceled();
                         if (WinCancelLastBetUiManager.instance != null) WinCancelLastBetUiManager.instance.OnBetCancled();
                     }
+                    else if (WinGameUiManager.instance != null) WinGameUiManager.instance.ShowMessage(JsonUtility.GetMessage(cancelAnswer));
                     break;
                 case SocketResponseEvents.ON_SETTINGS_CHANGED_FROM_ADMIN:
                     if (GameManager.instance != null) GameManager.instance.OnGameSettingsChangedFromAdmin(response.data);

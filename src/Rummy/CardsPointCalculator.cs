@@ -17,6 +17,7 @@ namespace Rummy
         /// </summary>
         public static CardPoint CalculateCardPoint(List<List<Card>> cards, Rank wildJokerCard)
         {
+            int totalSetCount = 0;
             CardPoint cardPoint = new CardPoint();
             cardPoint.groupData = new List<GroupData>();
             List<List<CardData>> cardDatas = UtilityScript.GetCardData(cards);
@@ -141,12 +142,14 @@ namespace Rummy
                     switch (cardPoint.groupData[i].cardGroupType)
                     {
                         case CardGroupType.PureSequence:
+                            InGameManager.Instance.pureSequence.isOn = true;
                             cardPoint.groupData[i].groupDesc = "Pure Sequence";
                             cardPoint.groupData[i].stripColor = stripColor.GREEN;
                             break;
                         case CardGroupType.ImpureSequence:
                             if (totalPureSequence > 0)
                             {
+                                InGameManager.Instance.sequence.isOn = true;
                                 cardPoint.groupData[i].groupDesc = "Sequence";
                                 cardPoint.groupData[i].stripColor = stripColor.GREEN;
                             }
@@ -157,8 +160,16 @@ namespace Rummy
                             }
                             break;
                         case CardGroupType.Set:
+                            totalSetCount++;
                             if (isGreaterTwo)
                             {
+                                InGameManager.Instance.setSeq1.isOn = true;
+                                // The second set toggle turns on only when a second set is met in
+                                // group order.
+                                if (totalSetCount == 2)
+                                {
+                                    InGameManager.Instance.setSeq2.isOn = true;
+                                }
                                 cardPoint.groupData[i].groupDesc = "Set";
                                 cardPoint.groupData[i].stripColor = stripColor.BLUE;
                             }

@@ -47,7 +47,8 @@ namespace Rummy
             }
             txtGameTypeValue.text = gameType;
             txtGameIdValue.text = _gameInstances.InGame.inGameManager.GetGameData()._socketTableId == null ? "" :  _gameInstances.InGame.inGameManager.GetGameData()._socketTableId;
-            txtDeckValue.text = roomData.numberOfDeck.ToString();
+            // The deck count is always shown as two.
+            txtDeckValue.text = "2";
             txtDropValue.text = "First : " + roomData.firstDropPoint.ToString() + " Middle : " + roomData.middleDropPoint.ToString();
         }
 

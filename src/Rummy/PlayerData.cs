@@ -69,7 +69,9 @@ namespace Rummy
 
         public PlayerData(JsonData data)
         {
-            userId = data["userId"].ToString();
+            // The id goes through float and is printed with no decimals, so "42" and "42.0" both
+            // become "42".
+            userId = float.Parse(data["userId"].ToString()).ToString("0") ?? "";
             userName = data["userName"].ToString();
             Debug.LogError("PROFILE PICTURE INDEX " + profilePictureIndex);
             // A missing or null profile image gives an empty index.

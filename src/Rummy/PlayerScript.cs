@@ -883,13 +883,6 @@ namespace Rummy
 
             CardPoint cardPoint = CardsPointCalculator.CalculateCardPoint(allGroups, _gameInstances.InGame.inGameManager.GetWildJoker().rank);
             _gameInstances.InGame.inGameUiManager.SetPointText(cardPoint.totalCalculatedPoint + "");
-            // This table's checklist follows the groups' labels: pure sequence, sequence, first and second set.
-            List<string> groupDescs = cardPoint.groupData.Select(o => o.groupDesc).ToList();
-            InGameManager inGameManager = _gameInstances.InGame.inGameManager;
-            inGameManager.pureSequence.isOn = groupDescs.Contains("Pure Sequence");
-            inGameManager.sequence.isOn = groupDescs.Contains("Sequence");
-            inGameManager.setSeq1.isOn = groupDescs.Contains("Set");
-            inGameManager.setSeq2.isOn = groupDescs.Count(o => o == "Set") >= 2;
             _totalCardsScore = cardPoint.totalCalculatedPoint;
             // Points games show the hand's score. Deal and Pool games show the same value as the
             // total score.

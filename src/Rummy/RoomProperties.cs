@@ -318,9 +318,9 @@ ToggleHeadings(_roomSelectionParameters);
             // see the change.
             room.gameMode = _gameMode;
 
-            // Practice games skip the balance check. Every other mode needs the entry amount no
-            // greater than the total balance.
-            if (GameMode.Practice != room.gameMode && room.GetEntryAmount() > PlayerDataManager.GetPlayerGameDetails().GetTotalBalance())
+            // Practice games skip the balance check. Every other mode needs entryFee no greater
+            // than the total balance.
+            if (GameMode.Practice != room.gameMode && room.entryFee > PlayerDataManager.GetPlayerGameDetails().GetTotalBalance())
             {
 
                 if(IsInGame){

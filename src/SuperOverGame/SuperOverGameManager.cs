@@ -261,6 +261,11 @@ namespace SuperOverGame
                     currentComingBall = currentComingBall - 6;
                 }
                 SuperOverBetHandller.instance.UpdateLabelText(currentComingBall + 1, m_superOver.scoreBoard[m_superOver.scoreBoard.Count - 1].battingTeam);
+                // At the innings break the next ball is the second innings' first, RSA's.
+                if (m_superOver.totalBall == 6)
+                {
+                    SuperOverBetHandller.instance.UpdateLabelText(1, "RSA");
+                }
             }
             else
             {

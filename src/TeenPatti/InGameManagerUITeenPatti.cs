@@ -286,7 +286,7 @@ namespace TeenPatti {
             // cast to int before the comparison.
             if(InGameManagerTeenPatti.instance.betBar.currentPlayingBet > (int)InGameManagerTeenPatti.instance.GetMyPlayerObject().GetPlayerData().coins)
             {
-                ShowMessage("You don't have sufficient balance to send show request", null, "OK");
+                ShowMessage("You don't have sufficient balance to send side show request", null, "OK");
                 return;
             }
             else

@@ -580,10 +580,6 @@ namespace TeenPatti
 			{
 				return UIScreenLayers.LAYER_1;
 			}
-			if (screenType == ScreenType.MESSAGE)
-			{
-				return UIScreenLayers.LAYER_5;
-			}
             
             
 			UnityEngine.Debug.LogError("screen Type not found in GetScreenLayer screenType = " + screenType.ToString());

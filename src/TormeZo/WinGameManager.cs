@@ -180,11 +180,12 @@ namespace TormeZo
 
         /// <summary>
         /// Prints one ticket for each advance slot whose associateHandId contains the last ticket
-        /// id. The stake and bet lines are copied from that ticket; the draw time comes from the
-        /// slot.
+        /// id. The stake, multiplier and bet lines are copied from that ticket; the draw time comes
+        /// from the slot. The last advance ticket printed is what a reprint prints.
         /// </summary>
         void FindAdvanceBetsAndSendToPrint(JsonData data)
         {
+            PrintingData lastPrinted = _lastPrintData;
             for (int i = 0; i < data.Count; i++)
             {
                 var handId = data[i]["handId"].ToString();
@@ -197,9 +198,12 @@ namespace TormeZo
                     printData.totalBet = _lastPrintData.totalBet;
                     printData.winAmt = "-";
                     printData.betHistory = _lastPrintData.betHistory;
+                    printData.multiplier = _lastPrintData.multiplier;
                     PrintingManager.instance.TakePrint(printData);
+                    lastPrinted = printData;
                 }
             }
+            _lastPrintData = lastPrinted;
         }
 
         public void OnBetSubmitResponseFound(string serverResponse)

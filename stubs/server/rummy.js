@@ -14,7 +14,7 @@ module.exports = function (ctx) {
   const rooms = data.rummyRooms;
   const API = PORTS.api, GAME = PORTS.rummy;
   const TOSS_TIMER = 10, TOSS_SECONDS = 4, SLACK = 3, SHOW_SECONDS = 30, SUBMIT_SECONDS = 20;
-  const NEXT_ROUND_SECONDS = 15, GAME_OVER_SECONDS = 4, BOT_THINK_MS = 700, MISSED_TURNS_TO_DROP = 3, MAX_POINTS = 80;
+  const NEXT_ROUND_SECONDS = 15, GAME_OVER_SECONDS = 6, BOT_THINK_MS = 700, MISSED_TURNS_TO_DROP = 3, MAX_POINTS = 80;
   const BOT_NAMES = ['Arjun', 'Meera', 'Kabir', 'Riya', 'Dev', 'Anaya', 'Rohan', 'Isha'];
   const JOKER = 13, ACE = 12, TEN = 8;
   const tables = new Map();
@@ -256,9 +256,10 @@ module.exports = function (ctx) {
       emit(t, 'showCardTime', { showCardData: { showCard: card(t.showCard), userId: t.seats[t.turn].userId }, seconds: Math.max(t.count, 0) });
       if (t.count <= 0 || t.seats.every(s => s.submitted || s.out || s.left || s.dropped)) endRound(t, t.seats[t.turn]);
     } else if (t.state === 'result' || t.state === 'over') {
-      // The results go out again with every second of the countdown: rejoin and split answers show in them.
-      emit(t, 'tableResults', t.seats.map(s => resultOf(t, s)));
+      // The results go out again after each second of the countdown but the last: rejoin and split answers show in
+      // them, and the client writes the game's amounts only once the game-over countdown has begun.
       emit(t, t.state === 'over' ? 'gameOverTime' : 'nextRoundTime', Math.max(t.count, 0));
+      if (t.count > 0) emit(t, 'tableResults', t.seats.map(s => resultOf(t, s)));
       if (t.count <= 0) t.state === 'over' ? closeTable(t) : deal(t);
     }
   }

@@ -11,7 +11,7 @@ module.exports = function (ctx) {
   const BOT_NAMES = ['Aarav', 'Vivaan', 'Ishaan', 'Kabir', 'Riya', 'Meera', 'Anaya', 'Dev'];
   const RANKS = ['2', '3', '4', '5', '6', '7', '8', '9', '10', 'J', 'Q', 'K', 'A'];
   const HAND_NAMES = ['High Card', 'Pair', 'Color', 'Sequence', 'Pure Sequence', 'Trail'];
-  const tables = new Map();
+  const tables = new Map(), tableRooms = new Map(); // tableRooms: every table id given out, with its room
   let nextTableId = 501, nextBotId = 9001;
 
   route(PORTS.api, '/teenpatti/getTeenPattiRoomsDetails', () =>
@@ -81,6 +81,7 @@ module.exports = function (ctx) {
     }
     table.timer = setInterval(() => tick(table), 1000);
     tables.set(table.id, table);
+    tableRooms.set(table.id, room);
     return table;
   }
 
@@ -436,11 +437,14 @@ module.exports = function (ctx) {
     socket.on('doLogin', () => {
       const { p } = mine();
       if (p && p.socket && p.socket !== socket && p.socket.connected) leave(user.userId, false);
-      socket.emit('doLoginRes', { userId: String(user.userId), message: 'Login success' });
+      // The client reads the answer's first entry as the login's status text.
+      socket.emit('doLoginRes', ['Login success']);
       setTimeout(() => socket.connected && invite(socket, user), 1500);
     });
+    // The client keeps the id of the table it sat at as its room id (a switch asks with it): a table's id names its room.
     socket.on('joinRoom', body => {
-      const room = rooms.find(r => String(r.teenPattiRoomId) === String(body && body.roomId));
+      const id = String(body && body.roomId);
+      const room = rooms.find(r => String(r.teenPattiRoomId) === id) || tableRooms.get(Number(id));
       if (room) join(socket, user, room);
     });
     socket.on('joinInviteRoom', body => {

@@ -188,7 +188,8 @@ module.exports = function (ctx) {
   const OUTCOMES = [7, 7, 1, 1, 1, 2, 2, 3, 4, 4, 5, 6]; // SuperOverNumber: 1-4 and 6 runs, 5 out, 7 no run
   const matches = new Map(); // roomId -> { phase, phaseEnd, match, history, bets: Map userName -> {spot: amount}, wins }
 
-  const newMatch = r => ({ firstBattingTeam: r() < 0.5 ? 'ENG' : 'RSA', winner: 'NA', scoreBoard: [] });
+  // The client names ENG as the side that bats first.
+  const newMatch = () => ({ firstBattingTeam: 'ENG', winner: 'NA', scoreBoard: [] });
   const runs = (m, team) => m.scoreBoard.filter(b => b.battingTeam === team).reduce((s, b) => s + b.run, 0);
 
   function bowl(state, room) {
@@ -227,7 +228,7 @@ module.exports = function (ctx) {
     const now = Date.now();
     if (!state) {
       const r = rng(room.roulleteRoomId * 7919 + now);
-      state = { rng: r, phase: 'betting', phaseEnd: now + so.bettingSeconds * 1000, match: newMatch(r), history: [], bets: new Map(), wins: new Map(), gameId: 1 };
+      state = { rng: r, phase: 'betting', phaseEnd: now + so.bettingSeconds * 1000, match: newMatch(), history: [], bets: new Map(), wins: new Map(), gameId: 1 };
       matches.set(room.roulleteRoomId, state);
       return true;
     }
@@ -239,7 +240,7 @@ module.exports = function (ctx) {
     } else {
       if (state.match.scoreBoard.length === 12) {
         state.history = state.history.concat([state.match]).slice(-10);
-        state.match = newMatch(state.rng);
+        state.match = newMatch();
       }
       state.phase = 'betting';
       state.phaseEnd = now + so.bettingSeconds * 1000;

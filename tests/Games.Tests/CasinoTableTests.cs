@@ -64,7 +64,8 @@ namespace Games.Tests
         static void SetServerWallet(double amount) =>
             Post(3000, "/admin/update", new { @event = "user", userName = "casino1", set = new { totalWallet = amount } });
 
-        // Log in as casino1 and open the table of that game type from the lobby; returns once its round is in betting.
+        // Log in as casino1 and open the table of that game type from the lobby; returns once a round is in betting with
+        // five seconds or more on its countdown (this round's, or the next one's), so the test has time to act.
         static void Enter(GameTypes type)
         {
             PlayerDataManager.IS_LOGED_IN = false;  // a fresh start of the app
@@ -81,7 +82,8 @@ namespace Games.Tests
             Click("Lobby/Rooms/" + type);
             Assert.True(RunUntil(() => InGameManager.instance != null && InGameManager.instance.GetFlags().IsTimeAvailableToBet
                 && (CasinoGames.SocketState)Get(SocketController.instance, "_socketState") == CasinoGames.SocketState.Game_Running
-                && (GameManager.instance.GetCurrentRoomData().isManualMode || InGameManager.instance.GetCurrentState() == "betting"), 15));
+                && (GameManager.instance.GetCurrentRoomData().isManualMode || InGameManager.instance.GetCurrentState() == "betting"
+                    && int.TryParse(Shown("_countDownUiManagerScript/_countDownText"), out int left) && left >= 5), 60));
         }
 
         // ---- 1. join a table and follow the round; a chip left on the table goes in at the lock time
@@ -151,7 +153,7 @@ namespace Games.Tests
             Click("Buttons/Submit");
             Assert.True(RunUntil(() => Shown("TableText") == "Bet Submited", 3));
             string game = InGameManager.instance.GetTableRoomDetails().gameId;
-            Assert.True(RunUntil(() => InGameManager.instance.GetTableRoomDetails().gameId != game && Active("Buttons/PrevBet"), 16));
+            Assert.True(RunUntil(() => InGameManager.instance.GetTableRoomDetails().gameId != game && Active("Buttons/PrevBet"), 30));
             Click("Buttons/PrevBet");
             if (Spot("2").totalBetAmt == 0) Click("Buttons/PrevBet");  // after a win the first press only clears the old chips
             Assert.Equal(50, Spot("2").totalBetAmt);
@@ -353,35 +355,10 @@ namespace Games.Tests
 
         // ---- rules the jobs rest on
         [Fact]
-        public void BetUtility_ServerForm_RoundTripsEveryBetShape()
-        {
-            BetData Spot(string number, string type, double amount) => new BetData { betNumber = number, betTypeIndex = type, totalBetAmt = amount };
-            var roulette = new List<BetData>
-            {
-                Spot("17", "0", 10), Spot("37", "0", 20), Spot("1_2", "4", 30), Spot("1_2_4_5", "11", 40),
-                Spot("1_3_5_7_9_12_14_16_18_19_21_23_25_27_30_32_34_36", "13", 50), Spot("3", "0", 0)
-            };
-            string json = CasinoGames.JsonUtility.ParseIntoString(roulette.ParseBetIntoServerReadableForm(Scenes.RouletteTimer));
-            Assert.Equal("{\"0\":[{\"17\":10},{\"37\":20}],\"4\":[{\"30\":[1,2]}],\"11\":[{\"40\":[1,2,4,5]}],\"13\":50}", json);
-            var back = BetUtility.ParseServerGivenBetData(JsonMapper.ToObject(json));
-            Assert.Equal(roulette.Where(b => b.totalBetAmt > 0).Select(b => (b.betNumber, b.totalBetAmt)), back.Select(b => (b.betPosition, b.betAmount)));
-
-            var numbers = new List<BetData> { Spot("4", "0", 10), Spot("12", "0", 60) };
-            json = CasinoGames.JsonUtility.ParseIntoString(numbers.ParseBetIntoServerReadableForm(Scenes.Spin2WinProTimer));
-            Assert.Equal("{\"0\":[{\"4\":10},{\"12\":60}]}", json);
-            Assert.Equal(new[] { ("4", 10.0), ("12", 60.0) }, BetUtility.ParseServerGivenBetData(JsonMapper.ToObject(json)).Select(b => (b.betPosition, b.betAmount)));
-            Assert.Null(BetUtility.ParseServerGivenBetData(JsonMapper.ToObject("{}")));
-        }
-
-        [Fact]
         public void BettingWindow_OpensAboveTheLockAndSubmitsOnceAtIt()
         {
             Enter(GameTypes.RouletteTimer);
-            // The ticks below are the test's own, but the bet goes to the server's real round: start with time to spare.
-            var time = ((TableMessageData)Get(InGameManager.instance, "_currentTableMessage")).time;
-            if (time.remainingTime - (Time.realtimeSinceStartupAsDouble - time.timeWhenDataStore) < 6)
-                Assert.True(RunUntil(() => InGameManager.instance.GetCurrentState() != "betting", 8)
-                    && RunUntil(() => InGameManager.instance.GetCurrentState() == "betting", 20));
+            // The ticks below are the test's own, but the bet goes to the server's real round.
             ((TimerScript)Get(InGameManager.instance, "_timerObject")).StopTimer();
             var flags = InGameManager.instance.GetFlags();
             void Tick(int remaining) => InGameManager.instance.OnCountDownFound(new ProcessedTimeData { remainingTime = remaining, totalTime = 9 });

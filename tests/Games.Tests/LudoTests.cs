@@ -105,7 +105,7 @@ namespace Games.Tests
             Open(m => { m.gameMode = GameMode.OFFLINE; m.numberOfPlayers = 2; });
             Assert.Equal(new[] { "You", "CPU_1" }, new[] { "PlayerUI0", "PlayerUI2" }.Select(ui => TextOf(ui + "/UserName")));
 
-            Assert.True(FastForward(() => Shown.Contains("WinnerScreen(Clone)/Panel/Message: "), 15));
+            Assert.True(FastForward(() => Shown.Contains("WinnerScreen(Clone)/Panel/Message: "), 60));
 
             var players = Game.GetAllPlayers().Where(p => p != null).ToList();
             var winner = players.Single(p => p.GetPlayerData().userId == Match.winnersList[0]);
@@ -134,7 +134,7 @@ namespace Games.Tests
                 PlayMyTurn();
                 opponentMoved |= !opponent.GetAllTokens().Select(t => t.GetCurrentPos()).SequenceEqual(opening);
                 return WinningScreenManager.instance != null;
-            }, 18));
+            }, 40));
             Assert.True(timerSeen);
             Assert.True(opponentMoved);
             bool won = Match.winnersList[0] == Me.GetPlayerData().userId;

@@ -131,6 +131,11 @@ namespace Games.Tests
             Assert.Equal("RSA:", Text("Score/FirstLabel"));
             Assert.Equal("ENG Ball 2", Text("Board/Ball"));
             Assert.Equal(new[] { "4", "W", "6", "0", "1", "2" }, Enumerable.Range(1, 6).Select(i => Text("Overs/RSA/" + i)));
+
+            // At the innings break the next ball is the second innings' first.
+            var firstInnings = Board(Enumerable.Repeat((1, "ENG"), 6).ToArray());
+            SuperOverGameManager.instance.OnTableMessageFound(Message("betting", firstInnings, new[] { new { winner = "NA", firstBattingTeam = "ENG", scoreBoard = firstInnings } }));
+            Assert.Equal("RSA Ball 1", Text("Board/Ball"));
         }
 
         [Fact]

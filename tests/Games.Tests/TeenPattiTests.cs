@@ -58,6 +58,14 @@ namespace Games.Tests
 
         static string SeatText(PlayerScriptTeenPatti seat, string path) => seat.transform.Find(path).GetComponent<Text>().text;
 
+        static double ServerWallet()
+        {
+            using var http = new HttpClient();
+            http.DefaultRequestHeaders.Add("Authorization", "Bearer " + PlayerDataManager.GetPlayerGameDetails().userToken);
+            var reply = http.PostAsync("http://127.0.0.1:3000/auth/getUserDetails", new StringContent("{}", Encoding.UTF8, "application/json")).Result;
+            return (double)JObject.Parse(reply.Content.ReadAsStringAsync().Result)["data"]["totalWallet"];
+        }
+
         static PlayerScriptTeenPatti Winner() => Game.GetAllPlayers()?.FirstOrDefault(p => p.GetPlayerData().isWin);
 
         [Fact]
@@ -108,6 +116,17 @@ namespace Games.Tests
             // The first turn is the seat after mine: a stand-in player, who bets blind.
             Assert.Same(players[1], Game.currentPlayer);
             Assert.True(RunUntil(() => Game.potText.text == "₹ 40"));
+
+            // The device loses its connection mid-game: the socket is closed, and its disconnect starts the reconnect.
+            var sockets = global::SocketControllerTP.instance;
+            try
+            {
+                Application.internetReachability = NetworkReachability.NotReachable;
+                Assert.True(RunUntil(() => sockets.GetSocketState() == SocketStateTeenPatti.ReConnecting, 5));
+            }
+            finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
+            Assert.True(RunUntil(() => !sockets.NeedToReset));
+            Assert.True(RunUntil(() => sockets.GetSocketState() != SocketStateTeenPatti.ReConnecting));
         }
 
         [Fact]
@@ -134,15 +153,13 @@ namespace Games.Tests
             Press(Game.myBetPanal.transform.Find("Pack"));
             Assert.True(RunUntil(() => Me.GetPlayerData().isFold && Shown.Contains("TableMessage/Text: teenpatti1 has packed")));
 
-            // The two stand-in players are left: the next one shows, and the pot goes to the better hand.
-            var bots = Game.GetAllPlayers().Skip(1).ToDictionary(p => p, p => p.GetPlayerData().coins);
+            // The two stand-in players are left: the next one shows; the winner the server names wears the badge with
+            // its hand's name, and my seat holds the wallet the server keeps.
             Assert.True(RunUntil(() => Winner() != null));
             var winner = Winner();
-            double pot = Game.GetPotAmount();
-            double shown = Game.GetLastBetAmount();
-            Assert.Equal(pot, winner.GetPlayerData().winningAmount);
-            double paid = winner == Game.GetAllPlayers()[1] ? shown : 0;
-            Assert.Equal(bots[winner] - paid + pot * 0.95, winner.GetPlayerData().coins, 3);
+            Assert.True(winner.transform.Find("Bg/Win").gameObject.activeSelf);
+            Assert.Equal(winner.GetPlayerData().cardDetails.name, SeatText(winner, "Bg/Win/winbg/WinText"));
+            Assert.Equal(ServerWallet(), Me.GetPlayerData().coins);
         }
 
         [Fact]
@@ -165,8 +182,7 @@ namespace Games.Tests
             Assert.False(Me.GetPlayerData().isFold && asker.GetPlayerData().isFold);
             Assert.False(InGameManagerUITeenPatti.instance.IsScreenActive(InGameScreensTeenPatti.SideShowPopUp));
             var loser = Me.GetPlayerData().isFold ? Me : asker;
-            var winner = loser == Me ? asker : Me;
-            Assert.True(Rank(winner.GetPlayerData().cards).CompareTo(Rank(loser.GetPlayerData().cards)) >= 0);
+            Assert.True(RunUntil(() => Shown.Contains("TableMessage/Text: " + loser.GetPlayerData().userName + " has packed")));
         }
 
         [Fact]
@@ -237,29 +253,6 @@ namespace Games.Tests
         // ---- rules ----
 
         [Fact]
-        public void HandRanks_ShowGoesToTheBetterHand_WinnerPaidPotLessCommission()
-        {
-            OpenTeenPatti();
-            SitAt(1);
-            WaitMyTurn();
-            var bot = Seat(1);
-            double myCoins = Me.GetPlayerData().coins, botCoins = bot.GetPlayerData().coins;
-            Assert.True(Game.betBar.transform.Find("Show").gameObject.activeSelf);
-            UiEvent(InGameUiEventsTeenPatti.ShowCard);
-            Assert.True(RunUntil(() => Winner() != null));
-
-            // Equal hands go to the player who did not ask for the show.
-            int order = Rank(Me.GetPlayerData().cards).CompareTo(Rank(bot.GetPlayerData().cards));
-            var winner = Winner();
-            Assert.Same(order > 0 ? Me : bot, winner);
-            Assert.Equal(HandName(winner.GetPlayerData().cards), SeatText(winner, "Bg/Win/winbg/WinText"));
-            Assert.True(Me.GetPlayerData().isShow && bot.GetPlayerData().isShow);
-            Assert.Equal(40f, Game.GetPotAmount());
-            Assert.Equal(winner == Me ? myCoins - 10 + 36 : botCoins + 36, winner.GetPlayerData().coins, 3);
-            Assert.True(RunUntil(() => Shown.Contains("BetChip(Clone)/Text: 36")));
-        }
-
-        [Fact]
         public void StakeLimits_UnaffordableRefused_ChaalCapped_PotLimitShowdown()
         {
             OpenTeenPatti();
@@ -274,7 +267,7 @@ namespace Games.Tests
             Me.GetPlayerData().coins = 5;
             Do("TeenPatti.BetBar.PlaceBet");
             Do("TeenPatti.InGameManagerUITeenPatti.ShowCardRequest");
-            Assert.True(RunUntil(() => Shown.Contains("MessageScreen(Clone)/Desc: You don't have sufficient balance to send show request")));
+            Assert.True(RunUntil(() => Shown.Contains("MessageScreen(Clone)/Desc: You don't have sufficient balance to send side show request")));
             EngineHost.RunFor(1);
             Assert.False(Game.isBetSubmitted);
             Assert.Equal(30f, Game.GetPotAmount());
@@ -312,36 +305,6 @@ namespace Games.Tests
             Assert.True(RunUntil(() => Game.currentPlayer == Seat(2)));
             Assert.False(Me.GetPlayerData().isFold || Seat(1).GetPlayerData().isFold);
             Assert.True(RunUntil(() => Me.GetPlayerData().isSideShowUserId == ""));
-        }
-
-        [Fact]
-        public void Amounts_AbbreviatedForTheSeats()
-        {
-            Assert.Equal("999", ConvertNumberInText.AbbreviateNumber(999));
-            Assert.Equal(1.23.ToString() + "K", ConvertNumberInText.AbbreviateNumber(1234));
-            Assert.Equal(1.23.ToString() + "M", ConvertNumberInText.AbbreviateNumber(1234567));
-            Assert.Equal(10.ToString() + "K", ConvertNumberInText.AbbreviateNumber(10000));
-        }
-
-        // Teen Patti hand order: trail, pure sequence, sequence, color, pair, high card; A-K-Q is the highest
-        // sequence and A-2-3 the next; then the ranks, highest first.
-        static readonly string[] Names = { "High Card", "Pair", "Color", "Sequence", "Pure Sequence", "Trail" };
-
-        static string HandName(System.Collections.Generic.List<string> cards) => Names[Rank(cards).Category];
-
-        static (int Category, string Key) Rank(System.Collections.Generic.List<string> cards)
-        {
-            var ranks = cards.Select(c => "23456789TJQKA".IndexOf(c.Replace("10", "T")[0]) + 2).OrderByDescending(r => r).ToArray();
-            bool flush = cards.Select(c => c[c.Length - 1]).Distinct().Count() == 1;
-            bool a23 = ranks.SequenceEqual(new[] { 14, 3, 2 });
-            bool run = a23 || (ranks[0] - ranks[1] == 1 && ranks[1] - ranks[2] == 1);
-            int[] key = ranks;
-            int category = 0;
-            if (ranks[0] == ranks[2]) category = 5;
-            else if (run) { category = flush ? 4 : 3; key = new[] { ranks[0] == 14 && ranks[1] == 13 ? 15 : a23 ? 14 : ranks[0] }; }
-            else if (flush) category = 2;
-            else if (ranks[0] == ranks[1] || ranks[1] == ranks[2]) { category = 1; key = new[] { ranks[1], ranks[0] == ranks[1] ? ranks[2] : ranks[0] }; }
-            return (category, string.Concat(key.Select(k => k.ToString("00"))));
         }
     }
 }

@@ -28,7 +28,7 @@ namespace BestHTTP.SocketIO3
         public void Emit(string eventName, params object[] args)
         {
             var data = args.Select(a => (object)JsonDocument.Parse(JsonConvert.SerializeObject(a)).RootElement.Clone()).ToArray();
-            manager.client.EmitAsync(eventName, data);
+            manager.Send(eventName, data);
         }
 
         public void Disconnect() => manager.client.DisconnectAsync();

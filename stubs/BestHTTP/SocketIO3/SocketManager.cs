@@ -1,6 +1,7 @@
 // Stand-in for BestHTTP's socket.io 3/4 client manager (BestHTTP.SocketIO3.SocketManager): one connection to a
 // socket.io server, carried by the SocketIOClient package. Events reach the game on the host thread.
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -26,6 +27,8 @@ namespace BestHTTP.SocketIO3
         internal volatile bool closed;
         readonly object gate = new object();
         bool announced;
+        // Packets emitted while the transport is not connected wait here and leave on connect, in order.
+        readonly List<(string name, object[] data)> offline = new List<(string, object[])>();
 
         public SocketManager(Uri uri, SocketOptions options)
         {
@@ -42,7 +45,7 @@ namespace BestHTTP.SocketIO3
                 ReconnectionDelayMax = (int)options.ReconnectionDelayMax.TotalMilliseconds,
             }, null);
             Socket = new Socket(this);
-            client.OnConnected += (s, e) => Announce();
+            client.OnConnected += (s, e) => { Announce(); SendOffline(); };
             client.OnDisconnected += (s, reason) => { lock (gate) { announced = false; Post("disconnect", null); } };
             client.OnError += (s, message) => Post("error", JsonConvert.SerializeObject(new { message }));
             client.OnAny((name, ctx) =>
@@ -65,6 +68,24 @@ namespace BestHTTP.SocketIO3
             }
         }
 
+        internal void Send(string eventName, object[] data)
+        {
+            lock (offline)
+            {
+                if (!client.Connected) { offline.Add((eventName, data)); return; }
+            }
+            client.EmitAsync(eventName, data);
+        }
+
+        void SendOffline()
+        {
+            lock (offline)
+            {
+                foreach (var packet in offline) client.EmitAsync(packet.name, packet.data);
+                offline.Clear();
+            }
+        }
+
         void Post(string eventName, string json) => UnityEngine.EngineHost.Post(() => { if (!closed) Socket.Dispatch(eventName, json); });
 
         public void Open()
@@ -76,10 +97,11 @@ namespace BestHTTP.SocketIO3
             });
         }
 
+        // Closing an open socket tells its listeners "disconnect", as the real client does.
         public void Close()
         {
             closed = true;
-            Socket.IsOpen = false;
+            if (Socket.IsOpen) Socket.Dispatch("disconnect", null);
             client.DisconnectAsync().ContinueWith(t => client.Dispose());
         }
     }
