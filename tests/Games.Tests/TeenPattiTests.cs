@@ -58,14 +58,6 @@ namespace Games.Tests
 
         static string SeatText(PlayerScriptTeenPatti seat, string path) => seat.transform.Find(path).GetComponent<Text>().text;
 
-        static double ServerWallet()
-        {
-            using var http = new HttpClient();
-            http.DefaultRequestHeaders.Add("Authorization", "Bearer " + PlayerDataManager.GetPlayerGameDetails().userToken);
-            var reply = http.PostAsync("http://127.0.0.1:3000/auth/getUserDetails", new StringContent("{}", Encoding.UTF8, "application/json")).Result;
-            return (double)JObject.Parse(reply.Content.ReadAsStringAsync().Result)["data"]["totalWallet"];
-        }
-
         static PlayerScriptTeenPatti Winner() => Game.GetAllPlayers()?.FirstOrDefault(p => p.GetPlayerData().isWin);
 
         [Fact]
@@ -159,7 +151,7 @@ namespace Games.Tests
             var winner = Winner();
             Assert.True(winner.transform.Find("Bg/Win").gameObject.activeSelf);
             Assert.Equal(winner.GetPlayerData().cardDetails.name, SeatText(winner, "Bg/Win/winbg/WinText"));
-            Assert.Equal(ServerWallet(), Me.GetPlayerData().coins);
+            Assert.Equal((double)WinKit.Post("/auth/getUserDetails", new { })["data"]["totalWallet"], Me.GetPlayerData().coins);
         }
 
         [Fact]
