@@ -404,8 +404,8 @@ public class SocketControllerTP : MonoBehaviour
                     break;
                 case SocketEvetnsTeenPatti.ON_LOGIN:
                     JsonData ress = JsonMapper.ToObject(socketResponded.data);
-                    string responseData = ress[0].ToString();
-                    // Any login response whose text contains "success" counts as success and stops
+                    string responseData = ress[0].ToJson();
+                    // Any login response whose JSON text contains "success" counts as success and stops
                     // the retry coroutine.
                     if (responseData.Contains("success"))//if login is success no need to retry
                     {

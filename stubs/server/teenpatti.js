@@ -437,8 +437,8 @@ module.exports = function (ctx) {
     socket.on('doLogin', () => {
       const { p } = mine();
       if (p && p.socket && p.socket !== socket && p.socket.connected) leave(user.userId, false);
-      // The client reads the answer's first entry as the login's status text.
-      socket.emit('doLoginRes', ['Login success']);
+      // The client looks for "success" in the answer's JSON text.
+      socket.emit('doLoginRes', { message: 'Login success' });
       setTimeout(() => socket.connected && invite(socket, user), 1500);
     });
     // The client keeps the id of the table it sat at as its room id (a switch asks with it): a table's id names its room.

@@ -1,5 +1,6 @@
 // TeenPatti: the jobs of the issue through scene "GameScene" and the server stand-in (room 1: two stand-in
-// players; room 2: one, chaal limit 40, pot limit 50, 10 % commission; room 4: none), then the rules they rest on.
+// players; room 2: one, chaal limit 40, pot limit 50, 10 % commission; room 3: three, boot 100; room 4: none),
+// then the rules they rest on.
 using System;
 using System.Linq;
 using System.Net.Http;
@@ -93,13 +94,18 @@ namespace Games.Tests
         public void Job2_PickRoom_PlayersSeatedBootCollectedCardsDealt()
         {
             OpenTeenPatti();
-            Do("TeenPatti.MenuHandlerTeenPatti.JoinRoom 0");
+            // The lobby stays open past the 4 s login retry: the login answer is taken, so no second invitation
+            // comes to replace the room picked (room 3: boot 100, three stand-in players).
+            Do("TeenPatti.CustomToastMessage.CloseGameRequest");
+            EngineHost.RunFor(5);
+            Assert.False(CustomToastMessage.instance.GameRequestScreen.activeSelf);
+            Do("TeenPatti.MenuHandlerTeenPatti.JoinRoom 2");
             Assert.True(RunUntil(() => Shown.Contains("TableMessage/Text: Game starts in")));
-            Assert.True(RunUntil(() => Shown.Contains("TableMessage/Text: Collecting boot money now") && Game.potText.text == "₹ 30"));
+            Assert.True(RunUntil(() => Shown.Contains("TableMessage/Text: Collecting boot money now") && Game.potText.text == "₹ 400"));
             Assert.True(RunUntil(() => Game.isCardDistributed && Game.currentPlayer != null, 15));
 
             var players = Game.GetAllPlayers();
-            Assert.Equal(3, players.Length);
+            Assert.Equal(4, players.Length);
             Assert.True(players[0].IsMe());
             Assert.Equal("teenpatti1", SeatText(players[0], "Bg/NameBg/Name"));
             Assert.True(RunUntil(() => players.All(p => p.GetParent().childCount == 3)));
@@ -107,7 +113,7 @@ namespace Games.Tests
             Assert.True(RunUntil(() => Me.seeCardBtn.gameObject.activeSelf));
             // The first turn is the seat after mine: a stand-in player, who bets blind.
             Assert.Same(players[1], Game.currentPlayer);
-            Assert.True(RunUntil(() => Game.potText.text == "₹ 40"));
+            Assert.True(RunUntil(() => Game.potText.text == "₹ 500"));
 
             // The device loses its connection mid-game: the socket is closed, and its disconnect starts the reconnect.
             var sockets = global::SocketControllerTP.instance;
