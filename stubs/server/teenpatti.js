@@ -437,8 +437,7 @@ module.exports = function (ctx) {
     socket.on('doLogin', () => {
       const { p } = mine();
       if (p && p.socket && p.socket !== socket && p.socket.connected) leave(user.userId, false);
-      // The client looks for "success" in the answer's JSON text.
-      socket.emit('doLoginRes', { message: 'Login success' });
+      socket.emit('doLoginRes', { userId: String(user.userId), message: 'Login success' });
       setTimeout(() => socket.connected && invite(socket, user), 1500);
     });
     // The client keeps the id of the table it sat at as its room id (a switch asks with it): a table's id names its room.
