@@ -58,9 +58,10 @@ public class AnimatableObject : MonoBehaviour
 			Vector3 tempPosition;
 			Vector3 rightPos;
 			rightPos = tempPosition = transform.localPosition;
-            // Read on every call, before the SCALE case below zeroes the scale, so it holds
-            // whatever scale is present when the call starts.
-            initialScale = transform.localScale;
+            // Read before the SCALE case below zeroes the scale; a zero scale left by
+            // ShowOutAnimation is skipped, so it keeps the last visible scale.
+            if (transform.localScale != Vector3.zero)
+                initialScale = transform.localScale;
 
 			switch (animationDirection)
 			{
@@ -78,7 +79,8 @@ public class AnimatableObject : MonoBehaviour
 					break;
 				case AnimationDirection.SCALE:
 					tempPosition = transform.localScale;
-                    initialScale = transform.localScale;
+                    if (transform.localScale != Vector3.zero)
+                        initialScale = transform.localScale;
 					transform.localScale = Vector3.zero;
 					break;
                 case AnimationDirection.FADE:
