@@ -25,8 +25,8 @@ public class BundleWebLoader : MonoBehaviour
         AdjustCanvas();
         barImage.fillAmount = 0.0f;
         percentText.text = "";
-        // The cache version is 1 plus the sum of every digit in the app version, so 1.2.3 gives 7.
-        // Versions whose digits add up to the same total share a cached bundle.
+        // The cache version encodes the app version in base 11: each digit keeps its value and
+        // every other character counts as 10, so different versions get different cache versions.
         int bundleVersion = 1;
         string version = Application.version;
         for (int i = 0; i < version.Length; i++)
@@ -34,7 +34,11 @@ public class BundleWebLoader : MonoBehaviour
             bool result = char.IsDigit(version[i]);
             if (result)
             {
-                bundleVersion = bundleVersion + int.Parse(version[i].ToString());
+                bundleVersion = bundleVersion * 11 + int.Parse(version[i].ToString());
+            }
+            else
+            {
+                bundleVersion = bundleVersion * 11 + 10;
             }
         }
 
