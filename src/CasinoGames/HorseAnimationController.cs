@@ -168,6 +168,8 @@ namespace CasinoGames
             private Transform rightDoor;
             private Vector3 frontHorseInitialPos;
             private Vector3 sideHorseInitialPos;
+            private Quaternion leftDoorInitialRot;
+            private Quaternion rightDoorInitialRot;
 
             public void ShowDoorOpenAnimation()
             {
@@ -201,6 +203,8 @@ namespace CasinoGames
                 sideRunHorseAnimator.enabled = false;
                 frontHorseInitialPos = frontRunHorse.transform.position;
                 sideHorseInitialPos = sideRunHorse.transform.position;
+                leftDoorInitialRot = leftDoor.localRotation;
+                rightDoorInitialRot = rightDoor.localRotation;
             }
 
             /// <summary>
@@ -232,6 +236,10 @@ namespace CasinoGames
                 sideRunHorseAnimator.enabled = false;
                 frontRunHorse.transform.position = frontHorseInitialPos;
                 sideRunHorse.transform.position = sideHorseInitialPos;
+                leftDoor.DOKill();
+                rightDoor.DOKill();
+                leftDoor.localRotation = leftDoorInitialRot;
+                rightDoor.localRotation = rightDoorInitialRot;
             }
         }
         #endregion
