@@ -80,7 +80,7 @@ namespace CasinoGames
                         JsonUtility.ParseIntoObject<PlayerGameDetails>(
                             JsonUtility.ExtractData(jsonData).ToJson());
                     playerDetails.isRememberMe = _rememberMeIcon.activeInHierarchy;
-                    playerDetails.password = _password.text;
+                    playerDetails.password = playerDetails.isRememberMe ? _password.text : string.Empty;
                     playerDetails.userToken = jsonData["token"].ToString();
                     PlayerDataManager.SetPlayerData(playerDetails);
                 }
