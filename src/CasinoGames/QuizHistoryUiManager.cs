@@ -47,9 +47,10 @@ namespace CasinoGames
             {
                 loadingScreen.SetActive(false);
                 // On a failed request the message goes to whichever screen is open, the in-game
-                // one first; the page number stays as it was.
+                // one first; the page number goes back to the last cached record.
                 if (!responseData.IsResponseFound(out string message))
                 {
+                    currentPageNo = Mathf.Max(0, Mathf.Min(currentPageNo, quizHistoryList.Count - 1));
                     if (InGameUiManager.instance != null)
                     {
                         InGameUiManager.instance.ShowMessage(message);
@@ -85,9 +86,14 @@ namespace CasinoGames
                         ShowRecords();
 
                     }
+                    else
+                    {
+                        currentPageNo = Mathf.Max(0, Mathf.Min(currentPageNo, quizHistoryList.Count - 1));
+                    }
                 }
                 else
                 {
+                    currentPageNo = Mathf.Max(0, Mathf.Min(currentPageNo, quizHistoryList.Count - 1));
                     if (InGameUiManager.instance != null)
                     {
                         InGameUiManager.instance.ShowMessage(JsonUtility.GetMessage(jsonData));
