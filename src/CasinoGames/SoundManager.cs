@@ -56,6 +56,7 @@ namespace CasinoGames
             // Callouts are 1-based and the clip array 0-based, so number 1 plays _numberSounds[0];
             // zero or below gives a negative index that is not guarded here.
             number--;
+            if (!_isSoundOn) { return; }
             if (_numberSounds != null && _numberSounds.Length > number && _numberSounds[number] != null)
             {
                 // Each callout gets its own temporary object so overlapping numbers do not cut
