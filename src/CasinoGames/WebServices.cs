@@ -48,9 +48,8 @@ namespace CasinoGames
                     requestData.requestData = "{}";
 
                 unityWebRequest = UnityWebRequest.PostWwwForm(requestData.url, "POST");
-                // The form handler is replaced with a raw JSON body. ASCII encoding turns any
-                // non-ASCII character into '?'.
-                UploadHandlerRaw uploadhandler = new UploadHandlerRaw(System.Text.Encoding.ASCII.GetBytes(((string)requestData.requestData).ToCharArray()));
+                // The form handler is replaced with a raw JSON body, encoded as UTF-8.
+                UploadHandlerRaw uploadhandler = new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(((string)requestData.requestData).ToCharArray()));
                 uploadhandler.contentType = "application/json";
                 unityWebRequest.uploadHandler = (UploadHandler)uploadhandler;
 

@@ -29,9 +29,8 @@ namespace Rummy
             // The request built on the line above is replaced here; this second one is the request
             // that is sent.
             webRequest = UnityWebRequest.PostWwwForm(GameConstants.GetSocketAPIURL(m_mode, m_webRequest), UnityWebRequest.kHttpVerbPOST);
-            // The body is encoded as ASCII, so any non-ASCII characters in the JSON are not sent
-            // as they are.
-            webRequest.uploadHandler = new UploadHandlerRaw(Encoding.ASCII.GetBytes(m_requestData.ToCharArray()));
+            // The body is encoded as UTF-8.
+            webRequest.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(m_requestData.ToCharArray()));
             webRequest.uploadHandler.contentType = "application/json";
             webRequest.SetRequestHeader("Authorization", "Bearer " + PlayerDataManager.GetPlayerGameDetails().userToken);
             webRequest.SetRequestHeader("location", GameConstants.LAT_LONG_LOCATION);
@@ -65,7 +64,7 @@ namespace Rummy
                     request.requestData = "{}";
                 }
                 webRequest = UnityWebRequest.PostWwwForm(request.url, UnityWebRequest.kHttpVerbPOST);
-                webRequest.uploadHandler = new UploadHandlerRaw(Encoding.ASCII.GetBytes(((string)request.requestData).ToCharArray()));
+                webRequest.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(((string)request.requestData).ToCharArray()));
                 webRequest.uploadHandler.contentType = "application/json";
             }
             else if (request.requestMethod == WebRequestMethod.Get)

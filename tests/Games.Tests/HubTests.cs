@@ -132,6 +132,12 @@ namespace Games.Tests
                 Assert.False(IsShown(MainMenuScreens.ChangePassword));
                 Assert.True(PlayerDataManager.GetPlayerGameDetails().IsPasswordChanged());
                 Assert.Equal("secret22", PlayerDataManager.GetPlayerGameDetails().password);
+
+                // A password with a sign outside ASCII reaches the server as typed.
+                Admin(new { @event = "user", userName = "player2", set = new { password = "secret€2" } });
+                Restart();
+                LogIn("player2", "secret€2");
+                Assert.True(IsShown(MainMenuScreens.Lobby));
             }
             finally { Admin(new { @event = "user", userName = "player2", set = new { password = "secret2", isPasswordChanged = 1 } }); }
         }
