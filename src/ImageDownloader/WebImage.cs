@@ -27,7 +27,7 @@ namespace ImageDownloader
 
         public static WebImage Instance;
         private int _ConcurrentProcessCount;
-        private Queue<ImageDownloadRequest> _ImageDownloadQueue;
+        private Queue<ImageDownloadRequest> _ImageDownloadQueue = new Queue<ImageDownloadRequest>();
         private Dictionary<string, Texture2D> _DownloadedTextures = new Dictionary<string, Texture2D>();
 
         private string dataPath;
@@ -49,10 +49,9 @@ namespace ImageDownloader
 
         void Start()
         {
-            // The queue is made in Start, so DownloadTexture calls that miss both caches before
-            // Start would hit a null queue.
+            // The queue is made with the field, so requests queued before Start are kept here.
             _ConcurrentProcessCount = 0;
-            _ImageDownloadQueue = new Queue<ImageDownloadRequest>();
+            _ImageDownloadQueue = _ImageDownloadQueue ?? new Queue<ImageDownloadRequest>();
 
             CheckAndValidateCachedData();
         }
