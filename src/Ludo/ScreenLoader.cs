@@ -192,6 +192,12 @@ namespace Ludo
 			screenDestroyStatus.screenDestroyAnimationTime = 0;
 			screenDestroyStatus.isScreenAlreadyOpened = false;
 
+			if (IsScreenActive(id))
+			{
+				screenDestroyStatus.isScreenAlreadyOpened = true;
+				return screenDestroyStatus;
+			}
+
 			for (int i = 0; i < listOfSpawnedScreens.Count; i++)
 			{
 				if (listOfSpawnedScreens[i].ID == id)

@@ -191,6 +191,11 @@ namespace Rummy
             ScreenDestroyStatus _status = new ScreenDestroyStatus();
             _status.screenDestroyAnimationTime = 0;
             _status.isScreenAlreadyOpened = false;
+            if (IsScreenActive(id))
+            {
+                _status.isScreenAlreadyOpened = true;
+                return _status;
+            }
             for(int i=0; i<listOfSpawnedScreens.Count; i++)
             {
                 if (listOfSpawnedScreens[i].ID == id)
