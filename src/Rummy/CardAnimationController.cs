@@ -25,14 +25,14 @@ namespace Rummy
         {
            
 
-            // The same enumerator is started here and handed back, so a caller that yields on it
+            // The sequence is started here and a waiter on it is handed back, so a caller that yields on it
             // waits for the running sequence instead of starting a second copy.
             IEnumerator m_IEnumerator = WaitAndShowTossAnimation(parameters, callBackMethod);
 
-            StartCoroutine(m_IEnumerator);
+            Coroutine m_Coroutine = StartCoroutine(m_IEnumerator);
 
 
-            return m_IEnumerator;
+            return WaitForCoroutine(m_Coroutine);
         }
 
         /// <summary>
@@ -100,10 +100,15 @@ namespace Rummy
             IEnumerator m_IEnumerator = WaitAndShowCardDistributionAnimation
             (parameters, callBackMethod);
 
-            StartCoroutine(m_IEnumerator);
+            Coroutine m_Coroutine = StartCoroutine(m_IEnumerator);
 
 
-            return m_IEnumerator;
+            return WaitForCoroutine(m_Coroutine);
+        }
+
+        private IEnumerator WaitForCoroutine(Coroutine coroutine)
+        {
+            yield return coroutine;
         }
 
         /// <summary>
