@@ -61,6 +61,10 @@ namespace Rummy
                 }
                 else
                 {
+                    if (layoutType == LayoutType.Vertical)
+                        parentSize.x = originalSize.x;
+                    else
+                        parentSize.y = originalSize.y;
                     parentRt.sizeDelta = parentSize + padding;
                 }
                 // Reads the size back, because the resize above can be skipped and the real size
