@@ -944,9 +944,12 @@ namespace Rummy
 
                     if (MyPlayer != null)
                     {
-                        // This reads showCardData even when the key check above failed. A payload
-                        // without showCardData therefore throws here.
-                        if (jsonData[0]["showCardData"]["userId"].ToString() ==
+                        // The show owner is read from showCardData only when that key is present.
+                        string showUserId = jsonData[0].Keys.Contains("showCardData") && jsonData[0]["showCardData"] != null
+                            ? jsonData[0]["showCardData"]["userId"].ToString()
+                            : "";
+
+                        if (showUserId ==
                             PlayerDataManager.GetPlayerGameDetails().userId)
                         {
                             if (cardData != null)
@@ -972,7 +975,7 @@ namespace Rummy
                             {
                                 _gameInstances.InGame.GetCardSubmissionUiManager().ShowTimer(
                                     int.Parse(jsonData[0]["seconds"].ToString()), false,
-                                    jsonData[0]["showCardData"]["userId"].ToString());
+                                    showUserId);
                             }
                             else if (!Flags().IsCardSubmited)
                             {
@@ -1003,7 +1006,9 @@ namespace Rummy
                             }
                         }
 
-                        string userId = jsonData[0]["showCardData"]["userId"].ToString();
+                        string userId = jsonData[0].Keys.Contains("showCardData") && jsonData[0]["showCardData"] != null
+                            ? jsonData[0]["showCardData"]["userId"].ToString()
+                            : "";
 
                         if (userId == PlayerDataManager.GetPlayerGameDetails().userId && cardData != null)
                         {
