@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using LitJson;
 using UnityEngine;
 
@@ -69,9 +70,9 @@ namespace Rummy
 
         public PlayerData(JsonData data)
         {
-            // The id goes through float and is printed with no decimals, so "42" and "42.0" both
+            // The id goes through decimal and is printed with no decimals, so "42" and "42.0" both
             // become "42".
-            userId = float.Parse(data["userId"].ToString()).ToString("0") ?? "";
+            userId = decimal.Parse(data["userId"].ToString(), NumberStyles.Float).ToString("0") ?? "";
             userName = data["userName"].ToString();
             Debug.LogError("PROFILE PICTURE INDEX " + profilePictureIndex);
             // A missing or null profile image gives an empty index.
