@@ -405,7 +405,7 @@ public virtual void StartGame(RoomData selectedRoom){
         {
         // Compared before reassignment, so the match is against the previous list.
         var _isListMatch = UtilityScript.MatchList(valuesList,m_valuesList);
-            valuesList = m_valuesList;
+            valuesList = new List<float>(m_valuesList);
             var isFound = false;
             for (int i = 0; i < valuesList.Count; i++)
             {
