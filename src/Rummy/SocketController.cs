@@ -141,8 +141,8 @@ namespace Rummy
         }
         int count = 0;
         /// <summary>
-        /// Retries Connect every 3 seconds, with no upper limit, until a socket is open; each try
-        /// throws away the previous manager.
+        /// Checks every 3 seconds, with no upper limit, until a socket is open, and retries Connect
+        /// unless an attempt is still opening; each try throws away the previous manager.
         /// </summary>
         IEnumerator WaitUntillConnectionEstablished()
         {
@@ -152,7 +152,10 @@ namespace Rummy
                 count++;
                 Debug.Log("Opening socket count = " + count.ToString());
                 _gameInstances.InGame.inGameUiManager.GetTableText().SetText("Connecting...");
-                Connect();
+                if (socketManager == null || socketManager.State != SocketManager.States.Opening)
+                {
+                    Connect();
+                }
                 yield return new WaitForSeconds(3);
             }
         }
@@ -391,7 +394,7 @@ namespace Rummy
         {
             // Stops the queue drain as well, so events still waiting in the list are not passed on
             // to the game.
-            if (socketManager != null && socketManager.Socket.IsOpen == true)
+            if (socketManager != null)
             {
                 socketManager.Close();
             }

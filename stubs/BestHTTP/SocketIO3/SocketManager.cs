@@ -22,11 +22,14 @@ namespace BestHTTP.SocketIO3
 
     public sealed class SocketManager
     {
+        public enum States { Initial, Opening, Open, Closed }
+
         public Socket Socket { get; }
         internal readonly SocketIO client;
         internal volatile bool closed;
         readonly object gate = new object();
         bool announced;
+        volatile States attempt = States.Initial;
         // Packets emitted while the transport is not connected wait here and leave on connect, in order.
         readonly List<(string name, object[] data)> offline = new List<(string, object[])>();
 
@@ -88,18 +91,24 @@ namespace BestHTTP.SocketIO3
 
         void Post(string eventName, string json) => UnityEngine.EngineHost.Post(() => { if (!closed) Socket.Dispatch(eventName, json); });
 
+        // Opening from Open until the transport connects or gives up; Closed when not connected after that.
+        public States State => closed ? States.Closed : client.Connected ? States.Open : attempt;
+
         public void Open()
         {
+            attempt = States.Opening;
             Task.Run(async () =>
             {
                 try { await client.ConnectAsync(); }
                 catch (Exception e) { Post("error", JsonConvert.SerializeObject(new { message = e.Message })); }
+                finally { attempt = States.Closed; }
             });
         }
 
-        // Closing an open socket tells its listeners "disconnect", as the real client does.
+        // Closing an open socket tells its listeners "disconnect", as the real client does; a closed manager stays as it is.
         public void Close()
         {
+            if (closed) return;
             closed = true;
             if (Socket.IsOpen) Socket.Dispatch("disconnect", null);
             client.DisconnectAsync().ContinueWith(t => client.Dispose());
