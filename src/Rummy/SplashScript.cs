@@ -120,6 +120,20 @@ namespace Rummy
             // Wait until service is running
             while (locationService.status != LocationServiceStatus.Running)
             {
+                if (locationService.status == LocationServiceStatus.Failed)
+                {
+                    bool isRetryWait = true;
+                    _loadingScreen.SetActive(false);
+                    _messageUI.SHowUI("Please enable location", () =>
+                    {
+                        _loadingScreen.SetActive(true);
+                        isRetryWait = false;
+                    });
+                    yield return new WaitUntil(() => !isRetryWait);
+                    locationService.Stop();
+                    locationService.Start();
+                }
+
                 yield return new WaitForSeconds(1f);
             }
 
