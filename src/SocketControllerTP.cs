@@ -82,7 +82,17 @@ public class SocketControllerTP : MonoBehaviour
 
     private void OnDestroy()
     {
-        SendLeaveMatchRequest();
+        if (SendLeaveMatchRequest() && socketManager != null)
+        {
+            while (socketRequest.Count > 0)
+            {
+                SendSocketRequest();
+            }
+        }
+        if (socketManager != null)
+        {
+            socketManager.Close();
+        }
     }
     #endregion UNITY CORE METHODS
 

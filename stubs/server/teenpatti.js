@@ -462,7 +462,9 @@ module.exports = function (ctx) {
     socket.on('sideShowRequestFromUser', onTable((table, p, body) => answerSideShow(table, p, body.isAccept === 'Yes' ? 'Yes' : 'No', body.showingMessage)));
     socket.on('sendMessage', onTable((table, p, body) => emit(table, 'sendMessage',
       { tableId: table.id, from: String(p.userId), to: String(body.to || '0'), title: body.title || '', desc: String(body.desc || '') })));
-    socket.on('leaveTable', () => leave(user.userId, true));
+    // A leave is taken as it arrives: socket.io drops an event whose handler would run after a disconnect that
+    // came right behind it, as when the client leaves and closes at once.
+    socket.use(([event], next) => event === 'leaveTable' ? leave(user.userId, true) : next());
     // A player back on a new connection takes his seat again with it (whatever table id the request names).
     socket.on('userReconnect', () => {
       const { table, p } = mine();

@@ -76,18 +76,22 @@ namespace BestHTTP.SocketIO3
             lock (offline)
             {
                 if (!client.Connected) { offline.Add((eventName, data)); return; }
+                Emit(eventName, data);
             }
-            client.EmitAsync(eventName, data);
         }
 
         void SendOffline()
         {
             lock (offline)
             {
-                foreach (var packet in offline) client.EmitAsync(packet.name, packet.data);
+                foreach (var packet in offline) Emit(packet.name, packet.data);
                 offline.Clear();
             }
         }
+
+        // Packets, and the disconnect of Close, leave one after another in the order they were given.
+        Task sending = Task.CompletedTask;
+        void Emit(string eventName, object[] data) => sending = sending.ContinueWith(_ => client.EmitAsync(eventName, data)).Unwrap();
 
         void Post(string eventName, string json) => UnityEngine.EngineHost.Post(() => { if (!closed) Socket.Dispatch(eventName, json); });
 
@@ -111,7 +115,7 @@ namespace BestHTTP.SocketIO3
             if (closed) return;
             closed = true;
             if (Socket.IsOpen) Socket.Dispatch("disconnect", null);
-            client.DisconnectAsync().ContinueWith(t => client.Dispose());
+            lock (offline) sending.ContinueWith(_ => client.DisconnectAsync()).Unwrap().ContinueWith(t => client.Dispose());
         }
     }
 }
