@@ -260,7 +260,9 @@ namespace SuperOverGame
                 {
                     currentComingBall = currentComingBall - 6;
                 }
-                SuperOverBetHandller.instance.UpdateLabelText(currentComingBall + 1, m_superOver.scoreBoard[m_superOver.scoreBoard.Count - 1].battingTeam);
+                // At an innings boundary the ball-1 label set on reset is kept.
+                if (m_superOver.totalBall % 6 != 0)
+                    SuperOverBetHandller.instance.UpdateLabelText(currentComingBall + 1, m_superOver.scoreBoard[m_superOver.scoreBoard.Count - 1].battingTeam);
                 // At the innings break the next ball is the second innings' first, RSA's.
                 if (m_superOver.totalBall == 6)
                 {
