@@ -97,9 +97,10 @@ namespace TeenPatti
 
             instance = this;
 
-            // Clears the saved settings on every launch. Initialise therefore takes its default
-            // branch unless the Settings key is written again between Awake and Start.
-            PlayerPrefs.DeleteKey(PrefsKey.Settings.ToString());
+            // Clears the saved settings on launch unless the player chose to stay logged in.
+            // Initialise then takes its default branch unless the Settings key is written again between Awake and Start.
+            if (!GetStayLoggedIn())
+                PlayerPrefs.DeleteKey(PrefsKey.Settings.ToString());
         }
 
 
@@ -396,6 +397,7 @@ namespace TeenPatti
 
         public void SetPlayerPersonalDetails(PlayerPersonalDetails playerDetails)
         {
+            playerPersonalDetails = playerDetails;
             PlayerPrefsData.SaveData(PrefsKey.PersonalDetails, JsonUtility.ToJson(playerPersonalDetails));
         }
 
