@@ -669,6 +669,7 @@ namespace TeenPatti
         {
             IsCancleWinOnReconnect = true;
             CancelInvoke("waitForResetMatchData");
+            StopCoroutine("waitForResetMatchData");
         }
         IEnumerator waitForResetMatchData()
         {
