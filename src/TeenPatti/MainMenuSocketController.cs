@@ -21,7 +21,7 @@ namespace TeenPatti
         // Start is called before the first frame update
         void Start()
         {
-            preTableId = "123";
+            preTableId = PlayerPrefsData.GetString(PrefsKey.TableId, "");
             GlobalGameManager.instance.TogglePreviousMatchStatus(false);
             // Skipped on the first menu after launch. On later returns the socket session is
             // reset.
