@@ -33,8 +33,7 @@ namespace TeenPatti
 
 
         /// <summary>
-        /// Only the OK callback is replaced here; yes/no callbacks from an earlier dual popup stay
-        /// set.
+        /// The OK callback is replaced here; yes/no callbacks from an earlier dual popup are cleared.
         /// </summary>
         public void ShowSingleButtonPopUp(string message, Action callBackMethod, string okButtonMessageText)
         {
@@ -43,6 +42,8 @@ namespace TeenPatti
             descText.text = message;
             okButtonText.text = okButtonMessageText;
             okButtonCallBackMethod = callBackMethod;
+            yesButtonCallbackMethod = null;
+            noButtonCallBackMethod = null;
         }
 
         public void ShowDualButtonPopUp(string message, Action clickYes, Action clickNo, string yesText, string noText)
