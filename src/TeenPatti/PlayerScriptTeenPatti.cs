@@ -557,8 +557,11 @@ namespace TeenPatti
             timerBar.fillAmount = 0;
             ToggleCards(false);
             ToggleWin(false);
-            statusBg.SetActive(false);
-            statusBigBg.SetActive(false);
+            if (statusBg != null)
+            {
+                statusBg.SetActive(false);
+                statusBigBg.SetActive(false);
+            }
             ShowChatMessage(false, "");
             showStatus("");
         }
