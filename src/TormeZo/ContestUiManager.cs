@@ -382,6 +382,7 @@ namespace TormeZo
             _contestHolder.ClearAllHeadingSelection();
             _contestHolder.columnsList[0].headingContestButton.ToggleCheckMark(true);
             _contestHolder.columnsList[0].contestList[0].ToggleSelectionBg(true);
+            _contestHolder.ActivateColumnIndex(0);
             OnContestChange(0, true, false);
         }
 
