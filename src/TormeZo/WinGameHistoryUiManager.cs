@@ -49,9 +49,8 @@ namespace TormeZo
             var to = from + historyText.Length;
 
             int counter = 0;
-            // If the list is too short to fill every text field, nothing is updated at all, so old
-            // text stays visible.
-            if (resultHistory != null && resultHistory.Count >= from + historyText.Length)
+            // If the list is too short to fill every text field, the remaining fields are cleared.
+            if (resultHistory != null)
             {
                 for (int i = from; i < to && i < resultHistory.Count; i++)
                 {
@@ -60,6 +59,7 @@ namespace TormeZo
 
                     counter++;
                 }
+                for (; counter < historyText.Length; counter++) historyText[counter].text = "";
             }
 
         }
