@@ -20,6 +20,7 @@ namespace TormeZo
         public GameObject parentScreen;
         GameObject calenderObj;
         bool _isInitialized = false;
+        bool _isDatePicked = false;
 
         public Transform numberParent;
 
@@ -36,6 +37,7 @@ namespace TormeZo
         public void ToggleScreen(bool isShow)
         {
             parentScreen.SetActive(isShow);
+            _isDatePicked = false;
             if (calenderObj != null) Destroy(calenderObj);
             if (isShow)
             {
@@ -69,12 +71,13 @@ namespace TormeZo
         }
 
         /// <summary>
-        /// Each server tick resets the chosen date to the server date, which overwrites a date
-        /// picked but not yet submitted.
+        /// Each server tick resets the chosen date to the server date, unless a date has been
+        /// picked in the calendar since the screen was last toggled.
         /// </summary>
         public void GetServerDateTime(DateTime m_currentServerDateTime)
         {
             _currentServerDateTime = m_currentServerDateTime;
+            if (_isDatePicked) return;
             selectedDate = _currentServerDateTime;
             dateText.text = selectedDate.ToString("dd-MMM-yyyy");
         }
@@ -144,6 +147,7 @@ namespace TormeZo
                             if (isSuccess)
                             {
                                 selectedDate = m_selectedDate;
+                                _isDatePicked = true;
                                 dateText.text = selectedDate.ToString("dd-MMM-yyyy");
                             }
                         });
