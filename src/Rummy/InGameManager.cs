@@ -924,11 +924,14 @@ namespace Rummy
                 {
                     LitJson.JsonData jsonData = LitJson.JsonMapper.ToObject(socketResponse.data);
                     CardData cardData = null;
+                    // The show owner is read from showCardData only when that key is present.
+                    string showUserId = "";
 
                     // The show card may be sent under showCard or under card, so both keys are
                     // accepted.
                     if (jsonData[0].Keys.Contains("showCardData") && jsonData[0]["showCardData"] != null)
                     {
+                        showUserId = jsonData[0]["showCardData"]["userId"].ToString();
                         if (jsonData[0]["showCardData"].Keys.Contains("showCard"))
                         {
                             cardData = new CardData(jsonData[0]["showCardData"]["showCard"]);
@@ -944,11 +947,6 @@ namespace Rummy
 
                     if (MyPlayer != null)
                     {
-                        // The show owner is read from showCardData only when that key is present.
-                        string showUserId = jsonData[0].Keys.Contains("showCardData") && jsonData[0]["showCardData"] != null
-                            ? jsonData[0]["showCardData"]["userId"].ToString()
-                            : "";
-
                         if (showUserId ==
                             PlayerDataManager.GetPlayerGameDetails().userId)
                         {
@@ -993,9 +991,11 @@ namespace Rummy
                     {
                         LitJson.JsonData jsonData = LitJson.JsonMapper.ToObject(socketResponse.data);
                         CardData cardData = null;
+                        string userId = "";
 
                         if (jsonData[0].Keys.Contains("showCardData") && jsonData[0]["showCardData"] != null)
                         {
+                            userId = jsonData[0]["showCardData"]["userId"].ToString();
                             if (jsonData[0]["showCardData"].Keys.Contains("showCard"))
                             {
                                 cardData = new CardData(jsonData[0]["showCardData"]["showCard"]);
@@ -1005,10 +1005,6 @@ namespace Rummy
                                 cardData = new CardData(jsonData[0]["showCardData"]["card"]);
                             }
                         }
-
-                        string userId = jsonData[0].Keys.Contains("showCardData") && jsonData[0]["showCardData"] != null
-                            ? jsonData[0]["showCardData"]["userId"].ToString()
-                            : "";
 
                         if (userId == PlayerDataManager.GetPlayerGameDetails().userId && cardData != null)
                         {
