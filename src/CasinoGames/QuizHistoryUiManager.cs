@@ -50,7 +50,7 @@ namespace CasinoGames
                 // one first; the page number goes back to the last cached record.
                 if (!responseData.IsResponseFound(out string message))
                 {
-                    currentPageNo = Mathf.Max(0, Mathf.Min(currentPageNo, quizHistoryList.Count - 1));
+                    StepBackToCachedRecord();
                     if (InGameUiManager.instance != null)
                     {
                         InGameUiManager.instance.ShowMessage(message);
@@ -88,12 +88,12 @@ namespace CasinoGames
                     }
                     else
                     {
-                        currentPageNo = Mathf.Max(0, Mathf.Min(currentPageNo, quizHistoryList.Count - 1));
+                        StepBackToCachedRecord();
                     }
                 }
                 else
                 {
-                    currentPageNo = Mathf.Max(0, Mathf.Min(currentPageNo, quizHistoryList.Count - 1));
+                    StepBackToCachedRecord();
                     if (InGameUiManager.instance != null)
                     {
                         InGameUiManager.instance.ShowMessage(JsonUtility.GetMessage(jsonData));
@@ -108,6 +108,12 @@ namespace CasinoGames
                 }
             }));
 
+        }
+
+        // A fetch that added no record takes the page number back to the last cached record.
+        private void StepBackToCachedRecord()
+        {
+            currentPageNo = Mathf.Max(0, Mathf.Min(currentPageNo, quizHistoryList.Count - 1));
         }
 
         private void ShowRecords()
