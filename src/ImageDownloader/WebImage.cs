@@ -27,6 +27,7 @@ namespace ImageDownloader
 
         public static WebImage Instance;
         private int _ConcurrentProcessCount;
+        // Made with the field, so requests queued before Start are kept.
         private Queue<ImageDownloadRequest> _ImageDownloadQueue = new Queue<ImageDownloadRequest>();
         private Dictionary<string, Texture2D> _DownloadedTextures = new Dictionary<string, Texture2D>();
 
@@ -49,9 +50,7 @@ namespace ImageDownloader
 
         void Start()
         {
-            // The queue is made with the field, so requests queued before Start are kept here.
             _ConcurrentProcessCount = 0;
-            _ImageDownloadQueue = _ImageDownloadQueue ?? new Queue<ImageDownloadRequest>();
 
             CheckAndValidateCachedData();
         }
