@@ -218,9 +218,8 @@ namespace Rummy
                             return;
                         }
                     }
-                    // If no response is found at all, the callback is never called.
-                    callBack?.Invoke(false);
                 }
+                callBack?.Invoke(false);
             });
         }
         bool CheckIfTokenExpired(string response, out JsonData jsonData)
