@@ -24,8 +24,8 @@ namespace Rummy
             }
 
             GameManager.instance.DownloadRoomsDetails(false, ((isSuccess, errorMessage, rooms) => {
-                // With null or empty rooms, Init and the tab filter never run. OnClickOnMode
-                // depends on _rooms having been set here.
+                // With null or empty rooms, Init and the tab filter never run, and a tab click
+                // finds no _rooms to filter.
                 if (rooms != null && rooms.Count > 0)
                 {
                     _rooms = rooms;
@@ -85,7 +85,10 @@ namespace Rummy
                 poolButton.interactable = false;
             }
 
-
+            if (_rooms == null)
+            {
+                return;
+            }
             List<RoomData> _roomData =
                 _rooms.Where(x => x.type == m_type && x._gameVisible != RoomVisibleFor.Private).ToList();
             ChangeRoom(_roomData, m_type);
