@@ -666,7 +666,7 @@ namespace CasinoGames
             {
                 return;
             }
-            // The payload built here is kept in _lastBet so that a later SubmitBet with identical
+            // The payload built here is kept in _lastBet so that the next SubmitBet with identical
             // bets does not send it a second time.
             BetSubmitData betSubmitData = new BetSubmitData(GameManager.instance.GetCurrentRoomData().roulleteRoomId, BetUtility.ParseBetIntoServerReadableForm(_betData, _currentScene), null, "");
 
@@ -719,7 +719,8 @@ namespace CasinoGames
 
             string str = JsonUtility.ParseIntoString(betSubmitData);
             // Skips the send when the same bets already went out in the background, but still
-            // marks the bet as submitted and updates the buttons below.
+            // marks the bet as submitted and updates the buttons below. The background payload is
+            // matched once, so the same bets submitted in a later round are sent.
             if (str != _lastBet)
             {
                 string endPoint = "";
@@ -733,6 +734,7 @@ namespace CasinoGames
                 }
                 SocketController.instance.SendToSocketServer(endPoint, str);
             }
+            _lastBet = "";
 
             // With multi-bet active the submitted flag stays false, so the player can keep adding
             // bets and submit again in the same round.

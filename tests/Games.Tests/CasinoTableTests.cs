@@ -388,6 +388,28 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void BackgroundSubmit_IsSentOnceAndTheSameBetsGoOutAgainInTheNextWindow()
+        {
+            Enter(GameTypes.Spin2WinProTimer);
+            ((TimerScript)Get(InGameManager.instance, "_timerObject")).StopTimer();
+            void Tick(int remaining) => InGameManager.instance.OnCountDownFound(new ProcessedTimeData { remainingTime = remaining, totalTime = 9 });
+            double wallet = ServerWallet();
+
+            // Two seconds before the end the bet goes out in the background; the lock's submit does not send it again.
+            Tick(4);
+            Bet("3");
+            Tick(2);
+            Assert.True(RunUntil(() => Wallet == wallet - 10, 3));
+            EngineHost.RunFor(0.5f);
+            Assert.Equal(wallet - 10, ServerWallet());
+            // The next window: the same bet by the button is a new ticket.
+            Tick(5);
+            Bet("3");
+            Click("Buttons/Submit");
+            Assert.True(RunUntil(() => Wallet == wallet - 20, 3));
+        }
+
+        [Fact]
         public void GroupBets_ChargeNothingWhileTheTicketHistoryIsOpen()
         {
             Enter(GameTypes.FunTargetTimer);
