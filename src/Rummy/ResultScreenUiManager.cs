@@ -107,9 +107,9 @@ namespace Rummy
                 double m_myTotalSplitAmount = 0;
                 for (int i = 0; i < resultData.Count; i++)
                 {
-                    // Players over the pool limit are out of the split; if this player is one of
-                    // them the split window is closed entirely.
-                    if (resultData[i].totalPoints > m_maxPoint)      // Checking Player is in Danger or no, if not then don't show Split Window
+                    // Players at or over the pool limit are out of the split; if this player is one
+                    // of them the split window is closed entirely.
+                    if (resultData[i].totalPoints >= m_maxPoint)      // Checking Player is in Danger or no, if not then don't show Split Window
                     {
                         if (resultData[i].userId == PlayerDataManager.GetPlayerGameDetails().userId)
                         {
@@ -864,12 +864,12 @@ namespace Rummy
                     m_resultText.transform.Find("WinCup").gameObject.SetActive(false);
                     if (_flags.isGameOver && !isPractice)
                     {
-                        // A loser's amount is multiplied by rejoin count, since each rejoin paid
-                        // another entry. Example: amount 100 with 2 rejoins shows -200.
+                        // A loser's amount is multiplied by the entries paid, the first one and
+                        // one more for each rejoin. Example: amount 100 with 2 rejoins shows -300.
                         double losingAmount = _resultList[i].winningAmount;
                         if (_resultList[i].rejoinCount > 0)
                         {
-                            losingAmount = losingAmount * _resultList[i].rejoinCount;
+                            losingAmount = losingAmount * (_resultList[i].rejoinCount + 1);
                         }
                         m_newObj.transform.Find("WinAmount").GetComponent<Text>().text = "-" + UtilityScript.MakeString(losingAmount);
                     }
