@@ -113,7 +113,7 @@ namespace Rummy
                 }
                 else
                 {
-                    resultStatus.result = "Lost";
+                    resultStatus.result = "Win";
                 }
             }
             string jsonstring = JsonUtility.ParseIntoString(new { isWinner = cardPoints.totalCalculatedPoint == 0, points = cardPoints.totalCalculatedPoint, card = UtilityScript.GetServerCardList(UtilityScript.SortInGroupOrder(allCards, _gameInstance.InGame.inGameManager.GetWildJoker().rank)), resultStatus = resultStatus, _id = PlayerDataManager.GetPlayerGameDetails().userId, tableId = _gameInstance.InGame.inGameManager.GetGameData().GetSocketTableId(), deviceId = _gameInstance.InGame.socketController.GetSocketID() });
