@@ -144,8 +144,8 @@ namespace TormeZo
                     lossBetHistorydetails = BetUtility.ParseServerGivenBetData(roomBetDetails["betData"]);
                     JsonData roomCurrentSlotDetails1 = CasinoGames.JsonUtility.ParseIntoJsonObject(CasinoGames.JsonUtility.ConvertToValidJson(roomCurrentSlotDetails["currentSlot"].ToJson()));
 
-                    // Loss rows continue the serial numbering from lastIndexOFMultibets, which
-                    // depends on whether the ticket response arrived first.
+                    // Loss rows continue the serial numbering from lastIndexOFMultibets, the last
+                    // ticket row's number.
                     gm.transform.Find("SrNo").GetComponent<TMP_Text>().text = (++lastIndexOFMultibets).ToString() ?? "";
                     gm.transform.Find("HandId").GetComponent<TMP_Text>().text = jsonData["data"][i]["uniqueId"].ToString();
                     gm.transform.Find("TicketTime").GetComponent<TMP_Text>().text = dateTime.ToString("dd/MM/yy hh:mm:ss tt");
@@ -203,9 +203,6 @@ namespace TormeZo
             else
             {
                 WebServices.instance.SendWebRequest(RequestParameters.PostRequest(WebRequestKey.GetListOfTickets, CasinoGames.JsonUtility.ParseIntoString(requestData), OnServerResponseFound));
-                // Loss history follows 0.3 s later on the first page and is not tied to the ticket
-                // response, so its rows can appear before or after the ticket rows.
-                if (_pageNo == 0) Invoke(nameof(ShowLossHistory), 0.3f);
             }
         }
         public void ToggleScreen(bool isShow)
@@ -500,6 +497,9 @@ namespace TormeZo
         private void OnServerResponseFound(ResponseData m_responseData)
         {
             _loadingScreen.SetActive(false);
+            // Loss history follows 0.3 s after the ticket response on the first page, so the
+            // ticket rows never clear its rows.
+            if (_isAdvanceBet == false && _pageNo == 0) Invoke(nameof(ShowLossHistory), 0.3f);
             if (m_responseData.IsResponseFound(out string errorMessage) == false)
             {
                 WinGameUiManager.instance.ShowMessage(errorMessage, null, "Ok");
