@@ -136,8 +136,8 @@ namespace TeenPatti
 
         void DestroyScreen()
         {
-            // Only the gameplay scene removes the screen here. In the main menu this just logs
-            // when the controller is missing.
+            // The main menu or the gameplay scene's manager removes the screen; a missing manager
+            // is only logged.
             if (GlobalGameManager.instance.GetSceneName() == GameScenes.MainMenu)
             {
                 if (MainMenuController.instance == null)
